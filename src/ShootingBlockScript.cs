@@ -1,0 +1,201 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using DarkTonic.MasterAudio;
+
+public class ShootingBlockScript : MonoBehaviour {
+
+	private ShooterSideScript[] shooterSides;
+
+	private bool isFired;
+
+	private bool[] initIsFired; // snapshots arrays
+	private bool[] initIsTrigger;
+
+	private BlinkOutDestroyer blinkOutDestroyer;
+
+	private Collider collider;
+
+	private bool isRevertingSnapshot;
+	public int snapshotCounter;
+
+	private MovableBlockSideContainer mbsc;
+
+
+
+	void Awake () {
+	
+		shooterSides = transform.parent.GetComponentsInChildren<ShooterSideScript>();
+		blinkOutDestroyer = GetComponent<BlinkOutDestroyer>();
+		collider = GetComponent<Collider>();
+	}
+
+	public void SetMovableBlockSideContainer(MovableBlockSideContainer mbscIn) {
+		mbsc = mbscIn;
+	}
+			
+
+
+	public void TakeSnapshot() {
+		if (initIsFired == null)
+		{
+			initIsFired = new bool[50];
+			initIsTrigger = new bool[50];
+		}
+		initIsFired[snapshotCounter] = isFired;
+		initIsTrigger[snapshotCounter] = collider.isTrigger;
+
+		snapshotCounter ++;
+
+		if (snapshotCounter >= 50) {
+			snapshotCounter = 49;
+		}
+		
+	}
+
+	public void RevertSnapshot() {
+		if (isFired && initIsFired[snapshotCounter - 1] == false) {
+			for (int i = 0; i < shooterSides.Length; i++) {
+				shooterSides[i].RevertSnapshot();
+			}
+			blinkOutDestroyer.BlinkBack();
+		}
+
+		isRevertingSnapshot = true;
+		StartCoroutine(RevertSnapshotCooldown());
+		isFired = initIsFired[snapshotCounter - 1];
+		collider.isTrigger = initIsTrigger[snapshotCounter - 1];
+
+		snapshotCounter --;
+
+		if (snapshotCounter < 0) {
+			snapshotCounter = 0;
+		}
+	}
+
+	IEnumerator RevertSnapshotCooldown () {
+		yield return new WaitForSecondsRealtime(0.5f);
+		isRevertingSnapshot = false;
+	}
+	
+	// Use this for initialization
+	void Start () {
+
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+	void OnTriggerEnter(Collider collision) {
+		if (isRevertingSnapshot) {
+			// There were cases when return was immediately triggering isFired.
+			return;
+		}
+
+
+		if (!isFired) {
+			if (collision.transform.CompareTag("Meteor") && collision.transform.parent == null) {
+				if (mbsc != null) {
+					if (mbsc.isMoving) {
+						return;
+					}
+				}
+
+				if (collision.transform.GetComponent<BombSideScript>() != null) {
+					return;
+				}
+
+				Meteor meteor = collision.transform.GetComponent<Meteor>();
+				if (meteor != null) {
+					if (meteor.WasDestroyedByForceField()) {
+						return;
+					}
+				}
+
+				ShooterSideScript meteor2 = collision.transform.GetComponent<ShooterSideScript>();
+				if (meteor2 != null) {
+					if (meteor2.WasDestroyedByForceField()) {
+						return;
+					}
+				}	
+
+				isFired = true;
+
+				MasterAudio.PlaySound("boom_1", 0.2f, 0.7f);
+			
+				float varDelayDelta = 0f;
+			
+				for (int i = 0; i < shooterSides.Length; i++) {
+					MasterAudio.PlaySound("ball_charge", 1f, 0.7f, varDelayDelta);
+					shooterSides[i].Shoot(true);
+
+					varDelayDelta += 0.1f;
+				}
+
+				collider.isTrigger = true; // experimental | trouble moves for slow stacking
+
+				TimeKeeper.Get().SlowdownTimeScale(false);
+
+				blinkOutDestroyer.BlinkOut();
+
+				if (meteor != null && meteor.IsForceFieldBall()) {
+					meteor.DestroyOnForceFieldCollision();
+				}
+
+				if (meteor2 != null && meteor2.isForceFieldBall) {
+					meteor2.DestroyAfterForceFieldUse();
+				}
+
+				SolutionManager.Get().CheckLevelComplete();
+			}
+		}
+	}
+
+
+	void OnCollisionEnter(Collision collision) {
+		if (!isFired) {
+			if (collision.transform.CompareTag("Meteor")) {
+
+				if (mbsc != null) {
+					if (mbsc.isMoving) {
+						return;
+					}
+				}
+
+				if (collision.transform.GetComponent<BombSideScript>() != null) {
+					return;
+				}
+
+				isFired = true;
+
+				MasterAudio.PlaySound("boom_1", 0.2f, 0.7f);
+
+				float varDelayDelta = 0f;
+
+				for (int i = 0; i < shooterSides.Length; i++) {
+					MasterAudio.PlaySound("ball_charge", 1f, 0.7f, varDelayDelta);
+					shooterSides[i].Shoot(false);
+
+					varDelayDelta += 0.1f;
+				}
+					
+				collider.isTrigger = true; // experimental | trouble moves for slow stacking
+
+				TimeKeeper.Get().SlowdownTimeScale(false);
+
+				blinkOutDestroyer.BlinkOut();
+
+		
+				SolutionManager.Get().CheckLevelComplete();
+			}
+		}
+	}
+
+	public bool IsFired() {
+		return isFired;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Tablice : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+}

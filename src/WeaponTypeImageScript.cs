@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class WeaponTypeImageScript : MonoBehaviour
+{
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+
+	}
+}
