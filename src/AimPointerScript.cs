@@ -103,7 +103,7 @@ public class AimPointerScript : MonoBehaviour
     /// Every sprite fade and the scale-out end in OnFadeOutComplete; the first one to finish
     /// destroys the object.
     /// </summary>
-    public void FadeOut(float duration, bool isChildren) {
+    public void FadeOut(float duration, bool isChildren = false) {
         for (int i = 0; i < spriteRenderers.Length; i++) {
             spriteRenderers[i].material.DOFade(0f, duration).OnComplete(OnFadeOutComplete);
         }

@@ -167,8 +167,8 @@ public class DemoController : MonoBehaviour
                 float v = 0;
                 ColorToHSV(emissionColor, out h, out s, out v);
                 // The hue shifts by the raw wheel delta times 20, not the stepped value the menu
-                // uses. The result is not wrapped into 0..360 here.
-                h += w*20;
+                // uses, wrapped into 0..360 so the hue passes red smoothly.
+                h = Mathf.Repeat(h + w*20, 360f);
                 emissionColor = ColorFromHSV(h, s, v, emissionColor.a);
                 ItemsToShow[CurrentIndex].GetComponent<Renderer>().material.SetColor("_EmissionColor", emissionColor);
             }

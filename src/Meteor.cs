@@ -995,7 +995,7 @@ public class Meteor : Weapon
             {
                 WeaponButtonScript weaponButton = WeaponButtonsManager.Get().GetWeaponButtonOfType(EWeaponType.METEOR);
                 WeaponImageUI weaponImage = WeaponImageUI.CreateInstance(weaponButton.weaponImageUIPrefab);
-                weaponImage.Init(EWeaponType.METEOR, true, null, weaponButton);
+                weaponImage.Init(EWeaponType.METEOR, true, null, weaponButton, 0);
                 weaponImage.transform.SetParent(weaponButton.transform);
                 weaponImage.isFirstWeapon = false;
 

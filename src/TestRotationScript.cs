@@ -14,7 +14,7 @@ public class TestRotationScript : MonoBehaviour {
 	void Update () {
 		
 		if (Input.GetKeyUp(KeyCode.RightArrow)) {
-			transform.DORotate(new Vector3(transform.eulerAngles.x, transform.eulerAngles.y + 90, transform.eulerAngles.z), 1f, RotateMode.WorldAxisAdd);
+			transform.DORotate(new Vector3(0, 90, 0), 1f, RotateMode.WorldAxisAdd);
 		}
 	}
 }

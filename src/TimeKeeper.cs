@@ -235,7 +235,7 @@ public class TimeKeeper : MonoBehaviour {
 		revertDelayLockCoroutine = null;
 	}
 
-	public void SlowdownTimeScale(bool forever, bool instantSlowdown){
+	public void SlowdownTimeScale(bool forever, bool instantSlowdown = false){
 		isSlowMotion = true;
 		if (!isSlowingDown || forever) {
 

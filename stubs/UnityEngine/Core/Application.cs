@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.Application (Quit asks the host loop to end).
+namespace UnityEngine
+{
+	public static class Application
+	{
+		public static int targetFrameRate = -1;
+
+		public static bool isPlaying
+		{
+			get { return true; }
+		}
+
+		public static bool isEditor
+		{
+			get { return false; }
+		}
+
+		public static void Quit()
+		{
+			EngineHost.QuitRequested = true;
+		}
+	}
+}

@@ -1,0 +1,97 @@
+// Stand-in for UnityEngine's Component and Behaviour (owner GameObject, GetComponent family, enabled with OnEnable/OnDisable).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject owner;
+
+		public GameObject gameObject
+		{
+			get { return owner; }
+		}
+
+		public Transform transform
+		{
+			get { return owner != null ? owner.transform : null; }
+		}
+
+		public override string name
+		{
+			get { return owner != null ? owner.name : base.name; }
+			set { if (owner != null) owner.name = value; else base.name = value; }
+		}
+
+		public string tag
+		{
+			get { return owner.tag; }
+			set { owner.tag = value; }
+		}
+
+		public bool CompareTag(string tag)
+		{
+			return owner.CompareTag(tag);
+		}
+
+		// Called by the core once the component belongs to its GameObject (also for Instantiate copies).
+		internal virtual void OnAddedInternal()
+		{
+		}
+
+		// Called by the core when the component (or its GameObject) is destroyed.
+		internal virtual void OnDestroyedInternal()
+		{
+		}
+
+		public T GetComponent<T>() { return owner.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return owner.GetComponent(type); }
+		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
+		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
+		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
+		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
+		public Component GetComponentInChildren(Type type, bool includeInactive) { return owner.GetComponentInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
+		public Component[] GetComponentsInChildren(Type type) { return owner.GetComponentsInChildren(type); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return owner.GetComponentsInChildren(type, includeInactive); }
+		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+		public T GetComponentInParent<T>(bool includeInactive) { return owner.GetComponentInParent<T>(includeInactive); }
+		public Component GetComponentInParent(Type type) { return owner.GetComponentInParent(type); }
+		public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive) { return owner.GetComponentsInParent<T>(includeInactive); }
+
+		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool enabledValue = true;
+
+		public bool enabled
+		{
+			get { return enabledValue; }
+			set
+			{
+				if (enabledValue == value) return;
+				enabledValue = value;
+				MonoBehaviour mb = this as MonoBehaviour;
+				if (mb != null && owner != null && !IsDestroyed && mb.awoken && owner.activeInHierarchy)
+				{
+					if (value) EngineHost.CallEnable(mb);
+					else EngineHost.CallDisable(mb);
+				}
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return enabledValue && owner != null && owner.activeInHierarchy; }
+		}
+	}
+}

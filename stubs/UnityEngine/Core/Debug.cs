@@ -1,0 +1,70 @@
+// Stand-in for UnityEngine.Debug (the log goes to standard output; nothing is drawn).
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		private static string Text(object message)
+		{
+			return message == null ? "Null" : message.ToString();
+		}
+
+		public static void Log(object message)
+		{
+			Console.Out.WriteLine(Text(message));
+		}
+
+		public static void Log(object message, Object context)
+		{
+			Log(message);
+		}
+
+		public static void LogFormat(string format, params object[] args)
+		{
+			Log(string.Format(format, args));
+		}
+
+		public static void LogWarning(object message)
+		{
+			Log(message);
+		}
+
+		public static void LogWarning(object message, Object context)
+		{
+			Log(message);
+		}
+
+		public static void LogWarningFormat(string format, params object[] args)
+		{
+			Log(string.Format(format, args));
+		}
+
+		public static void LogError(object message)
+		{
+			Log(message);
+		}
+
+		public static void LogError(object message, Object context)
+		{
+			Log(message);
+		}
+
+		public static void LogErrorFormat(string format, params object[] args)
+		{
+			Log(string.Format(format, args));
+		}
+
+		public static void LogException(Exception exception)
+		{
+			Log(exception.GetType().FullName + ": " + exception.Message + Environment.NewLine + exception.StackTrace);
+		}
+
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+	}
+}

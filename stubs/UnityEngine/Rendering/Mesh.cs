@@ -1,0 +1,135 @@
+// Stand-in for UnityEngine's Mesh and MeshFilter (vertex data held and copied as Unity does; nothing is drawn).
+using System;
+
+namespace UnityEngine
+{
+	public class Mesh : Object
+	{
+		private Vector3[] verticesValue = new Vector3[0];
+		private Vector3[] normalsValue = new Vector3[0];
+		private Vector2[] uvValue = new Vector2[0];
+		private Color[] colorsValue = new Color[0];
+		private int[] trianglesValue = new int[0];
+		// The filter that made this copy for itself (MeshFilter.mesh).
+		internal MeshFilter owner;
+
+		public Mesh()
+		{
+			name = "";
+		}
+
+		// The arrays are copies both ways, as in Unity.
+		public Vector3[] vertices
+		{
+			get { return (Vector3[])verticesValue.Clone(); }
+			set { verticesValue = (Vector3[])value.Clone(); }
+		}
+
+		public Vector3[] normals
+		{
+			get { return (Vector3[])normalsValue.Clone(); }
+			set { normalsValue = (Vector3[])value.Clone(); }
+		}
+
+		public Vector2[] uv
+		{
+			get { return (Vector2[])uvValue.Clone(); }
+			set { uvValue = (Vector2[])value.Clone(); }
+		}
+
+		public Color[] colors
+		{
+			get { return (Color[])colorsValue.Clone(); }
+			set { colorsValue = (Color[])value.Clone(); }
+		}
+
+		public int[] triangles
+		{
+			get { return (int[])trianglesValue.Clone(); }
+			set { trianglesValue = (int[])value.Clone(); }
+		}
+
+		public int vertexCount
+		{
+			get { return verticesValue.Length; }
+		}
+
+		public Bounds bounds;
+
+		public void Clear()
+		{
+			verticesValue = new Vector3[0];
+			normalsValue = new Vector3[0];
+			uvValue = new Vector2[0];
+			colorsValue = new Color[0];
+			trianglesValue = new int[0];
+		}
+
+		public void RecalculateBounds()
+		{
+			if (verticesValue.Length == 0)
+			{
+				bounds = new Bounds(Vector3.zero, Vector3.zero);
+				return;
+			}
+			Vector3 min = verticesValue[0], max = verticesValue[0];
+			foreach (Vector3 v in verticesValue)
+			{
+				min = Vector3.Min(min, v);
+				max = Vector3.Max(max, v);
+			}
+			bounds = new Bounds((min + max) * 0.5f, max - min);
+		}
+
+		// Each vertex's normal is the normalised sum of its triangles' face normals.
+		public void RecalculateNormals()
+		{
+			Vector3[] n = new Vector3[verticesValue.Length];
+			for (int i = 0; i + 2 < trianglesValue.Length; i += 3)
+			{
+				int a = trianglesValue[i], b = trianglesValue[i + 1], c = trianglesValue[i + 2];
+				Vector3 face = Vector3.Cross(verticesValue[b] - verticesValue[a], verticesValue[c] - verticesValue[a]);
+				n[a] += face;
+				n[b] += face;
+				n[c] += face;
+			}
+			for (int i = 0; i < n.Length; i++)
+				n[i] = n[i].normalized;
+			normalsValue = n;
+		}
+	}
+
+	public class MeshFilter : Component
+	{
+		private Mesh shared;
+
+		public Mesh sharedMesh
+		{
+			get { return shared; }
+			set { shared = value; }
+		}
+
+		// Reading gives this filter its own copy of a mesh it does not own yet, as Unity does.
+		public Mesh mesh
+		{
+			get
+			{
+				if (shared != null && !ReferenceEquals(shared.owner, this))
+				{
+					Mesh copy = new Mesh();
+					copy.name = shared.name + " Instance";
+					copy.vertices = shared.vertices;
+					copy.normals = shared.normals;
+					copy.uv = shared.uv;
+					copy.colors = shared.colors;
+					copy.triangles = shared.triangles;
+					copy.bounds = shared.bounds;
+					copy.owner = this;
+					shared = copy;
+				}
+				return shared;
+			}
+			set { shared = value; }
+		}
+	}
+}

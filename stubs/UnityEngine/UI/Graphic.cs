@@ -1,0 +1,85 @@
+// Stand-in for UnityEngine.UI's UIBehaviour, Graphic, MaskableGraphic, Image and Text (held values; nothing is drawn).
+using System;
+
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		public virtual bool IsActive()
+		{
+			return enabled && gameObject.activeInHierarchy;
+		}
+	}
+}
+
+namespace UnityEngine.UI
+{
+	using UnityEngine.EventSystems;
+
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class Graphic : UIBehaviour
+	{
+		private static Material defaultMaterial;
+
+		public Color color = Color.white;
+		public bool raycastTarget = true;
+		private Material materialValue;
+
+		public RectTransform rectTransform
+		{
+			get { return transform as RectTransform; }
+		}
+
+		public Canvas canvas
+		{
+			get { return GetComponentInParent<Canvas>(); }
+		}
+
+		// Without its own material a Graphic uses the shared default UI material, as in Unity.
+		public virtual Material material
+		{
+			get
+			{
+				if (materialValue != null)
+					return materialValue;
+				if (defaultMaterial == null)
+					defaultMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
+				return defaultMaterial;
+			}
+			set { materialValue = value; }
+		}
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+		public bool maskable = true;
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type
+		{
+			Simple,
+			Sliced,
+			Tiled,
+			Filled
+		}
+
+		public Sprite sprite;
+		public Type type = Type.Simple;
+		private float fillAmountValue = 1f;
+
+		public float fillAmount
+		{
+			get { return fillAmountValue; }
+			set { fillAmountValue = Mathf.Clamp01(value); }
+		}
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public string text = "";
+		public int fontSize = 14;
+		public TextAnchor alignment = TextAnchor.UpperLeft;
+	}
+}
