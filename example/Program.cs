@@ -77,7 +77,7 @@ public static class Program
 			Call (a [1], a [2]);
 			break;
 		case "state":
-			Console.WriteLine (State (a [1]));
+			Console.WriteLine (State (string.Join (" ", a.Skip (1))));
 			break;
 		case "prefs":
 			PrintPrefs ();
@@ -117,9 +117,16 @@ public static class Program
 		EngineHost.Step ();
 	}
 
-	/// <summary>The GameObject named so: an active one first, else any.</summary>
+	/// <summary>
+	/// The GameObject named so: an active one first, else any. "NAME#N" is the N-th active one of
+	/// that name in creation order (e.g. the second weapon button, "WeaponButton(Clone)#2").
+	/// </summary>
 	public static GameObject Find (string name)
 	{
+		int hash = name.LastIndexOf ('#');
+		int nth;
+		if (hash > 0 && int.TryParse (name.Substring (hash + 1), out nth))
+			return EngineHost.AllObjects.OfType<GameObject> ().Where (g => g.name == name.Substring (0, hash) && g.activeInHierarchy).Skip (nth - 1).FirstOrDefault ();
 		List<GameObject> all = EngineHost.AllObjects.OfType<GameObject> ().Where (g => g.name == name).ToList ();
 		return all.FirstOrDefault (g => g.activeInHierarchy) ?? all.FirstOrDefault ();
 	}
@@ -157,7 +164,9 @@ public static class Program
 		if (go == null)
 			return name + ": missing";
 		Text text = go.GetComponent<Text> ();
-		return string.Format (CultureInfo.InvariantCulture, "{0}: active={1} position={2} euler={3}{4}", name, go.activeInHierarchy,
-			go.transform.position.ToString ("F2"), go.transform.eulerAngles.ToString ("F1"), text != null ? " text=\"" + text.text + "\"" : "");
+		Image image = go.GetComponent<Image> ();
+		return string.Format (CultureInfo.InvariantCulture, "{0}: active={1} position={2} euler={3}{4}{5}", name, go.activeInHierarchy,
+			go.transform.position.ToString ("F2"), go.transform.eulerAngles.ToString ("F1"), text != null ? " text=\"" + text.text + "\"" : "",
+			image != null ? string.Format (CultureInfo.InvariantCulture, " image=\"{0}\" alpha={1:F2}", image.sprite != null ? image.sprite.name : "", image.color.a) : "");
 	}
 }

@@ -51,7 +51,6 @@ public class DemoScriptTests
 		ui.cmbScene.AddOptions (new List<string> { "Demo", "Other", "Chosen" });
 		ui.txtFPS = Scenes.UI ("FPS", canvas.transform, Vector2.zero, new Vector2 (160, 30), typeof(Text)).GetComponent<Text> ();
 		ui.txtHelp = Scenes.UI ("Help", canvas.transform, Vector2.zero, new Vector2 (160, 90), typeof(Text)).GetComponent<Text> ();
-		ui.helpString = "Space: throw";
 		ui.cmbSelection = selection;
 		return ui;
 	}
@@ -79,10 +78,15 @@ public class DemoScriptTests
 			c.ItemsToShow.Add (item);
 		}
 		c.MaterialLabel = Obj ("MaterialLabel", Vector3.zero, typeof(TextMesh)).GetComponent<TextMesh> ();
-		c.rLight1 = Obj ("Light1", Vector3.zero, typeof(Light)).GetComponent<Light> ();
-		c.rLight2 = Obj ("Light2", Vector3.zero, typeof(Light)).GetComponent<Light> ();
-		c.rLight3 = Obj ("Light3", Vector3.zero, typeof(Light)).GetComponent<Light> ();
+		c.rLight1 = Lamp ();
+		c.rLight2 = Lamp ();
+		c.rLight3 = Lamp ();
 		return c;
+	}
+
+	static Light Lamp ()
+	{
+		return Obj ("Light", Vector3.zero, typeof(Light)).GetComponent<Light> ();
 	}
 
 	static TextControlHelper Value (Transform menu, string name, float x)
@@ -140,7 +144,6 @@ public class DemoScriptTests
 		EngineHost.Run (2f);
 		Assert.Equal ("16.7 ms (0060 fps)", ui.txtFPS.text);
 		Assert.Contains ("16.7 ms (60 fps)", GUI.DrawnLabels);
-		Assert.Equal ("Space: throw", ui.txtHelp.text);
 
 		Input.SetKey (KeyCode.Space, true);
 		EngineHost.Step ();
@@ -314,14 +317,14 @@ public class DemoScriptTests
 		StrobeHelper strobe = music.AddComponent<StrobeHelper> ();
 		strobe.sourceType = type;
 		strobe.invert = invert;
-		strobe.lights = new List<Light> { Obj ("L1", Vector3.zero, typeof(Light)).GetComponent<Light> (), Obj ("L2", Vector3.zero, typeof(Light)).GetComponent<Light> () };
+		strobe.lights = new List<Light> { Lamp (), Lamp () };
 		EngineHost.Run (0.5f);
 		source.pitch = pitch;
 		if (!playing)
 			source.Stop ();
 		EngineHost.Run (0.2f);
 		foreach (Light light in strobe.lights)
-			Assert.Equal (expected, light.intensity, 0.15f);
+			Assert.Equal (expected, light.intensity, 0.1f);
 	}
 
 	// ---- 29 Dev tools ----

@@ -48,8 +48,8 @@ static class RopeScenes
 	public static void Scene1 ()
 	{
 		Text help = Common ();
-		Rope ("Rope", false, true, Cp (new Vector3 (-3, 6, 0)), Cp (new Vector3 (3, 6, 0), null, true, 1.2f)).gameObject.AddComponent<EventHandler> ();
-		Rope ("Chain", true, true, Cp (new Vector3 (-3, 6, 2)), Cp (new Vector3 (3, 6, 2), null, true, 1.2f)).gameObject.AddComponent<EventHandler> ();
+		Rope ("Rope", false, true, Cp (new Vector3 (-3, 6, 0), null, true, 1.2f), Cp (new Vector3 (3, 6, 0))).gameObject.AddComponent<EventHandler> ();
+		Rope ("Chain", true, true, Cp (new Vector3 (-3, 6, 2), null, true, 1.2f), Cp (new Vector3 (3, 6, 2))).gameObject.AddComponent<EventHandler> ();
 		Scenes.Obj ("Events", null, typeof(Scene1Events)).GetComponent<Scene1Events> ().txtHelp = help;
 	}
 
@@ -108,7 +108,7 @@ static class RopeScenes
 		GameObject cube = GameObject.CreatePrimitive (PrimitiveType.Cube);
 		cube.name = "Cube";
 		cube.transform.position = new Vector3 (0, 1, 0);
-		Rope rope = Rope ("Rope", false, true, Cp (Vector3.zero, cube), Cp (new Vector3 (5, 1, 0), null, true, 1.5f));
+		Rope rope = Rope ("Rope", false, true, Cp (Vector3.zero, cube, true, 1.5f), Cp (new Vector3 (5, 1, 0)));
 		cube.AddComponent<MoveCube> ().rope = rope;
 		Scene5Events events = Scenes.Obj ("Events", null, typeof(Scene5Events)).GetComponent<Scene5Events> ();
 		events.txtHelp = help;

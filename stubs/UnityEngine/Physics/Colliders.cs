@@ -8,6 +8,8 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 		public PhysicMaterial sharedMaterial;
+		// Had a contact in the last physics step.
+		internal bool inContact;
 
 		// The Rigidbody on this object or the nearest parent that has one.
 		public Rigidbody attachedRigidbody
@@ -36,23 +38,38 @@ namespace UnityEngine
 		// World axis-aligned bounds of the shape.
 		internal abstract void GetWorldBounds(out Vector3 min, out Vector3 max);
 
-		// Half extents in world axes of a local box with half extents e, rotated and scaled like this transform.
-		internal Vector3 WorldExtents(Vector3 e)
-		{
-			Vector3 s = transform.lossyScale;
-			e = new Vector3(Math.Abs(e.x * s.x), Math.Abs(e.y * s.y), Math.Abs(e.z * s.z));
-			Quaternion r = transform.rotation;
-			Vector3 a = r * Vector3.right, b = r * Vector3.up, c = r * Vector3.forward;
-			return new Vector3(
-				Math.Abs(a.x) * e.x + Math.Abs(b.x) * e.y + Math.Abs(c.x) * e.z,
-				Math.Abs(a.y) * e.x + Math.Abs(b.y) * e.y + Math.Abs(c.y) * e.z,
-				Math.Abs(a.z) * e.x + Math.Abs(b.z) * e.y + Math.Abs(c.z) * e.z);
-		}
+		internal override void OnAddedInternal() { PhysicsWorld.colliders.Add(this); }
+		internal override void OnDestroyedInternal() { PhysicsWorld.colliders.Remove(this); }
 
-		internal float MaxScale()
+		// World bounds of a local box (centre c, half extents e) under this transform, from one walk up the parents.
+		internal void LocalBox(Vector3 c, Vector3 e, out Vector3 min, out Vector3 max, out Vector3 scale, out float[] rot)
 		{
-			Vector3 s = transform.lossyScale;
-			return Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+			Transform t = transform;
+			Vector3 pos = t.localPosition;
+			Quaternion q = t.localRotation;
+			scale = t.localScale;
+			for (Transform p = t.parent; p != null; p = p.parent)
+			{
+				Quaternion pq = p.localRotation;
+				pos = p.localPosition + pq * Vector3.Scale(p.localScale, pos);
+				q = pq * q;
+				scale = Vector3.Scale(p.localScale, scale);
+			}
+			float x = q.x, y = q.y, z = q.z, w = q.w;
+			rot = new float[] {
+				1f - 2f * (y * y + z * z), 2f * (x * y - w * z), 2f * (x * z + w * y),
+				2f * (x * y + w * z), 1f - 2f * (x * x + z * z), 2f * (y * z - w * x),
+				2f * (x * z - w * y), 2f * (y * z + w * x), 1f - 2f * (x * x + y * y) };
+			c = Vector3.Scale(scale, c);
+			e = new Vector3(Math.Abs(e.x * scale.x), Math.Abs(e.y * scale.y), Math.Abs(e.z * scale.z));
+			Vector3 wc = pos, we = Vector3.zero;
+			for (int i = 0; i < 3; i++)
+			{
+				wc[i] += rot[i * 3] * c.x + rot[i * 3 + 1] * c.y + rot[i * 3 + 2] * c.z;
+				we[i] = Math.Abs(rot[i * 3]) * e.x + Math.Abs(rot[i * 3 + 1]) * e.y + Math.Abs(rot[i * 3 + 2]) * e.z;
+			}
+			min = wc - we;
+			max = wc + we;
 		}
 	}
 
@@ -63,10 +80,9 @@ namespace UnityEngine
 
 		internal override void GetWorldBounds(out Vector3 min, out Vector3 max)
 		{
-			Vector3 c = transform.TransformPoint(center);
-			Vector3 e = WorldExtents(size * 0.5f);
-			min = c - e;
-			max = c + e;
+			Vector3 scale;
+			float[] rot;
+			LocalBox(center, size * 0.5f, out min, out max, out scale, out rot);
 		}
 	}
 
@@ -77,11 +93,12 @@ namespace UnityEngine
 
 		internal override void GetWorldBounds(out Vector3 min, out Vector3 max)
 		{
-			Vector3 c = transform.TransformPoint(center);
-			float r = Math.Abs(radius) * MaxScale();
-			Vector3 e = new Vector3(r, r, r);
-			min = c - e;
-			max = c + e;
+			Vector3 s;
+			float[] rot;
+			LocalBox(center, Vector3.zero, out min, out max, out s, out rot);
+			float r = Math.Abs(radius) * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+			min -= new Vector3(r, r, r);
+			max += new Vector3(r, r, r);
 		}
 	}
 
@@ -95,18 +112,17 @@ namespace UnityEngine
 
 		internal override void GetWorldBounds(out Vector3 min, out Vector3 max)
 		{
-			Vector3 s = transform.lossyScale;
-			float ax = Math.Abs(direction == 0 ? s.x : direction == 1 ? s.y : s.z);
-			float side = direction == 0 ? Math.Max(Math.Abs(s.y), Math.Abs(s.z))
-				: direction == 1 ? Math.Max(Math.Abs(s.x), Math.Abs(s.z)) : Math.Max(Math.Abs(s.x), Math.Abs(s.y));
+			Vector3 s;
+			float[] rot;
+			LocalBox(center, Vector3.zero, out min, out max, out s, out rot);
+			float ax = Math.Abs(s[direction]);
+			float side = Math.Max(Math.Abs(s[(direction + 1) % 3]), Math.Abs(s[(direction + 2) % 3]));
 			float r = Math.Abs(radius) * side;
 			float half = Math.Max(Math.Abs(height) * ax * 0.5f - r, 0f);
-			Vector3 axis = direction == 0 ? Vector3.right : direction == 1 ? Vector3.up : Vector3.forward;
-			axis = transform.rotation * axis;
-			Vector3 c = transform.TransformPoint(center);
-			Vector3 e = new Vector3(Math.Abs(axis.x) * half + r, Math.Abs(axis.y) * half + r, Math.Abs(axis.z) * half + r);
-			min = c - e;
-			max = c + e;
+			// The capsule's axis in world space is column `direction` of the rotation.
+			Vector3 e = new Vector3(Math.Abs(rot[direction]) * half + r, Math.Abs(rot[3 + direction]) * half + r, Math.Abs(rot[6 + direction]) * half + r);
+			min -= e;
+			max += e;
 		}
 	}
 }

@@ -41,6 +41,9 @@ namespace UnityEngine
 		public float breakForce = float.PositiveInfinity;
 		public float breakTorque = float.PositiveInfinity;
 		public bool enableCollision;
+
+		internal override void OnAddedInternal() { PhysicsWorld.joints.Add(this); }
+		internal override void OnDestroyedInternal() { PhysicsWorld.joints.Remove(this); }
 	}
 
 	public class FixedJoint : Joint

@@ -42,6 +42,10 @@ namespace UnityEngine
 			public override int GetHashCode() { return RuntimeHelpers.GetHashCode(a) ^ RuntimeHelpers.GetHashCode(b); }
 		}
 
+		// Registered by the components themselves when the core adds or destroys them.
+		internal static readonly List<Collider> colliders = new List<Collider>();
+		internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
+		internal static readonly List<Joint> joints = new List<Joint>();
 		private static Dictionary<PairKey, Contact> contacts = new Dictionary<PairKey, Contact>();
 		private static readonly HashSet<PairKey> ignored = new HashSet<PairKey>();
 		private static GameObject hovered, pressed;
@@ -53,6 +57,9 @@ namespace UnityEngine
 			EngineHost.BeforeUpdate += PickMouse;
 			EngineHost.OnReset += () =>
 			{
+				colliders.Clear();
+				bodies.Clear();
+				joints.Clear();
 				contacts = new Dictionary<PairKey, Contact>();
 				ignored.Clear();
 				hovered = null;
@@ -75,9 +82,8 @@ namespace UnityEngine
 		private static List<Shape> Shapes()
 		{
 			List<Shape> list = new List<Shape>();
-			foreach (Object o in new List<Object>(EngineHost.AllObjects))
+			foreach (Collider c in colliders)
 			{
-				Collider c = o as Collider;
 				if (!Live(c)) continue;
 				Shape s = new Shape { collider = c, body = c.attachedRigidbody };
 				c.GetWorldBounds(out s.min, out s.max);
@@ -188,25 +194,22 @@ namespace UnityEngine
 			float dt = Time.fixedDeltaTime;
 			if (dt <= 0f) return;
 			var sw = System.Diagnostics.Stopwatch.StartNew();
-			List<Rigidbody> bodies = new List<Rigidbody>();
+			List<Rigidbody> active = bodies.FindAll(rb => rb != null && rb.gameObject.activeInHierarchy);
 			HashSet<PairKey> jointed = new HashSet<PairKey>();
-			foreach (Object o in new List<Object>(EngineHost.AllObjects))
+			foreach (Joint j in joints)
 			{
-				Rigidbody rb = o as Rigidbody;
-				if (rb != null && rb.gameObject.activeInHierarchy) bodies.Add(rb);
-				Joint j = o as Joint;
 				if (j != null && !j.enableCollision && j.connectedBody != null)
 					jointed.Add(new PairKey(j.GetComponent<Collider>(), j.connectedBody.GetComponent<Collider>()));
 			}
 
-			T[0] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			List<Shape> before = null;
-			foreach (Rigidbody rb in bodies) Integrate(rb, dt, ref before);
+			foreach (Rigidbody rb in active) Integrate(rb, dt, ref before);
 
 			T[1] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			List<Shape> shapes = Shapes();
 			T[2] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			shapes.Sort((x, y) => x.min.x.CompareTo(y.min.x));
+			T[0] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			Dictionary<PairKey, Contact> now = new Dictionary<PairKey, Contact>();
 			for (int i = 0; i < shapes.Count; i++)
 			{
@@ -219,6 +222,8 @@ namespace UnityEngine
 					if ((a.body != null && !a.body.detectCollisions) || (b.body != null && !b.body.detectCollisions)) continue;
 					bool trigger = a.collider.isTrigger || b.collider.isTrigger;
 					if (!trigger && !Dynamic(a.body) && !Dynamic(b.body)) continue;
+					// Resting things only keep contacts they already had.
+					if (!trigger && !Active(a.body) && !Active(b.body) && !(a.collider.inContact && b.collider.inContact)) continue;
 					int axis = 0;
 					float least = float.PositiveInfinity;
 					for (int n = 0; n < 3; n++)
@@ -245,7 +250,7 @@ namespace UnityEngine
 			foreach (Contact c in now.Values) if (!c.trigger) solid.Add(c);
 			Resolve(solid, dt);
 
-			foreach (Rigidbody rb in bodies)
+			foreach (Rigidbody rb in active)
 			{
 				if (Awake(rb))
 				{
@@ -264,6 +269,8 @@ namespace UnityEngine
 			T[4] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			Dictionary<PairKey, Contact> previous = contacts;
 			contacts = now;
+			foreach (Shape sh in shapes) sh.collider.inContact = false;
+			foreach (Contact c in now.Values) c.a.collider.inContact = c.b.collider.inContact = true;
 			Notify(previous, now);
 			T[5] += sw.Elapsed.TotalMilliseconds;
 		}

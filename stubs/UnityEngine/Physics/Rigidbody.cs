@@ -38,6 +38,9 @@ namespace UnityEngine
 		// For a kinematic body: how it moved over the last step.
 		internal Vector3 kinematicVelocity;
 
+		internal override void OnAddedInternal() { PhysicsWorld.bodies.Add(this); }
+		internal override void OnDestroyedInternal() { PhysicsWorld.bodies.Remove(this); }
+
 		public Vector3 velocity
 		{
 			get { return linear; }

@@ -1,0 +1,259 @@
+// Playing the example's levels: level start, camera, weapon panel, aim and fire, breaking voxels,
+// slow motion and level complete (jobs 2-8), driven by typed commands as a player would.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class PlayLevelTests
+{
+	/// <summary>A level as reached from the start scene (its audio object lives on).</summary>
+	static void Play (int level, params (string key, int value)[] prefs)
+	{
+		TestHost.Begin ();
+		foreach (var p in prefs)
+			PlayerPrefs.SetInt (p.key, p.value);
+		Scenes.Audio ();
+		TestHost.Load (level);
+	}
+
+	static bool RunUntil (Func<bool> condition, float seconds)
+	{
+		for (float t = 0; t < seconds && !condition (); t += EngineHost.FrameTime)
+			EngineHost.Step ();
+		return condition ();
+	}
+
+	/// <summary>Waits out the intro: weapon buttons built, camera turned in and unlocked.</summary>
+	static void Intro ()
+	{
+		Assert.True (RunUntil (() => !CameraTopDownRotator.Get ().levelStartLock && !UIScript.Get ().isUILocked, 20f));
+		TestHost.Run (0.2f);
+	}
+
+	static AimNode Node (int group)
+	{
+		return UnityEngine.Object.FindObjectsOfType<AimNode> ().Single (n => n.transform.parent.name == "VoxelBlocksContainer" + group);
+	}
+
+	static VoxelBlock[] Voxels (int group)
+	{
+		return Node (group).transform.parent.GetComponentsInChildren<VoxelBlock> ();
+	}
+
+	/// <summary>Drags from the group's centre on screen by (dx, dy) pixels.</summary>
+	static void Drag (int group, float dx, float dy)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint (Node (group).transform.position);
+		Program.Run (FormattableString.Invariant ($"drag {p.x:F0} {p.y:F0} {p.x + dx:F0} {p.y + dy:F0}"));
+	}
+
+	static int Count (EWeaponType type)
+	{
+		return WeaponsManager.Get ().GetAvailableWeaponOfType (type);
+	}
+
+	static string Output (int from)
+	{
+		return TestHost.Output.Substring (from);
+	}
+
+	// ---- one test per job ----
+
+	[Fact]
+	public void Job2_LevelStartPlaysSavesAndShowsItsNumber ()
+	{
+		Play (2);
+		TestHost.Run (1f);
+		Assert.Contains ("sound: new_level", TestHost.Output);
+		Assert.Equal (2, PlayerPrefs.GetInt ("last_level"));
+		Assert.Contains ("image=\"digit_2\" alpha=1.00", Program.State ("LowerNumber"));
+		Assert.Contains ("alpha=0.00", Program.State ("UpperNumber"));
+		// Past level 1 the previous-level button shows; next waits for the level to be reached.
+		Assert.True (GameObject.Find ("PreviousLevelButton").GetComponent<Button> ().interactable);
+		Assert.False (GameObject.Find ("NextLevelButton").GetComponent<Button> ().interactable);
+		// The go-to-level button offers level 1.
+		Assert.Contains ("image=\"digit_1\"", Program.State ("GoToLevelLowerNumber"));
+	}
+
+	[Fact]
+	public void Job3_CameraTurnsInThenOrbitsAndSnapsAndLooksTopDown ()
+	{
+		Play (1);
+		Transform pivot = Camera.main.transform.parent;
+		Assert.Equal (270f, pivot.eulerAngles.y, 1);
+		Intro ();
+		Assert.Equal (0f, pivot.eulerAngles.y, 1);
+		Program.Run ("drag 640 620 900 620");
+		TestHost.Run (1f);
+		Assert.Equal (90f, pivot.eulerAngles.y, 1);
+		Assert.False (UIScript.Get ().isUILocked);
+		float y = Camera.main.transform.position.y;
+		Program.Run ("call TopDownButton PointerDown");
+		TestHost.Run (1f);
+		Assert.Equal (52f, Camera.main.transform.position.y, 1);
+		Assert.Equal (90f, Camera.main.transform.eulerAngles.x, 1);
+		Program.Run ("call TopDownButton PointerUp");
+		TestHost.Run (1.5f);
+		Assert.Equal (y, Camera.main.transform.position.y, 1);
+	}
+
+	[Fact]
+	public void Job4_WeaponPanelHasAButtonPerWeaponAndPressSelects ()
+	{
+		Play (2);
+		Intro ();
+		WeaponButtonScript[] buttons = WeaponButtonsManager.Get ().GetComponentsInChildren<WeaponButtonScript> ();
+		Assert.Equal (new[] { EWeaponType.METEOR, EWeaponType.SUPERBALL }, buttons.Select (b => b.weaponType));
+		foreach (WeaponButtonScript b in buttons) {
+			Assert.Equal ("x 1", b.GetComponentsInChildren<Text> ().Single (t => t.name == "Counter").text);
+			// The loaded weapon's icon, and a row for the voxel type that earns it with one icon
+			// (one cube of that type on the level).
+			Assert.Equal (2, b.GetComponentsInChildren<WeaponImageUI> ().Length);
+			Assert.Single (b.GetComponentInChildren<CubeTypeBlockUI> ().GetComponentsInChildren<WeaponImageUI> ());
+		}
+		Assert.True (buttons [0].isSelected);
+		Program.Run ("press WeaponButton(Clone)#2");
+		Assert.Equal (EWeaponType.SUPERBALL, WeaponsManager.Get ().GetSelectedWeapon ());
+		Assert.True (buttons [1].isSelected);
+		Assert.False (buttons [0].isSelected);
+	}
+
+	[Fact]
+	public void Job5_DragFromAGroupFiresFromThatSideAndShortDragCancels ()
+	{
+		Play (1);
+		Intro ();
+		int mark = TestHost.Output.Length;
+		Drag (1, 20, 0);
+		TestHost.Run (1f);
+		Assert.Empty (UnityEngine.Object.FindObjectsOfType<Meteor> ());
+		Assert.Equal (1, Count (EWeaponType.METEOR));
+		Assert.DoesNotContain ("ball_charge", Output (mark));
+
+		Drag (1, 250, 0);
+		Assert.Equal (0, Count (EWeaponType.METEOR));
+		TestHost.Run (0.6f);
+		Meteor meteor = UnityEngine.Object.FindObjectOfType<Meteor> ();
+		// Dragged right: the ball comes in from +x, at the group's row, flying toward -x.
+		Assert.True (meteor.transform.position.x > Node (1).transform.position.x + 5);
+		Assert.Equal (Node (1).transform.position.z, meteor.transform.position.z, 1);
+		Assert.True (meteor.GetComponent<Rigidbody> ().velocity.x < -50);
+		string log = Output (mark);
+		Assert.True (log.IndexOf ("sound: ball_charge") < log.IndexOf ("sound: ball_flying_2"));
+	}
+
+	[Fact]
+	public void Job6_HitVoxelsFallAreAnnihilatedNodeGoesDownWeaponEarned ()
+	{
+		Play (1);
+		Intro ();
+		float[] startY = Voxels (1).Select (v => v.transform.position.y).ToArray ();
+		Drag (1, 250, 0);
+		Assert.Equal (0, Count (EWeaponType.METEOR));
+		Assert.True (RunUntil (() => Node (1).isDisabled, 5f));
+		TestHost.Run (3f);
+		VoxelBlock[] voxels = Voxels (1);
+		Assert.All (voxels, v => Assert.True (v.IsAnnihilated ()));
+		Assert.True (voxels.Where ((v, i) => v.transform.position.y < startY [i] - 0.5f).Count () > 20);
+		Assert.All (Voxels (2), v => Assert.False (v.IsAnnihilated ()));
+		Assert.False (Node (2).isDisabled);
+		// A whole ultra-light cube earns a meteor: the count is back and the percent full.
+		Assert.Equal (100f, WeaponsManager.Get ().GetWeaponPointsPercent (EWeaponType.METEOR));
+		Assert.Equal (1, Count (EWeaponType.METEOR));
+		Assert.Contains ("sound: new_weapon", TestHost.Output);
+	}
+
+	[Fact]
+	public void Job7_ImpactSlowsTimeAndItComesBack ()
+	{
+		Play (1);
+		Intro ();
+		Assert.Equal (0.4f, Time.timeScale, 3);
+		Drag (1, 250, 0);
+		Assert.True (RunUntil (() => Time.timeScale <= 0.2f + 1e-4f, 3f));
+		Assert.False (Node (1).isDisabled);
+		Assert.True (RunUntil (() => Time.timeScale >= 0.4f - 1e-4f, 3f));
+		Assert.True (Node (1).isDisabled);
+	}
+
+	[Fact]
+	public void Job8_AllNodesDownCompletesAndTheButtonLoadsTheNextLevel ()
+	{
+		Play (1);
+		Intro ();
+		Drag (1, 250, 0);
+		TestHost.Run (4f);
+		Assert.False (SolutionManager.Get ().isLevelComplete);
+		Drag (2, 0, 250);
+		Assert.True (RunUntil (() => SolutionManager.Get ().isLevelComplete, 5f));
+		Assert.Equal (2, PlayerPrefs.GetInt ("level_progress"));
+		Assert.Contains ("sound: level_finished", TestHost.Output);
+		Button next = GameObject.Find ("GoToNextLevelButton").GetComponent<Button> ();
+		Assert.True (next.interactable);
+		Assert.True (RunUntil (() => next.GetComponent<Image> ().color.a > 0.99f, 8f));
+		Program.Run ("press GoToNextLevelButton");
+		Assert.True (RunUntil (() => SceneManager.GetActiveScene ().buildIndex == 2, 3f));
+		TestHost.Run (0.5f);
+		Assert.Equal (2, PlayerPrefs.GetInt ("last_level"));
+	}
+
+	[Fact]
+	public void Job8_TheLastLevelUnlocksTheAchievement ()
+	{
+		Play (GameManagaer.LAST_LEVEL);
+		Intro ();
+		Drag (1, 250, 0);
+		TestHost.Run (4f);
+		Drag (2, 250, 0);
+		TestHost.Run (4f);
+		Assert.DoesNotContain ("achievement:", TestHost.Output);
+		Drag (3, 0, 250);
+		Assert.True (RunUntil (() => SolutionManager.Get ().isLevelComplete, 5f));
+		Assert.Contains ("achievement: " + SteamWorksScript.ACHIEVEMENT_1, TestHost.Output);
+	}
+
+	// ---- rules the jobs rest on ----
+
+	[Fact]
+	public void Level1DoesNotSaveLastLevelAndShowsNextOnlyWhenReached ()
+	{
+		Play (1, ("level_progress", 2));
+		TestHost.Run (1f);
+		Assert.Equal (0, PlayerPrefs.GetInt ("last_level"));
+		Assert.False (GameObject.Find ("PreviousLevelButton").GetComponent<Button> ().interactable);
+		Assert.True (GameObject.Find ("NextLevelButton").GetComponent<Button> ().interactable);
+	}
+
+	[Fact]
+	public void NothingFiresDuringTheIntro ()
+	{
+		Play (1);
+		TestHost.Run (2f);
+		Assert.True (CameraTopDownRotator.Get ().levelStartLock);
+		Drag (1, 250, 0);
+		TestHost.Run (0.5f);
+		Assert.Empty (UnityEngine.Object.FindObjectsOfType<Meteor> ());
+		Assert.Equal (1, Count (EWeaponType.METEOR));
+	}
+
+	[Fact]
+	public void AimNodeGoesDownOnlyAtItsThreshold ()
+	{
+		Play (1);
+		Intro ();
+		AimNode node = Node (1);
+		VoxelBlock[] voxels = Voxels (1);
+		// 27 voxels, threshold 0.8: 22 standing (0.81) keeps the node, 21 (0.78) takes it down.
+		for (int i = 0; i < 5; i++)
+			voxels [i].SetIsAnnihilated (true);
+		node.TryToDisableAimNode (false);
+		Assert.False (node.isDisabled);
+		voxels [5].SetIsAnnihilated (true);
+		node.TryToDisableAimNode (false);
+		Assert.True (node.isDisabled);
+		Assert.All (voxels, v => Assert.True (v.IsAnnihilated ()));
+	}
+}
