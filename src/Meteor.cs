@@ -306,6 +306,10 @@ public class Meteor : Weapon
 
     private void OnRevertComplete()
     {
+        if (!weaponDecremented)
+        {
+            WeaponsManager.Get().DecrementWeaponsOnScreenCounter();
+        }
         Destroy(gameObject);
     }
 

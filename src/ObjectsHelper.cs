@@ -1,14 +1,14 @@
 using UnityEngine;
 
-/// <summary>
-/// A group is the object that holds blocks as its children: two blocks are in the same group when
-/// they share a parent.
-/// </summary>
 public class ObjectsHelper
 {
+    /// <summary>
+    /// A group is an object with everything under it: two objects are in the same group when they
+    /// are one object or one holds the other, e.g. a rubik cube and its own sides.
+    /// </summary>
     public static bool IsInTheSameGroup(GameObject object1, GameObject object2)
     {
-        return object1.transform.parent == object2.transform.parent;
+        return object1.transform.IsChildOf(object2.transform) || object2.transform.IsChildOf(object1.transform);
     }
 
     /// <summary>

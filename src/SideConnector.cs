@@ -123,7 +123,7 @@ public class SideConnector : MonoBehaviour {
     }
 
     void OnMouseUp() {
-	
+        ConnectorsSolutionManager.Get().CheckSolution();
 	}
 
     public void SetHighlighted(bool isActive) {

@@ -67,6 +67,9 @@ public class TimeKeeper : MonoBehaviour {
 		
 		initIsSlowMotion [snapshotsCounter] = isSlowMotion;
 		snapshotsCounter++;
+		if (snapshotsCounter >= MAX_SNAPSHOTS) {
+			snapshotsCounter = MAX_SNAPSHOTS - 1;
+		}
 
 		if (snapshotsCounter == 1) {
 			rewindButton.ActivateButton (0.2f);

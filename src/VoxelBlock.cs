@@ -486,6 +486,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
         if(isAnnihilated && !initIsAnnihilated[snapshotCounter-1])
         {
             Annihilator.Get().DeAnnihilate(this);
+            isFlyingVoxelCounted = false;
         }
         isAnnihilated = initIsAnnihilated[snapshotCounter-1];
         rigidbody.sleepThreshold = initSleepThreshold[snapshotCounter-1];
@@ -580,6 +581,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
         {
             Annihilator.Get().DecrementFlyingVoxels();
             isFlyingVoxelCounted = true;
+            SolutionManager.Get().CheckGameOver();
         }
     }
 }

@@ -68,6 +68,7 @@ public class BombsShootersForceFieldsTests
 		EBlockSides.X_FORWARD, EBlockSides.X_BACKWARD, EBlockSides.Y_FORWARD,
 		EBlockSides.Y_BACKWARD, EBlockSides.Z_FORWARD, EBlockSides.Z_BACKWARD
 	};
+	static readonly Vector3[] NORMALS = { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back };
 
 	/// <summary>
 	/// A bomb block: the solid core holds the block script and its bomb, the centre cube blinks the
@@ -79,9 +80,13 @@ public class BombsShootersForceFieldsTests
 		block.transform.position = at;
 		GameObject core = Cube (name + "Core", block.transform, Vector3.zero, Vector3.one);
 		core.AddComponent<Bomb> ().voxelsMask = (1 << Scenes.VOXEL_BLOCK_LAYER) | (1 << 0);
-		Mesh (name + "Center", core.transform, typeof(BlinkOutDestroyer), typeof(BombCenterCube)).transform.localScale = Vector3.one * 0.8f;
-		foreach (EBlockSides side in SIDES) {
-			Vector3 n = -TouchAimScript.GetDirectionVectorFromDetectedSide (side);
+		GameObject center = Mesh (name + "Center", core.transform);
+		center.transform.localScale = Vector3.one * 0.8f;
+		center.AddComponent<BlinkOutDestroyer> ();
+		center.AddComponent<BombCenterCube> ();
+		for (int i = 0; i < SIDES.Length; i++) {
+			EBlockSides side = SIDES [i];
+			Vector3 n = NORMALS [i];
 			Vector3 scale = new Vector3 (n.x != 0 ? 0.1f : 1, n.y != 0 ? 0.1f : 1, n.z != 0 ? 0.1f : 1);
 			GameObject panel = Cube (name + "Side" + side, block.transform, n * 0.55f, scale);
 			panel.GetComponent<BoxCollider> ().isTrigger = true;
@@ -89,6 +94,140 @@ public class BombsShootersForceFieldsTests
 			panel.AddComponent<BombSideScript> ().side = side;
 		}
 		return core.AddComponent<BombBlockScript> ();
+	}
+
+	/// <summary>
+	/// A shooting block: its balls (dimmed, trigger bodies without gravity, facing outward) sit around
+	/// the solid core, which holds the block script and blinks out.
+	/// </summary>
+	static ShootingBlockScript Shooter (string name, Vector3 at, params Vector3[] directions)
+	{
+		GameObject block = Scenes.Obj (name);
+		block.transform.position = at;
+		return ShooterIn (block, directions);
+	}
+
+	static ShootingBlockScript ShooterIn (GameObject block, Vector3[] directions)
+	{
+		string name = block.name;
+		for (int i = 0; i < directions.Length; i++) {
+			GameObject ball = GameObject.CreatePrimitive (PrimitiveType.Sphere);
+			ball.name = name + "Ball" + i;
+			ball.tag = LayersAndTags.Tag.METEOR;
+			ball.layer = DIMMED_LAYER;
+			ball.transform.SetParent (block.transform, false);
+			ball.transform.localPosition = directions [i] * 0.8f;
+			ball.transform.localScale = Vector3.one * 0.5f;
+			ball.transform.rotation = Quaternion.LookRotation (directions [i]);
+			ball.GetComponent<SphereCollider> ().isTrigger = true;
+			ball.AddComponent<Rigidbody> ().useGravity = false;
+			ball.AddComponent<MeshRendererColorScript> ();
+			ball.AddComponent<LightLayerSwitch> ();
+			ball.AddComponent<ShooterSideScript> ();
+		}
+		GameObject core = Cube (name + "Core", block.transform, Vector3.zero, Vector3.one);
+		core.AddComponent<BlinkOutDestroyer> ();
+		return core.AddComponent<ShootingBlockScript> ();
+	}
+
+	const int DIMMED_LAYER = 12;
+
+	/// <summary>A group of 3x3x3 strong voxels and its aim node, as the level's groups are built.</summary>
+	static void StrongGroup (string name, Vector3 at)
+	{
+		GameObject container = Scenes.Obj (name, Program.Find ("BlocksMainContainer").transform);
+		container.transform.position = at;
+		GameObject voxels = Scenes.Obj ("Blocks", container.transform);
+		for (int i = 0; i < 27; i++) {
+			GameObject voxel = Cube ("VoxelBlock", voxels.transform, new Vector3 (i % 3 - 1, i / 3 % 3 - 1, i / 9 - 1), Vector3.one);
+			voxel.tag = VoxelBlock.TAG;
+			voxel.AddComponent<Rigidbody> ();
+			voxel.AddComponent<MeshRendererColorScript> ();
+			voxel.AddComponent<VoxelBlock> ().animateConnectionLine = true;
+		}
+		GameObject aimNode = Scenes.Obj ("AimNode", container.transform, typeof(BoxCollider), typeof(Rigidbody));
+		aimNode.tag = LayersAndTags.Tag.AIM_NODE;
+		aimNode.layer = Scenes.AIM_NODE_LAYER;
+		aimNode.GetComponent<BoxCollider> ().size = new Vector3 (3.2f, 3.2f, 3.2f);
+		aimNode.GetComponent<BoxCollider> ().isTrigger = true;
+		aimNode.GetComponent<Rigidbody> ().isKinematic = true;
+		aimNode.GetComponent<Rigidbody> ().useGravity = false;
+		aimNode.AddComponent<AimNode> ();
+		Scenes.Configured<VoxelBlocksContainer> (container, c => c.type = EVoxelBlockType.STRONG);
+	}
+
+	/// <summary>
+	/// A force-field wall under the level's walls container, with its action points (the first where
+	/// it stands) given in world space.
+	/// </summary>
+	static ForceWallScript Wall (string name, Transform walls, Vector3 at, params Vector3[] points)
+	{
+		GameObject wall = Cube (name, walls, at, new Vector3 (0.4f, 4, 4));
+		wall.tag = "ForceFieldWall";
+		foreach (Vector3 point in points) {
+			GameObject p = Scenes.Obj (name + "Point", wall.transform, typeof(ButtonActionPoint));
+			p.transform.position = point;
+		}
+		ForceWallScript script = wall.AddComponent<ForceWallScript> ();
+		script.targetPoint = wall.transform.GetChild (0);
+		return script;
+	}
+
+	/// <summary>A rotator wall: a shooting block whose balls hang on the wall script's object.</summary>
+	static ForceWallScript RotatorWall (string name, Transform walls, Vector3 at, params Vector3[] directions)
+	{
+		GameObject wall = Scenes.Obj (name, walls);
+		wall.transform.position = at;
+		wall.SetActive (false);
+		ForceWallScript script = wall.AddComponent<ForceWallScript> ();
+		ShooterIn (wall, directions);
+		wall.SetActive (true);
+		return script;
+	}
+
+	/// <summary>
+	/// A force-field button on its own canvas: the holder with its per-view positions, the button
+	/// with its inner part and four index marks, wired to its walls.
+	/// </summary>
+	static ForceFieldActionButtonScript FieldButton (string name, Vector2 position, params ForceWallScript[] walls)
+	{
+		GameObject canvas = Scenes.Canvas (name + "Canvas");
+		GameObject holder = Scenes.UI (name + "Holder", canvas.transform, position, new Vector2 (80, 80), typeof(ButtonNewScript));
+		for (int i = 0; i < 4; i++)
+			Scenes.UI (name + "Position" + i, holder.transform, Vector2.zero, new Vector2 (80, 80), typeof(ButtonPosition));
+		GameObject button = Scenes.UI (name, holder.transform, Vector2.zero, new Vector2 (80, 80), typeof(Image), typeof(Button));
+		Scenes.UI (name + "Inner", button.transform, Vector2.zero, new Vector2 (60, 60), typeof(InnerButton));
+		for (int i = 0; i < 4; i++)
+			Scenes.UI (name + "Index" + i, button.transform, Vector2.zero, new Vector2 (8, 8), typeof(ButtonActiveIndex)).GetComponent<ButtonActiveIndex> ().index = i;
+		return Scenes.Configured<ForceFieldActionButtonScript> (button, b => b.connectedFields = walls.ToList ());
+	}
+
+	/// <summary>The level's weapons manager as set up with other weapons.</summary>
+	static void Weapons (params WeaponsManager.AvailableWeapon[] weapons)
+	{
+		WeaponsManager old = WeaponsManager.Get ();
+		Transform meteor = old.meteorPrefab, field = old.meteorForceFieldPrefab;
+		WeaponsManager.WeaponsInVoxels[] earns = old.weaponsInVoxelsSetup;
+		UnityEngine.Object.DestroyImmediate (old);
+		Scenes.Configured<WeaponsManager> (Program.Find ("WeaponsManager"), m => {
+			m.meteorPrefab = meteor;
+			m.meteorForceFieldPrefab = field;
+			m.weaponsOnLevel = weapons;
+			m.weaponsInVoxelsSetup = earns;
+		});
+	}
+
+	static void Click (string button)
+	{
+		Program.Run ("call " + button + " OnPointerDown");
+		Program.Run ("call " + button + " OnPointerUp");
+		TestHost.Run (1f);
+	}
+
+	/// <summary>The line drawn from the force-field button to the wall.</summary>
+	static Vectrosity.VectorLine Line (ForceWallScript wall)
+	{
+		return UnityEngine.Object.FindObjectsOfType<MyVectorLine> ().Select (l => l.vectorLine).Single (l => l.points3 [1] == wall.transform.position);
 	}
 
 	// ---- playing ----
@@ -121,18 +260,233 @@ public class BombsShootersForceFieldsTests
 
 	// ---- job 10: bomb blocks ----
 
+	static Vector3[] Positions (Component[] parts)
+	{
+		return parts.Select (p => p.transform.position).ToArray ();
+	}
+
+	static VoxelBlock[] Voxels (int group)
+	{
+		return Node (group).transform.parent.GetComponentsInChildren<VoxelBlock> ();
+	}
+
 	[Fact]
 	public void Job10_BallHitsBombBlockWhichBlastsAndRewindRestoresIt ()
 	{
+		// The bomb sits in the path of a ball fired at group 2 (from +x along its row), within blast
+		// range of group 2 and out of range of group 1.
 		BombBlockScript bomb = null;
-		Play (() => bomb = BombBlock ("BombBlock", new Vector3 (1.5f, 2, 3)));
+		Play (() => bomb = BombBlock ("BombBlock", new Vector3 (7, 2, -3)));
 		Intro ();
-		Drag (1, 250, 0);
-		for (int i = 0; i < 40; i++) {
-			TestHost.Run (0.05f);
-			Meteor m = UnityEngine.Object.FindObjectOfType<Meteor> ();
-			Console.Error.WriteLine ($"{i} meteor={(m != null ? m.transform.position.ToString () : "-")} det={bomb.IsDetonated ()} core={bomb.gameObject.activeSelf}");
+		BombSideScript[] sides = UnityEngine.Object.FindObjectsOfType<BombSideScript> ();
+		Vector3[] sidesAt = Positions (sides);
+		Vector3[] near = Positions (Voxels (2)), far = Positions (Voxels (1));
+		int mark = TestHost.Output.Length;
+
+		Drag (2, 250, 0);
+		Assert.True (RunUntil (bomb.IsDetonated, 3f));
+		Assert.Contains ("sound: boom_1", TestHost.Output.Substring (mark));
+		TestHost.Run (0.1f);
+		// The sides fall free and spin; the blast pushed group 2 and left group 1 alone.
+		foreach (BombSideScript side in sides) {
+			Assert.Null (side.transform.parent);
+			Assert.True (side.GetComponent<Rigidbody> ().useGravity);
+			Assert.True (side.GetComponent<Rigidbody> ().angularVelocity.magnitude > 1);
 		}
-		Console.Error.WriteLine (TestHost.Output);
+		Assert.True (Voxels (2).All (v => v.GetComponent<Rigidbody> ().velocity.magnitude > 5));
+		Assert.Equal (far, Positions (Voxels (1)));
+		// The centre cube shrinks away and takes the core (and its bomb) with it.
+		Transform center = bomb.GetComponentInChildren<BombCenterCube> ().transform;
+		Assert.True (RunUntil (() => !bomb.gameObject.activeSelf, 3f));
+		Assert.Equal (Vector3.zero, center.localScale);
+		for (int i = 0; i < sides.Length; i++)
+			Assert.True (Vector3.Distance (sides [i].transform.position, bomb.transform.position) > 1.2f);
+		// Level completion was checked: group 1 still stands, so the level goes on.
+		Assert.False (SolutionManager.Get ().isLevelComplete);
+
+		TestHost.Run (1f);
+		Program.Press ("RewindButton");
+		TestHost.Run (1.5f);
+		Assert.False (bomb.IsDetonated ());
+		Assert.True (bomb.gameObject.activeSelf);
+		Assert.Equal (Vector3.one * 0.8f, center.localScale);
+		Assert.False (bomb.GetComponent<Collider> ().isTrigger);
+		for (int i = 0; i < sides.Length; i++) {
+			Assert.Equal (bomb.transform.parent, sides [i].transform.parent);
+			Assert.Equal (sidesAt [i], sides [i].transform.position);
+			Assert.True (sides [i].GetComponent<Collider> ().isTrigger);
+		}
+		for (int i = 0; i < near.Length; i++)
+			Assert.True (Vector3.Distance (near [i], Voxels (2) [i].transform.position) < 0.01f);
+	}
+
+	/// <summary>A block flying at a speed: a cube tagged as a voxel, with a body without gravity.</summary>
+	static Rigidbody Block (Vector3 at, Vector3 velocity)
+	{
+		GameObject block = Cube ("Block", null, at, Vector3.one);
+		block.tag = VoxelBlock.TAG;
+		Rigidbody body = block.AddComponent<Rigidbody> ();
+		body.useGravity = false;
+		body.velocity = velocity;
+		return body;
+	}
+
+	[Fact]
+	public void BombDetonatesOnlyOnAFastImpactAndAForceFieldWallShieldsWhatLiesBehindIt ()
+	{
+		// The bomb stands between the groups; a wall between it and group 2.
+		BombBlockScript bomb = null;
+		Play (() => {
+			bomb = BombBlock ("BombBlock", new Vector3 (0, 2, 0));
+			Cube ("ForceFieldWall", null, new Vector3 (1.2f, 2, -2.5f), new Vector3 (0.4f, 4, 5)).tag = "ForceFieldWall";
+		});
+		Vector3[] shielded = Positions (Voxels (2));
+		// A block touching it at 1.5 (squared 2.25, under 10) leaves it be.
+		Block (new Vector3 (0, 2, 2), new Vector3 (0, 0, -1.5f));
+		TestHost.Run (3f);
+		Assert.False (bomb.IsDetonated ());
+		// One at 6 sets it off.
+		Block (new Vector3 (0, 3.5f, 0), new Vector3 (0, -6, 0));
+		Assert.True (RunUntil (bomb.IsDetonated, 2f));
+		TestHost.Run (0.1f);
+		Assert.True (Voxels (1).All (v => v.GetComponent<Rigidbody> ().velocity.magnitude > 5));
+		Assert.Equal (shielded, Positions (Voxels (2)));
+	}
+
+	// ---- job 11: shooting blocks ----
+
+	[Fact]
+	public void Job11_BallHitsShooterWhoseBallsFlyOutOneSpawnsAMeteorFromStrongVoxels ()
+	{
+		// The shooter sits in the path of a ball fired at group 2 (from +x along its row); its back
+		// ball faces a group of strong voxels, its front ball open space.
+		ShootingBlockScript shooter = null;
+		Play (() => shooter = Shooter ("Shooter", new Vector3 (8, 2, -3), Vector3.back, Vector3.forward),
+			() => StrongGroup ("StrongGroup", new Vector3 (8, 2, -10)));
+		Intro ();
+		ShooterSideScript[] balls = shooter.transform.parent.GetComponentsInChildren<ShooterSideScript> ();
+		Vector3[] ballsAt = Positions (balls);
+
+		Drag (2, 250, 0);
+		Assert.True (RunUntil (shooter.IsFired, 3f));
+		TestHost.Run (0.05f);
+		// Every ball left the block, lit, flying the way it faced.
+		for (int i = 0; i < balls.Length; i++) {
+			Assert.Null (balls [i].transform.parent);
+			Assert.Equal (0, balls [i].gameObject.layer);
+			Assert.Equal (balls [i].transform.forward * 70, balls [i].GetComponent<Rigidbody> ().velocity);
+		}
+		// The back ball meets the strong voxels: a new meteor comes at them from beyond.
+		Assert.True (RunUntil (() => UnityEngine.Object.FindObjectsOfType<Meteor> ().Any (m => m.transform.position.z < -12 && m.GetComponent<Rigidbody> ().velocity.z > 50), 2f));
+
+		TestHost.Run (1f);
+		Program.Press ("RewindButton");
+		TestHost.Run (1.5f);
+		Assert.False (shooter.IsFired ());
+		Assert.True (shooter.gameObject.activeInHierarchy);
+		for (int i = 0; i < balls.Length; i++) {
+			Assert.Equal (shooter.transform.parent, balls [i].transform.parent);
+			Assert.Equal (ballsAt [i], balls [i].transform.position);
+			Assert.Equal (Vector3.zero, balls [i].GetComponent<Rigidbody> ().velocity);
+		}
+	}
+
+	// ---- job 12: force fields ----
+
+	[Fact]
+	public void Job12_ButtonMovesWallsAndTurnsRotatorBallExplodesWallRewindRestores ()
+	{
+		// Wall 1 stands in the path of a ball fired at group 2 (from +x along its row).
+		ForceWallScript wall1 = null, wall2 = null, rotator = null;
+		Vector3 a = new Vector3 (7, 2, -3), b = new Vector3 (7, 2, 8);
+		Vector3[] move = { Vector3.zero, Vector3.forward * 6, Vector3.forward * 12 };
+		Play (() => {
+			Transform walls = Scenes.Obj ("ForceFieldWalls").transform;
+			wall1 = Wall ("Wall1", walls, a, move.Select (m => a - m).ToArray ());
+			wall2 = Wall ("Wall2", walls, b, move.Select (m => b + m).ToArray ());
+			rotator = RotatorWall ("RotatorWall", walls, new Vector3 (-9, 2, -9), Vector3.forward);
+			FieldButton ("FieldButton", new Vector2 (-560, 0), wall1, wall2);
+			FieldButton ("RotatorButton", new Vector2 (-560, -150), rotator);
+		}, () => {
+			Weapons (new WeaponsManager.AvailableWeapon { weaponType = EWeaponType.METEOR_FORCE_FIELD, count = 1 });
+			Program.Find ("ForceFieldWalls").AddComponent<ForceFieldWallsContainer> ();
+		});
+		Intro ();
+		TestHost.Run (1f);
+		Assert.True (Program.Find ("FieldButton").GetComponent<Button> ().interactable);
+		Assert.Equal (Vector3.one, Program.Find ("FieldButton").transform.localScale);
+		Assert.Equal (1f, Line (wall2).color.a);
+
+		// Each click moves both walls on to the next of their three points, then back to the first;
+		// the lines follow.
+		for (int i = 1; i <= 3; i++) {
+			Click ("FieldButton");
+			Assert.Equal (b + move [i % 3], wall2.transform.position);
+			Assert.Equal (a - move [i % 3], wall1.transform.position);
+			Assert.Equal (1f, Line (wall2).color.a);
+		}
+		// The rotator turns 90 degrees per click.
+		Click ("RotatorButton");
+		Assert.True (Quaternion.Angle (Quaternion.Euler (90, 0, 0), rotator.transform.rotation) < 0.1f);
+
+		// The force-field ball bursts wall 1; its line fades.
+		Drag (2, 250, 0);
+		Assert.True (RunUntil (wall1.IsDestroyed, 3f));
+		TestHost.Run (0.5f);
+		Assert.False (wall1.gameObject.activeSelf);
+		Assert.Equal (0f, Line (wall1).color.a);
+		Click ("FieldButton");
+		Assert.Equal (b + move [1], wall2.transform.position);
+
+		// Rewind: the wall is back, and the button's index with it (the walls return).
+		Program.Press ("RewindButton");
+		TestHost.Run (1.5f);
+		Assert.True (wall1.gameObject.activeSelf);
+		Assert.False (wall1.IsDestroyed ());
+		Assert.Equal (b, wall2.transform.position);
+		Click ("FieldButton");
+		Assert.Equal (b + move [1], wall2.transform.position);
+	}
+
+	[Fact]
+	public void ForceFieldButtonCyclesAsManyPointsAsItsWallsHaveAndFadesOnceItsRotatorHasFired ()
+	{
+		ForceWallScript two = null, four = null;
+		Vector3 a = new Vector3 (-9, 2, -9), b = new Vector3 (-9, 2, 9);
+		// The rotator's shooter stands in the path of a ball fired at group 1 (from +x along its row);
+		// its ball faces group 2.
+		Play (() => {
+			Transform walls = Scenes.Obj ("ForceFieldWalls").transform;
+			two = Wall ("Two", walls, a, a, a + Vector3.right * 2);
+			four = Wall ("Four", walls, b, b, b + Vector3.right, b + Vector3.right * 2, b + Vector3.right * 3);
+			ForceWallScript rotator = RotatorWall ("RotatorWall", walls, new Vector3 (3, 2, 3), Vector3.back);
+			FieldButton ("TwoButton", new Vector2 (-560, 150), two);
+			FieldButton ("FourButton", new Vector2 (-560, 0), four);
+			FieldButton ("RotatorButton", new Vector2 (-560, -150), rotator);
+		}, () => Program.Find ("ForceFieldWalls").AddComponent<ForceFieldWallsContainer> ());
+		Intro ();
+		TestHost.Run (1f);
+		for (int i = 1; i <= 4; i++) {
+			Click ("TwoButton");
+			Click ("FourButton");
+			Assert.Equal (a + Vector3.right * 2 * (i % 2), two.transform.position);
+			Assert.Equal (b + Vector3.right * (i % 4), four.transform.position);
+		}
+		// The buttons turn by a step per point: half a turn for two, a quarter for four.
+		Click ("TwoButton");
+		Click ("FourButton");
+		Assert.Equal (180f, Program.Find ("TwoButton").transform.localEulerAngles.z, 1);
+		Assert.Equal (270f, Program.Find ("FourButton").transform.localEulerAngles.z, 1);
+
+		// The buttons hide while balls fly and come back after; not one whose every wall has lost
+		// its shooter.
+		Transform button = Program.Find ("RotatorButton").transform, other = Program.Find ("FourButton").transform;
+		Assert.Equal (Vector3.one, button.localScale);
+		Drag (1, 250, 0);
+		Assert.True (RunUntil (() => other.localScale == Vector3.zero, 2f));
+		Assert.True (RunUntil (() => other.localScale == Vector3.one, 4f));
+		Assert.True (UnityEngine.Object.FindObjectOfType<ShootingBlockScript> ().IsFired ());
+		Assert.Equal (Vector3.zero, button.localScale);
+		Assert.False (button.GetComponent<Button> ().interactable);
 	}
 }

@@ -93,8 +93,8 @@ public class PlayLevelTests
 		float y = Camera.main.transform.position.y;
 		Program.Run ("call TopDownButton PointerDown");
 		TestHost.Run (1f);
-		Assert.Equal (52f, Camera.main.transform.position.y, 1);
-		Assert.Equal (90f, Camera.main.transform.eulerAngles.x, 1);
+		// Straight above the level centre, 50 up.
+		Assert.Equal (new Vector3 (0, 52, 0), Camera.main.transform.position);
 		Program.Run ("call TopDownButton PointerUp");
 		TestHost.Run (1.5f);
 		Assert.Equal (y, Camera.main.transform.position.y, 1);

@@ -38,7 +38,7 @@ namespace UnityEngine
 		// World axis-aligned bounds of the shape.
 		internal abstract void GetWorldBounds(out Vector3 min, out Vector3 max);
 
-		internal override void OnAddedInternal() { PhysicsWorld.colliders.Add(this); }
+		internal override void OnAddedInternal() { PhysicsWorld.colliders.Add(this); inContact = false; }
 		internal override void OnDestroyedInternal() { PhysicsWorld.colliders.Remove(this); }
 
 		// World bounds of a local box (centre c, half extents e) under this transform, from one walk up the parents.

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public static class PhysicsWorld
+	internal static class PhysicsWorld
 	{
 		// Solid colliders closer than this count as touching (Unity's default contact offset).
 		private const float Skin = 0.01f;
@@ -16,6 +16,8 @@ namespace UnityEngine
 			public Collider collider;
 			public Rigidbody body;
 			public Vector3 min, max;
+			// Filled for the contact pass: a non-kinematic body; one that moves or is awake.
+			public bool dynamic, active, trigger;
 		}
 
 		private class Contact
@@ -193,7 +195,6 @@ namespace UnityEngine
 		{
 			float dt = Time.fixedDeltaTime;
 			if (dt <= 0f) return;
-			var sw = System.Diagnostics.Stopwatch.StartNew();
 			List<Rigidbody> active = bodies.FindAll(rb => rb != null && rb.gameObject.activeInHierarchy);
 			HashSet<PairKey> jointed = new HashSet<PairKey>();
 			foreach (Joint j in joints)
@@ -205,25 +206,39 @@ namespace UnityEngine
 			List<Shape> before = null;
 			foreach (Rigidbody rb in active) Integrate(rb, dt, ref before);
 
-			T[1] += sw.Elapsed.TotalMilliseconds; sw.Restart();
+			// Contacts on the moved bounds. Sweep along x; a collider without a body only looks for bodies.
 			List<Shape> shapes = Shapes();
-			T[2] += sw.Elapsed.TotalMilliseconds; sw.Restart();
-			shapes.Sort((x, y) => x.min.x.CompareTo(y.min.x));
-			T[0] += sw.Elapsed.TotalMilliseconds; sw.Restart();
-			Dictionary<PairKey, Contact> now = new Dictionary<PairKey, Contact>();
-			for (int i = 0; i < shapes.Count; i++)
+			List<Shape> withBody = new List<Shape>();
+			foreach (Shape sh in shapes)
 			{
-				Shape a = shapes[i];
-				for (int k = i + 1; k < shapes.Count && shapes[k].min.x <= a.max.x + Skin; k++)
+				sh.dynamic = Dynamic(sh.body);
+				sh.active = Active(sh.body);
+				sh.trigger = sh.collider.isTrigger;
+				if (sh.body != null && sh.body.detectCollisions) withBody.Add(sh);
+			}
+			Comparison<Shape> byMinX = (x, y) => x.min.x.CompareTo(y.min.x);
+			shapes.Sort(byMinX);
+			withBody.Sort(byMinX);
+			Dictionary<PairKey, Contact> now = new Dictionary<PairKey, Contact>();
+			foreach (Shape a in shapes)
+			{
+				if (a.body != null && !a.body.detectCollisions) continue;
+				List<Shape> others = a.body == null ? withBody : shapes;
+				int lo = 0, hi = others.Count;
+				while (lo < hi)
 				{
-					Shape b = shapes[k];
+					int mid = (lo + hi) / 2;
+					if (others[mid].min.x < a.min.x) lo = mid + 1; else hi = mid;
+				}
+				for (int k = lo; k < others.Count && others[k].min.x <= a.max.x + Skin; k++)
+				{
+					Shape b = others[k];
+					if (ReferenceEquals(a, b)) continue;
 					if (b.min.y > a.max.y + Skin || a.min.y > b.max.y + Skin || b.min.z > a.max.z + Skin || a.min.z > b.max.z + Skin) continue;
-					if ((a.body == null && b.body == null) || ReferenceEquals(a.body, b.body)) continue;
-					if ((a.body != null && !a.body.detectCollisions) || (b.body != null && !b.body.detectCollisions)) continue;
-					bool trigger = a.collider.isTrigger || b.collider.isTrigger;
-					if (!trigger && !Dynamic(a.body) && !Dynamic(b.body)) continue;
-					// Resting things only keep contacts they already had.
-					if (!trigger && !Active(a.body) && !Active(b.body) && !(a.collider.inContact && b.collider.inContact)) continue;
+					if (ReferenceEquals(a.body, b.body) || (b.body != null && !b.body.detectCollisions)) continue;
+					bool trigger = a.trigger || b.trigger;
+					// Solid contacts need a non-kinematic body; resting things only keep contacts they already had.
+					if (!trigger && ((!a.dynamic && !b.dynamic) || (!a.active && !b.active && !(a.collider.inContact && b.collider.inContact)))) continue;
 					int axis = 0;
 					float least = float.PositiveInfinity;
 					for (int n = 0; n < 3; n++)
@@ -233,10 +248,10 @@ namespace UnityEngine
 					}
 					if (least <= (trigger ? 0f : -Skin)) continue;
 					PairKey key = new PairKey(a.collider, b.collider);
-					if (ignored.Contains(key) || jointed.Contains(key)) continue;
+					if (now.ContainsKey(key) || ignored.Contains(key) || jointed.Contains(key)) continue;
 					Contact old;
 					bool existed = contacts.TryGetValue(key, out old) && old.trigger == trigger;
-					if (!trigger && !existed && !Active(a.body) && !Active(b.body)) continue;
+					if (!trigger && !existed && !a.active && !b.active) continue;
 					Contact c = new Contact { a = a, b = b, trigger = trigger, isNew = !existed, axis = axis };
 					c.normal = Vector3.zero;
 					c.normal[axis] = (a.min[axis] + a.max[axis]) <= (b.min[axis] + b.max[axis]) ? 1f : -1f;
@@ -245,7 +260,6 @@ namespace UnityEngine
 				}
 			}
 
-			T[3] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			List<Contact> solid = new List<Contact>();
 			foreach (Contact c in now.Values) if (!c.trigger) solid.Add(c);
 			Resolve(solid, dt);
@@ -266,15 +280,12 @@ namespace UnityEngine
 				rb.hasLastPosition = true;
 			}
 
-			T[4] += sw.Elapsed.TotalMilliseconds; sw.Restart();
 			Dictionary<PairKey, Contact> previous = contacts;
 			contacts = now;
 			foreach (Shape sh in shapes) sh.collider.inContact = false;
 			foreach (Contact c in now.Values) c.a.collider.inContact = c.b.collider.inContact = true;
 			Notify(previous, now);
-			T[5] += sw.Elapsed.TotalMilliseconds;
 		}
-		public static double[] T = new double[6];
 
 		private static void Integrate(Rigidbody rb, float dt, ref List<Shape> before)
 		{
@@ -314,11 +325,12 @@ namespace UnityEngine
 			if (rb.isKinematic && moved.sqrMagnitude > 0f) rb.WakeUp();
 		}
 
-		// How far a body may move this step: a move longer than half its size stops where its bounds first touch a solid collider it was not touching.
+		// How far a body may move this step. With continuous detection (discrete bodies may tunnel, as in Unity), a move longer
+		// than half its size stops where its bounds first touch a resting solid collider it was not touching.
 		private static Vector3 Travel(Rigidbody rb, Vector3 move, ref List<Shape> before)
 		{
 			float length = move.magnitude;
-			if (length < 0.05f) return move;
+			if (rb.collisionDetectionMode == CollisionDetectionMode.Discrete || length < 0.05f) return move;
 			float smallest = float.PositiveInfinity;
 			foreach (Collider own in rb.GetComponentsInChildren<Collider>())
 			{
@@ -338,7 +350,8 @@ namespace UnityEngine
 				Vector3 c = (own.min + own.max) * 0.5f, h = (own.max - own.min) * 0.5f;
 				foreach (Shape other in before)
 				{
-					if (ReferenceEquals(other.body, rb) || other.collider.isTrigger) continue;
+					// Other moving bodies are met by the contact step, so a group flying together does not hold itself back.
+					if (ReferenceEquals(other.body, rb) || other.collider.isTrigger || Awake(other.body)) continue;
 					if (ignored.Contains(new PairKey(own.collider, other.collider))) continue;
 					// Colliders already touching are left to the contact step.
 					Vector3 lo = other.min - h - new Vector3(Skin, Skin, Skin), hi = other.max + h + new Vector3(Skin, Skin, Skin);

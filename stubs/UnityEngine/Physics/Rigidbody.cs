@@ -38,7 +38,14 @@ namespace UnityEngine
 		// For a kinematic body: how it moved over the last step.
 		internal Vector3 kinematicVelocity;
 
-		internal override void OnAddedInternal() { PhysicsWorld.bodies.Add(this); }
+		// A new body (an Instantiate copy too) starts awake, with no motion history.
+		internal override void OnAddedInternal()
+		{
+			PhysicsWorld.bodies.Add(this);
+			WakeUp();
+			hasLastPosition = false;
+		}
+
 		internal override void OnDestroyedInternal() { PhysicsWorld.bodies.Remove(this); }
 
 		public Vector3 velocity
