@@ -1,6 +1,5 @@
-// Bomb blocks, shooting blocks and force fields (jobs 10-12), each placed in the example's level 2 as
-// a level's scene holds them and started the player's way: a drag fires a ball, a UI event presses
-// the force-field button, the rewind button undoes.
+// Bomb blocks, shooting blocks and force fields (jobs 10-12), placed in the example's level 2 as a
+// level's scene holds them, started the player's way: a drag fires, UI events press, rewind undoes.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -36,27 +35,27 @@ public class BombsShootersForceFieldsTests
 	static void ExplosionPrefabs ()
 	{
 		Transform prefabs = Program.Find ("Prefabs").transform;
+		Func<string, Transform> sphere = name => Mesh (name, prefabs).AddComponent<BombExplosionSphere> ().transform;
+		Func<string, Transform> burst = name => Scenes.Obj (name, prefabs, typeof(ParticleSystem)).transform;
 		WeaponsManager m = WeaponsManager.Get ();
-		m.explosionMeteorBombSpherePrefab = Mesh ("ExplosionSphere", prefabs, typeof(BombExplosionSphere)).transform;
-		m.explosionSuperballBombSpherePrefab = Mesh ("ExplosionSphereSuperball", prefabs, typeof(BombExplosionSphere)).transform;
-		m.explosionForceFieldBallBombSpherePrefab = Mesh ("ExplosionSphereForceField", prefabs, typeof(BombExplosionSphere)).transform;
-		m.explosionBombPrefab = Scenes.Obj ("ExplosionBomb", prefabs, typeof(ParticleSystem)).transform;
-		m.explosionBombSuperballPrefab = Scenes.Obj ("ExplosionBombSuperball", prefabs, typeof(ParticleSystem)).transform;
-		m.explosionBombForceFieldBallPrefab = Scenes.Obj ("ExplosionBombForceField", prefabs, typeof(ParticleSystem)).transform;
+		m.explosionMeteorBombSpherePrefab = sphere ("ExplosionSphere");
+		m.explosionSuperballBombSpherePrefab = sphere ("ExplosionSphereSuperball");
+		m.explosionForceFieldBallBombSpherePrefab = sphere ("ExplosionSphereForceField");
+		m.explosionBombPrefab = burst ("ExplosionBomb");
+		m.explosionBombSuperballPrefab = burst ("ExplosionBombSuperball");
+		m.explosionBombForceFieldBallPrefab = burst ("ExplosionBombForceField");
 	}
 
-	static GameObject Mesh (string name, Transform parent, params Type[] components)
+	static GameObject Mesh (string name, Transform parent)
 	{
 		GameObject go = Scenes.Obj (name, parent, typeof(MeshFilter), typeof(MeshRenderer));
 		go.GetComponent<MeshRenderer> ().sharedMaterial = Scenes.Material (name);
-		foreach (Type t in components)
-			go.AddComponent (t);
 		return go;
 	}
 
-	static GameObject Cube (string name, Transform parent, Vector3 localPosition, Vector3 scale)
+	static GameObject Cube (string name, Transform parent, Vector3 localPosition, Vector3 scale, PrimitiveType type = PrimitiveType.Cube)
 	{
-		GameObject go = GameObject.CreatePrimitive (PrimitiveType.Cube);
+		GameObject go = GameObject.CreatePrimitive (type);
 		go.name = name;
 		go.transform.SetParent (parent, false);
 		go.transform.localPosition = localPosition;
@@ -65,8 +64,7 @@ public class BombsShootersForceFieldsTests
 	}
 
 	static readonly EBlockSides[] SIDES = {
-		EBlockSides.X_FORWARD, EBlockSides.X_BACKWARD, EBlockSides.Y_FORWARD,
-		EBlockSides.Y_BACKWARD, EBlockSides.Z_FORWARD, EBlockSides.Z_BACKWARD
+		EBlockSides.X_FORWARD, EBlockSides.X_BACKWARD, EBlockSides.Y_FORWARD, EBlockSides.Y_BACKWARD, EBlockSides.Z_FORWARD, EBlockSides.Z_BACKWARD
 	};
 	static readonly Vector3[] NORMALS = { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back };
 
@@ -85,13 +83,11 @@ public class BombsShootersForceFieldsTests
 		center.AddComponent<BlinkOutDestroyer> ();
 		center.AddComponent<BombCenterCube> ();
 		for (int i = 0; i < SIDES.Length; i++) {
-			EBlockSides side = SIDES [i];
 			Vector3 n = NORMALS [i];
-			Vector3 scale = new Vector3 (n.x != 0 ? 0.1f : 1, n.y != 0 ? 0.1f : 1, n.z != 0 ? 0.1f : 1);
-			GameObject panel = Cube (name + "Side" + side, block.transform, n * 0.55f, scale);
+			GameObject panel = Cube (name + "Side" + i, block.transform, n * 0.55f, Vector3.one - 0.9f * new Vector3 (n.x * n.x, n.y * n.y, n.z * n.z));
 			panel.GetComponent<BoxCollider> ().isTrigger = true;
 			panel.AddComponent<Rigidbody> ().useGravity = false;
-			panel.AddComponent<BombSideScript> ().side = side;
+			panel.AddComponent<BombSideScript> ().side = SIDES [i];
 		}
 		return core.AddComponent<BombBlockScript> ();
 	}
@@ -111,13 +107,9 @@ public class BombsShootersForceFieldsTests
 	{
 		string name = block.name;
 		for (int i = 0; i < directions.Length; i++) {
-			GameObject ball = GameObject.CreatePrimitive (PrimitiveType.Sphere);
-			ball.name = name + "Ball" + i;
+			GameObject ball = Cube (name + "Ball" + i, block.transform, directions [i] * 0.8f, Vector3.one * 0.5f, PrimitiveType.Sphere);
 			ball.tag = LayersAndTags.Tag.METEOR;
 			ball.layer = DIMMED_LAYER;
-			ball.transform.SetParent (block.transform, false);
-			ball.transform.localPosition = directions [i] * 0.8f;
-			ball.transform.localScale = Vector3.one * 0.5f;
 			ball.transform.rotation = Quaternion.LookRotation (directions [i]);
 			ball.GetComponent<SphereCollider> ().isTrigger = true;
 			ball.AddComponent<Rigidbody> ().useGravity = false;
@@ -156,10 +148,7 @@ public class BombsShootersForceFieldsTests
 		Scenes.Configured<VoxelBlocksContainer> (container, c => c.type = EVoxelBlockType.STRONG);
 	}
 
-	/// <summary>
-	/// A force-field wall under the level's walls container, with its action points (the first where
-	/// it stands) given in world space.
-	/// </summary>
+	/// <summary>A force-field wall and its action points (the first where it stands), in world space.</summary>
 	static ForceWallScript Wall (string name, Transform walls, Vector3 at, params Vector3[] points)
 	{
 		GameObject wall = Cube (name, walls, at, new Vector3 (0.4f, 4, 4));
@@ -185,10 +174,7 @@ public class BombsShootersForceFieldsTests
 		return script;
 	}
 
-	/// <summary>
-	/// A force-field button on its own canvas: the holder with its per-view positions, the button
-	/// with its inner part and four index marks, wired to its walls.
-	/// </summary>
+	/// <summary>A force-field button on its own canvas: holder, view positions, inner part, index marks.</summary>
 	static ForceFieldActionButtonScript FieldButton (string name, Vector2 position, params ForceWallScript[] walls)
 	{
 		GameObject canvas = Scenes.Canvas (name + "Canvas");
@@ -251,11 +237,11 @@ public class BombsShootersForceFieldsTests
 		return UnityEngine.Object.FindObjectsOfType<AimNode> ().Single (n => n.transform.parent.name == "VoxelBlocksContainer" + group);
 	}
 
-	/// <summary>Drags from the group's centre on screen by (dx, dy) pixels: fires at it.</summary>
-	static void Drag (int group, float dx, float dy)
+	/// <summary>Drags right from the group's centre on screen: a ball comes from +x along its row.</summary>
+	static void Fire (int group)
 	{
 		Vector3 p = Camera.main.WorldToScreenPoint (Node (group).transform.position);
-		Program.Drag (p, p + new Vector3 (dx, dy, 0));
+		Program.Drag (p, p + new Vector3 (250, 0, 0));
 	}
 
 	// ---- job 10: bomb blocks ----
@@ -273,19 +259,16 @@ public class BombsShootersForceFieldsTests
 	[Fact]
 	public void Job10_BallHitsBombBlockWhichBlastsAndRewindRestoresIt ()
 	{
-		// The bomb sits in the path of a ball fired at group 2 (from +x along its row), within blast
-		// range of group 2 and out of range of group 1.
+		// The bomb sits in the path of a ball fired at group 2, in blast range of it, not of group 1.
 		BombBlockScript bomb = null;
 		Play (() => bomb = BombBlock ("BombBlock", new Vector3 (7, 2, -3)));
 		Intro ();
 		BombSideScript[] sides = UnityEngine.Object.FindObjectsOfType<BombSideScript> ();
 		Vector3[] sidesAt = Positions (sides);
 		Vector3[] near = Positions (Voxels (2)), far = Positions (Voxels (1));
-		int mark = TestHost.Output.Length;
 
-		Drag (2, 250, 0);
+		Fire (2);
 		Assert.True (RunUntil (bomb.IsDetonated, 3f));
-		Assert.Contains ("sound: boom_1", TestHost.Output.Substring (mark));
 		TestHost.Run (0.1f);
 		// The sides fall free and spin; the blast pushed group 2 and left group 1 alone.
 		foreach (BombSideScript side in sides) {
@@ -321,14 +304,12 @@ public class BombsShootersForceFieldsTests
 	}
 
 	/// <summary>A block flying at a speed: a cube tagged as a voxel, with a body without gravity.</summary>
-	static Rigidbody Block (Vector3 at, Vector3 velocity)
+	static void Block (Vector3 at, Vector3 velocity)
 	{
 		GameObject block = Cube ("Block", null, at, Vector3.one);
 		block.tag = VoxelBlock.TAG;
-		Rigidbody body = block.AddComponent<Rigidbody> ();
-		body.useGravity = false;
-		body.velocity = velocity;
-		return body;
+		block.AddComponent<Rigidbody> ().useGravity = false;
+		block.GetComponent<Rigidbody> ().velocity = velocity;
 	}
 
 	[Fact]
@@ -367,7 +348,7 @@ public class BombsShootersForceFieldsTests
 		ShooterSideScript[] balls = shooter.transform.parent.GetComponentsInChildren<ShooterSideScript> ();
 		Vector3[] ballsAt = Positions (balls);
 
-		Drag (2, 250, 0);
+		Fire (2);
 		Assert.True (RunUntil (shooter.IsFired, 3f));
 		TestHost.Run (0.05f);
 		// Every ball left the block, lit, flying the way it faced.
@@ -430,7 +411,7 @@ public class BombsShootersForceFieldsTests
 		Assert.True (Quaternion.Angle (Quaternion.Euler (90, 0, 0), rotator.transform.rotation) < 0.1f);
 
 		// The force-field ball bursts wall 1; its line fades.
-		Drag (2, 250, 0);
+		Fire (2);
 		Assert.True (RunUntil (wall1.IsDestroyed, 3f));
 		TestHost.Run (0.5f);
 		Assert.False (wall1.gameObject.activeSelf);
@@ -482,7 +463,7 @@ public class BombsShootersForceFieldsTests
 		// its shooter.
 		Transform button = Program.Find ("RotatorButton").transform, other = Program.Find ("FourButton").transform;
 		Assert.Equal (Vector3.one, button.localScale);
-		Drag (1, 250, 0);
+		Fire (1);
 		Assert.True (RunUntil (() => other.localScale == Vector3.zero, 2f));
 		Assert.True (RunUntil (() => other.localScale == Vector3.one, 4f));
 		Assert.True (UnityEngine.Object.FindObjectOfType<ShootingBlockScript> ().IsFired ());

@@ -119,6 +119,8 @@ public class RewindTests
 			TimeKeeper.Get ().TakeSnapshot ();
 			Voxels (1) [0].transform.position += Vector3.up;
 		}
+		// Past 50 the count stays at 49 and each later snapshot overwrites the top, as in every part:
+		// 49 rewinds, the last back to the level's start, then the button hides.
 		int presses = 0;
 		while (Rewind.interactable && presses < 100) {
 			Program.Run ("press RewindButton");
