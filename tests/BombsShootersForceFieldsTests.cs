@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class BombsShootersForceFieldsTests
 {
@@ -218,25 +219,6 @@ public class BombsShootersForceFieldsTests
 
 	// ---- playing ----
 
-	static bool RunUntil (Func<bool> condition, float seconds)
-	{
-		for (float t = 0; t < seconds && !condition (); t += EngineHost.FrameTime)
-			EngineHost.Step ();
-		return condition ();
-	}
-
-	/// <summary>Waits out the intro: weapon buttons built, camera turned in and unlocked.</summary>
-	static void Intro ()
-	{
-		Assert.True (RunUntil (() => !CameraTopDownRotator.Get ().levelStartLock && !UIScript.Get ().isUILocked, 20f));
-		TestHost.Run (0.2f);
-	}
-
-	static AimNode Node (int group)
-	{
-		return UnityEngine.Object.FindObjectsOfType<AimNode> ().Single (n => n.transform.parent.name == "VoxelBlocksContainer" + group);
-	}
-
 	/// <summary>Drags right from the group's centre on screen: a ball comes from +x along its row.</summary>
 	static void Fire (int group)
 	{
@@ -249,11 +231,6 @@ public class BombsShootersForceFieldsTests
 	static Vector3[] Positions (Component[] parts)
 	{
 		return parts.Select (p => p.transform.position).ToArray ();
-	}
-
-	static VoxelBlock[] Voxels (int group)
-	{
-		return Node (group).transform.parent.GetComponentsInChildren<VoxelBlock> ();
 	}
 
 	[Fact]

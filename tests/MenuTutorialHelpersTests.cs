@@ -7,20 +7,11 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using ParticlePlayground;
+using static TestHost;
 
 public class MenuTutorialHelpersTests
 {
 	const int SCENE = 90;
-
-	/// <summary>A level as reached from the start scene (its audio object lives on).</summary>
-	static void Play (int level, params (string key, int value)[] prefs)
-	{
-		TestHost.Begin ();
-		foreach (var p in prefs)
-			PlayerPrefs.SetInt (p.key, p.value);
-		Scenes.Audio ();
-		TestHost.Load (level);
-	}
 
 	/// <summary>A scene a developer put together for one script.</summary>
 	static void Scene (Action build)
@@ -28,30 +19,6 @@ public class MenuTutorialHelpersTests
 		TestHost.Begin ();
 		EngineHost.RegisterScene (SCENE, "Helpers", build);
 		TestHost.Load (SCENE);
-	}
-
-	static bool RunUntil (Func<bool> condition, float seconds)
-	{
-		for (float t = 0; t < seconds && !condition (); t += EngineHost.FrameTime)
-			EngineHost.Step ();
-		return condition ();
-	}
-
-	static void Intro ()
-	{
-		Assert.True (RunUntil (() => !CameraTopDownRotator.Get ().levelStartLock && !UIScript.Get ().isUILocked, 20f));
-		TestHost.Run (0.2f);
-	}
-
-	static AimNode Node (int group)
-	{
-		return UnityEngine.Object.FindObjectsOfType<AimNode> ().Single (n => n.transform.parent.name == "VoxelBlocksContainer" + group);
-	}
-
-	static void Drag (int group, float dx, float dy)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint (Node (group).transform.position);
-		Program.Run (FormattableString.Invariant ($"drag {p.x:F0} {p.y:F0} {p.x + dx:F0} {p.y + dy:F0}"));
 	}
 
 	static float Alpha (string name)

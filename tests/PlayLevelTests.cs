@@ -6,50 +6,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class PlayLevelTests
 {
-	/// <summary>A level as reached from the start scene (its audio object lives on).</summary>
-	static void Play (int level, params (string key, int value)[] prefs)
-	{
-		TestHost.Begin ();
-		foreach (var p in prefs)
-			PlayerPrefs.SetInt (p.key, p.value);
-		Scenes.Audio ();
-		TestHost.Load (level);
-	}
-
-	static bool RunUntil (Func<bool> condition, float seconds)
-	{
-		for (float t = 0; t < seconds && !condition (); t += EngineHost.FrameTime)
-			EngineHost.Step ();
-		return condition ();
-	}
-
-	/// <summary>Waits out the intro: weapon buttons built, camera turned in and unlocked.</summary>
-	static void Intro ()
-	{
-		Assert.True (RunUntil (() => !CameraTopDownRotator.Get ().levelStartLock && !UIScript.Get ().isUILocked, 20f));
-		TestHost.Run (0.2f);
-	}
-
-	static AimNode Node (int group)
-	{
-		return UnityEngine.Object.FindObjectsOfType<AimNode> ().Single (n => n.transform.parent.name == "VoxelBlocksContainer" + group);
-	}
-
-	static VoxelBlock[] Voxels (int group)
-	{
-		return Node (group).transform.parent.GetComponentsInChildren<VoxelBlock> ();
-	}
-
-	/// <summary>Drags from the group's centre on screen by (dx, dy) pixels.</summary>
-	static void Drag (int group, float dx, float dy)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint (Node (group).transform.position);
-		Program.Run (FormattableString.Invariant ($"drag {p.x:F0} {p.y:F0} {p.x + dx:F0} {p.y + dy:F0}"));
-	}
-
 	static int Count (EWeaponType type)
 	{
 		return WeaponsManager.Get ().GetAvailableWeaponOfType (type);

@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestHost;
 
 public class RewindTests
 {
@@ -17,32 +18,9 @@ public class RewindTests
 		TestHost.Run (0.2f);
 	}
 
-	static bool RunUntil (Func<bool> condition, float seconds)
-	{
-		for (float t = 0; t < seconds && !condition (); t += EngineHost.FrameTime)
-			EngineHost.Step ();
-		return condition ();
-	}
-
-	static AimNode Node (int group)
-	{
-		return UnityEngine.Object.FindObjectsOfType<AimNode> ().Single (n => n.transform.parent.name == "VoxelBlocksContainer" + group);
-	}
-
-	static VoxelBlock[] Voxels (int group)
-	{
-		return Node (group).transform.parent.GetComponentsInChildren<VoxelBlock> ();
-	}
-
 	static Vector3[] Positions (int group)
 	{
 		return Voxels (group).Select (v => v.transform.position).ToArray ();
-	}
-
-	static void Drag (int group, float dx, float dy)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint (Node (group).transform.position);
-		Program.Run (FormattableString.Invariant ($"drag {p.x:F0} {p.y:F0} {p.x + dx:F0} {p.y + dy:F0}"));
 	}
 
 	static Button Rewind {
