@@ -21,11 +21,6 @@ namespace DG.Tweening
 			return new ValueTweener<float>(getter, setter, endValue, duration, Interp.Float, (a, b) => a + b);
 		}
 
-		public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-		{
-			return new ValueTweener<Vector2>(getter, setter, endValue, duration, Interp.Vector2, (a, b) => a + b);
-		}
-
 		public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
 		{
 			return new ValueTweener<Vector3>(getter, setter, endValue, duration, Interp.Vector3, (a, b) => a + b);

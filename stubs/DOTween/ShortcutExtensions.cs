@@ -24,11 +24,6 @@ namespace DG.Tweening
 			return Axis(target, () => target.position, x => target.position = x, 1, endValue, duration, snapping);
 		}
 
-		public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-		{
-			return Axis(target, () => target.position, x => target.position = x, 2, endValue, duration, snapping);
-		}
-
 		public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
 		{
 			return Vector(target, () => target.localPosition, x => target.localPosition = x, endValue, duration, snapping);
@@ -44,21 +39,11 @@ namespace DG.Tweening
 			return Axis(target, () => target.localPosition, x => target.localPosition = x, 1, endValue, duration, snapping);
 		}
 
-		public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-		{
-			return Axis(target, () => target.localPosition, x => target.localPosition = x, 2, endValue, duration, snapping);
-		}
-
 		// ---- Transform: rotation ----
 
 		public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
 			return Rotate(target, () => target.rotation, x => target.rotation = x, endValue, duration, mode);
-		}
-
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-		{
-			return Rotate(target, () => target.localRotation, x => target.localRotation = x, endValue, duration, mode);
 		}
 
 		public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
@@ -85,19 +70,9 @@ namespace DG.Tweening
 			return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 		}
 
-		public static Tweener DOScaleX(this Transform target, float endValue, float duration)
-		{
-			return Axis(target, () => target.localScale, x => target.localScale = x, 0, endValue, duration, false);
-		}
-
 		public static Tweener DOScaleY(this Transform target, float endValue, float duration)
 		{
 			return Axis(target, () => target.localScale, x => target.localScale = x, 1, endValue, duration, false);
-		}
-
-		public static Tweener DOScaleZ(this Transform target, float endValue, float duration)
-		{
-			return Axis(target, () => target.localScale, x => target.localScale = x, 2, endValue, duration, false);
 		}
 
 		// The scale swings to start + punch and back (vibrato swings per second, each elasticity-weaker
@@ -142,18 +117,6 @@ namespace DG.Tweening
 			return Vector(target, () => target.position, target.MovePosition, endValue, duration, snapping);
 		}
 
-		public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-		{
-			return Make(target, new ValueTweener<Vector2>(() => target.anchoredPosition,
-				x => target.anchoredPosition = snapping ? new Vector2(Mathf.Round(x.x), Mathf.Round(x.y)) : x,
-				endValue, duration, Interp.Vector2, (a, b) => a + b));
-		}
-
-		public static Tweener DOAnchorPos3D(this RectTransform target, Vector3 endValue, float duration, bool snapping = false)
-		{
-			return Vector(target, () => target.anchoredPosition3D, x => target.anchoredPosition3D = x, endValue, duration, snapping);
-		}
-
 		public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
 		{
 			return Make(target, new ValueTweener<Vector2>(() => target.sizeDelta,
@@ -176,11 +139,6 @@ namespace DG.Tweening
 			return Make(target, DOTween.To(() => target.intensity, x => target.intensity = x, endValue, duration));
 		}
 
-		public static Tweener DOColor(this Light target, Color endValue, float duration)
-		{
-			return Make(target, DOTween.To(() => target.color, x => target.color = x, endValue, duration));
-		}
-
 		// ---- Colours and fades ----
 
 		public static Tweener DOColor(this Material target, Color endValue, float duration)
@@ -196,11 +154,6 @@ namespace DG.Tweening
 		public static Tweener DOFade(this Material target, float endValue, float duration)
 		{
 			return Make(target, DOTween.ToAlpha(() => target.color, x => target.color = x, endValue, duration));
-		}
-
-		public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
-		{
-			return Make(target, DOTween.To(() => target.color, x => target.color = x, endValue, duration));
 		}
 
 		public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
@@ -219,53 +172,12 @@ namespace DG.Tweening
 			return Make(target, DOTween.ToAlpha(() => target.color, x => target.color = x, endValue, duration));
 		}
 
-		public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
-		{
-			return Make(target, DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration));
-		}
-
 		// ---- Control by target ----
 
 		// Kills the tweens whose target (or id) is this component; complete: they jump to their end first.
 		public static int DOKill(this Component target, bool complete = false)
 		{
 			return DOTween.Kill(target, complete);
-		}
-
-		public static int DOComplete(this Component target)
-		{
-			int done = 0;
-			foreach (Tween t in TweenManager.Roots())
-			{
-				if (!ReferenceEquals(t.target, target)) continue;
-				t.CompleteTween();
-				done++;
-			}
-			return done;
-		}
-
-		public static int DOPause(this Component target)
-		{
-			int done = 0;
-			foreach (Tween t in TweenManager.Roots())
-			{
-				if (!ReferenceEquals(t.target, target)) continue;
-				t.playing = false;
-				done++;
-			}
-			return done;
-		}
-
-		public static int DOPlay(this Component target)
-		{
-			int done = 0;
-			foreach (Tween t in TweenManager.Roots())
-			{
-				if (!ReferenceEquals(t.target, target)) continue;
-				t.playing = true;
-				done++;
-			}
-			return done;
 		}
 
 		// ---- helpers ----

@@ -37,12 +37,7 @@ namespace DG.Tweening
 			return t;
 		}
 
-		// true: the tween ignores Time.timeScale.
-		public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-		{
-			return t.SetUpdate(UpdateType.Normal, isIndependentUpdate);
-		}
-
+		// isIndependentUpdate true: the tween ignores Time.timeScale.
 		public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
 		{
 			if (t.active)
@@ -115,18 +110,6 @@ namespace DG.Tweening
 			if (s.active && !s.started) s.Add(Math.Max(0f, atPosition), t, null);
 			return s;
 		}
-
-		public static Sequence AppendInterval(this Sequence s, float interval)
-		{
-			if (s.active && !s.started) s.duration += Math.Max(0f, interval);
-			return s;
-		}
-
-		public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
-		{
-			if (s.active && !s.started && callback != null) s.Add(s.duration, null, callback);
-			return s;
-		}
 	}
 
 	public static class TweenExtensions
@@ -135,11 +118,6 @@ namespace DG.Tweening
 		public static void Kill(this Tween t, bool complete = false)
 		{
 			if (t != null) t.KillTween(complete);
-		}
-
-		public static void Complete(this Tween t)
-		{
-			if (t != null) t.CompleteTween();
 		}
 
 		public static T Play<T>(this T t) where T : Tween
@@ -157,16 +135,6 @@ namespace DG.Tweening
 		public static bool IsActive(this Tween t)
 		{
 			return t != null && t.active;
-		}
-
-		public static bool IsPlaying(this Tween t)
-		{
-			return t != null && t.active && t.playing && !t.complete;
-		}
-
-		public static bool IsComplete(this Tween t)
-		{
-			return t != null && t.active && t.complete;
 		}
 
 		// Duration without the delay; includeLoops: all loops (infinite loops give Infinity).

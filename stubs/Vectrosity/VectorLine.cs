@@ -100,11 +100,6 @@ namespace Vectrosity
 			Draw3D();
 		}
 
-		public void StopDrawing3DAuto()
-		{
-			autoDraw = false;
-		}
-
 		public static VectorLine SetRay3D(Color color, Vector3 origin, Vector3 direction)
 		{
 			VectorLine line = new VectorLine("Ray", new List<Vector3> { origin, origin + direction }, 1f);

@@ -10,11 +10,6 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
 		public static void Quit()
 		{
 			EngineHost.QuitRequested = true;

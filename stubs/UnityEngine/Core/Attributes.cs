@@ -28,13 +28,6 @@ namespace UnityEngine
 			m_Type0 = requiredComponent;
 			m_Type1 = requiredComponent2;
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = true)]
@@ -45,14 +38,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute
 	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute
-	{
-		public AddComponentMenu(string menuName)
-		{
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -123,12 +108,6 @@ namespace UnityEngine
 	{
 		public readonly int minLines;
 		public readonly int maxLines;
-
-		public TextAreaAttribute()
-		{
-			minLines = 3;
-			maxLines = 3;
-		}
 
 		public TextAreaAttribute(int minLines, int maxLines)
 		{

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		private float aspectValue = -1f;
 
 		internal override void OnAddedInternal()

@@ -20,39 +20,14 @@ namespace UnityEngine
 			Log(message);
 		}
 
-		public static void LogFormat(string format, params object[] args)
-		{
-			Log(string.Format(format, args));
-		}
-
 		public static void LogWarning(object message)
 		{
 			Log(message);
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			Log(message);
-		}
-
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			Log(string.Format(format, args));
-		}
-
 		public static void LogError(object message)
 		{
 			Log(message);
-		}
-
-		public static void LogError(object message, Object context)
-		{
-			Log(message);
-		}
-
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			Log(string.Format(format, args));
 		}
 
 		public static void LogException(Exception exception)
@@ -61,10 +36,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 }

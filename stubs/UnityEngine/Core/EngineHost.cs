@@ -22,7 +22,6 @@ namespace UnityEngine
 			public MonoBehaviour target;
 			public string method;
 			public double time;
-			public float repeat;
 			public bool cancelled;
 		}
 
@@ -76,7 +75,6 @@ namespace UnityEngine
 			Time.unscaledDelta = FrameTime;
 			Time.delta = FrameTime * Time.timeScale;
 			Time.timeD += Time.delta;
-			Time.unscaledTimeD += FrameTime;
 			Time.realtime += FrameTime;
 
 			// Start also comes before a new script's first FixedUpdate, as in Unity.
@@ -300,13 +298,12 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour target, string method, float time)
 		{
 			InvokeEntry e = new InvokeEntry();
 			e.target = target;
 			e.method = method;
 			e.time = Time.timeD + Math.Max(0f, time);
-			e.repeat = repeat;
 			invokes.Add(e);
 		}
 
@@ -336,8 +333,7 @@ namespace UnityEngine
 					continue;
 				}
 				if (Time.timeD < e.time - Time.Epsilon) continue;
-				if (e.repeat > 0f) e.time += Math.Max(e.repeat, 0.001f);
-				else e.cancelled = true;
+				e.cancelled = true;
 				MethodInfo m = MessageCache.Find(e.target.GetType(), e.method, null);
 				if (m == null) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
 				else MessageCache.Invoke(e.target, m, null);
@@ -476,18 +472,6 @@ namespace UnityEngine
 		internal static bool HasScene(int buildIndex)
 		{
 			return scenes.ContainsKey(buildIndex);
-		}
-
-		internal static int SceneIndexOf(string name)
-		{
-			foreach (KeyValuePair<int, SceneEntry> e in scenes)
-				if (e.Value.name == name) return e.Key;
-			return -1;
-		}
-
-		internal static int SceneCount
-		{
-			get { return scenes.Count; }
 		}
 
 		internal static void RequestScene(int buildIndex)

@@ -1,12 +1,6 @@
-// Stand-in for UnityEngine's small enums: Space, PrimitiveType, SendMessageOptions.
+// Stand-in for UnityEngine's small enums: PrimitiveType, SendMessageOptions.
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World = 0,
-		Self = 1
-	}
-
 	public enum PrimitiveType
 	{
 		Sphere = 0,

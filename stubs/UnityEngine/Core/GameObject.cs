@@ -179,14 +179,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in components)
-				if (type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
-		}
-
 		// Depth first, self first; inactive objects (and what is below them) only if includeInactive.
 		private static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> into, bool firstOnly)
 		{
@@ -252,17 +244,6 @@ namespace UnityEngine
 			return list.Count > 0 ? (T)(object)list[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			List<Component> list = InChildren(type, includeInactive, true);
-			return list.Count > 0 ? list[0] : null;
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -271,16 +252,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return Cast<T>(InChildren(typeof(T), includeInactive, false));
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return InChildren(type, includeInactive, false).ToArray();
 		}
 
 		public T GetComponentInParent<T>()
@@ -292,12 +263,6 @@ namespace UnityEngine
 		{
 			List<Component> list = InParents(typeof(T), includeInactive, true);
 			return list.Count > 0 ? (T)(object)list[0] : default(T);
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			List<Component> list = InParents(type, false, true);
-			return list.Count > 0 ? list[0] : null;
 		}
 
 		public T[] GetComponentsInParent<T>()
@@ -320,11 +285,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value)
 		{
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -353,18 +313,6 @@ namespace UnityEngine
 				if (ok && anchored) ok = t.parentValue == null;
 				if (ok) return go;
 			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in EngineHost.LiveGameObjects())
-				if (go.tagValue == tag && go.activeInHierarchy) return go;
 			return null;
 		}
 

@@ -13,18 +13,6 @@ namespace UnityEngine
 		private static Vector3 lastFramePointer;
 		private static Vector2 scroll;
 
-		private static readonly Dictionary<string, KeyCode> keyNames = new Dictionary<string, KeyCode>
-		{
-			{ "space", KeyCode.Space }, { "return", KeyCode.Return }, { "enter", KeyCode.KeypadEnter },
-			{ "escape", KeyCode.Escape }, { "backspace", KeyCode.Backspace }, { "tab", KeyCode.Tab },
-			{ "delete", KeyCode.Delete }, { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow },
-			{ "left", KeyCode.LeftArrow }, { "right", KeyCode.RightArrow },
-			{ "left shift", KeyCode.LeftShift }, { "right shift", KeyCode.RightShift },
-			{ "left ctrl", KeyCode.LeftControl }, { "right ctrl", KeyCode.RightControl },
-			{ "left alt", KeyCode.LeftAlt }, { "right alt", KeyCode.RightAlt },
-			{ "mouse 0", KeyCode.Mouse0 }, { "mouse 1", KeyCode.Mouse1 }, { "mouse 2", KeyCode.Mouse2 }
-		};
-
 		// ---- host side ----
 
 		public static void SetMousePosition(Vector3 p)
@@ -72,40 +60,17 @@ namespace UnityEngine
 			get { return pointer; }
 		}
 
-		public static Vector2 mouseScrollDelta
-		{
-			get { return scroll; }
-		}
-
 		public static int touchCount
 		{
 			get { return 0; }
 		}
 
-		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return downs.Contains(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return ups.Contains(KeyCode.Mouse0 + button); }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return downs.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return ups.Contains(key); }
-
-		public static bool GetKey(string name) { return held.Contains(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return downs.Contains(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return ups.Contains(KeyFromName(name)); }
-
-		private static KeyCode KeyFromName(string name)
-		{
-			KeyCode k;
-			if (keyNames.TryGetValue(name, out k)) return k;
-			if (name.Length == 1)
-			{
-				char c = name[0];
-				if (c >= 'a' && c <= 'z') return KeyCode.A + (c - 'a');
-				if (c >= '0' && c <= '9') return KeyCode.Alpha0 + (c - '0');
-			}
-			throw new ArgumentException("Input Key named: " + name + " is unknown");
-		}
 
 		// Mouse axes move 0.1 per pixel and the wheel 0.1 per notch, Unity's default sensitivities.
 		public static float GetAxis(string axisName)

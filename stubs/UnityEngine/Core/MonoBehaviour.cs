@@ -28,23 +28,6 @@ namespace UnityEngine
 			return StartCoroutineInternal(routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = MessageCache.Find(GetType(), methodName, value);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { value } : null);
-			return StartCoroutineInternal(routine, methodName);
-		}
-
 		private Coroutine StartCoroutineInternal(IEnumerator routine, string methodName)
 		{
 			if (IsDestroyed || owner == null || !owner.activeInHierarchy)
@@ -71,12 +54,6 @@ namespace UnityEngine
 			if (routine != null && routine.owner == this) routine.Stop();
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in coroutines.ToArray())
-				if (c.methodName == methodName) c.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray())
@@ -87,12 +64,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			EngineHost.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineHost.AddInvoke(this, methodName, time, repeatRate);
+			EngineHost.AddInvoke(this, methodName, time);
 		}
 
 		public void CancelInvoke()

@@ -121,24 +121,9 @@ namespace UnityEngine
 			return Cloner.Clone(original, null, false, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Cloner.Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Cloner.Clone(original, null, true, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Clone(original, parent, true, true, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -146,24 +131,9 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
 		}
 
 		// A copy of a plain object (Mesh, Material, ...): a copy constructor if the type has one,
@@ -218,14 +188,6 @@ namespace UnityEngine
 			List<T> list = new List<T>();
 			foreach (Object o in EngineHost.FindObjects(typeof(T), includeInactive))
 				list.Add((T)o);
-			return list.ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> list = new List<Object>();
-			foreach (Object o in EngineHost.FindObjects(type, false))
-				list.Add(o);
 			return list.ToArray();
 		}
 	}

@@ -124,7 +124,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		public static int GetInt(string key)
 		{
@@ -135,44 +134,6 @@ namespace UnityEngine
 		{
 			object v;
 			return Store.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-		}
-
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			return Store.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
-		public static string GetString(string key)
-		{
-			return GetString(key, "");
-		}
-
-		public static string GetString(string key, string defaultValue)
-		{
-			object v;
-			return Store.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Store.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			if (Store.Remove(key)) Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Store.Clear();
-			Save();
 		}
 	}
 }

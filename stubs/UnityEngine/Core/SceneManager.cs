@@ -27,11 +27,6 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		public static int sceneCountInBuildSettings
-		{
-			get { return EngineHost.SceneCount; }
-		}
-
 		public static Scene GetActiveScene()
 		{
 			return new Scene(EngineHost.ActiveSceneIndex, EngineHost.ActiveSceneName);
@@ -45,17 +40,6 @@ namespace UnityEngine.SceneManagement
 				return;
 			}
 			EngineHost.RequestScene(sceneBuildIndex);
-		}
-
-		public static void LoadScene(string sceneName)
-		{
-			int index = EngineHost.SceneIndexOf(sceneName);
-			if (index < 0)
-			{
-				Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
-				return;
-			}
-			EngineHost.RequestScene(index);
 		}
 	}
 }

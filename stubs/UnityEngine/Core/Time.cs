@@ -9,7 +9,6 @@ namespace UnityEngine
 
 		// Kept in double so that long runs do not drift; the public members are float as in Unity.
 		internal static double timeD;
-		internal static double unscaledTimeD;
 		internal static double realtime;
 		internal static double fixedTimeD;
 		internal static float delta;
@@ -35,19 +34,9 @@ namespace UnityEngine
 			get { return (float)(inFixedStep ? fixedTimeD : timeD); }
 		}
 
-		public static float unscaledTime
-		{
-			get { return (float)unscaledTimeD; }
-		}
-
 		public static float realtimeSinceStartup
 		{
 			get { return (float)realtime; }
-		}
-
-		public static float fixedTime
-		{
-			get { return (float)fixedTimeD; }
 		}
 
 		public static float fixedDeltaTime
@@ -77,7 +66,7 @@ namespace UnityEngine
 
 		internal static void ResetClock()
 		{
-			timeD = unscaledTimeD = realtime = fixedTimeD = 0;
+			timeD = realtime = fixedTimeD = 0;
 			delta = unscaledDelta = 0f;
 			frame = 0;
 			inFixedStep = false;

@@ -118,20 +118,10 @@ namespace UnityEngine
 			return position;
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			if (parentValue != null) position = parentValue.InverseTransformPoint(position);
 			return Unscale(Quaternion.Inverse(localRotationValue) * (position - localPositionValue), localScaleValue);
-		}
-
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
 		}
 
 		public Vector3 TransformDirection(Vector3 direction)
@@ -139,26 +129,9 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 TransformDirection(float x, float y, float z)
-		{
-			return TransformDirection(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformDirection(Vector3 direction)
 		{
 			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 InverseTransformDirection(float x, float y, float z)
-		{
-			return InverseTransformDirection(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			for (Transform t = this; t != null; t = t.parentValue)
-				vector = t.localRotationValue * Vector3.Scale(t.localScaleValue, vector);
-			return vector;
 		}
 
 		public Vector3 InverseTransformVector(Vector3 vector)
@@ -174,80 +147,11 @@ namespace UnityEngine
 
 		// ---- movement ----
 
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-		}
-
-		public void Rotate(Vector3 eulers)
-		{
-			Rotate(eulers, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotationValue = localRotationValue * q;
-			else rotation = q * rotation;
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			Rotate(axis, angle, Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self) localRotationValue = localRotationValue * q;
-			else rotation = q * rotation;
-		}
-
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
 		}
 
 		public void LookAt(Vector3 worldPosition)

@@ -38,10 +38,6 @@ namespace UnityEngine
 			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
 		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
 		public static AnimationCurve Constant(float timeStart, float timeEnd, float value) { return Linear(timeStart, value, timeEnd, value); }
 
 		public Keyframe[] keys
@@ -59,24 +55,11 @@ namespace UnityEngine
 		public Keyframe this[int index] { get { return keyList[index]; } }
 
 		// Returns the new key's index, or -1 when a key already sits at that time.
-		public int AddKey(Keyframe key) { return Insert(key, false); }
 		public int AddKey(float time, float value)
 		{
 			int index = Insert(new Keyframe(time, value), true);
 			if (index >= 0) SmoothAutoTangents();
 			return index;
-		}
-		public int MoveKey(int index, Keyframe key)
-		{
-			bool auto = autoTangents[index];
-			RemoveKey(index);
-			int newIndex = Insert(key, auto);
-			return newIndex;
-		}
-		public void RemoveKey(int index)
-		{
-			keyList.RemoveAt(index);
-			autoTangents.RemoveAt(index);
 		}
 
 		int Insert(Keyframe key, bool auto)

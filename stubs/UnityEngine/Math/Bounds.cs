@@ -23,12 +23,6 @@ namespace UnityEngine
 			m_Center = min + m_Extents;
 		}
 
-		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.center - bounds.extents);
-			Encapsulate(bounds.center + bounds.extents);
-		}
 		public void Expand(float amount)
 		{
 			amount *= 0.5f;
@@ -40,55 +34,6 @@ namespace UnityEngine
 		{
 			Vector3 lo = min, hi = max;
 			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 lo = min, hi = max, olo = bounds.min, ohi = bounds.max;
-			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-		}
-		public Vector3 ClosestPoint(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
-		}
-		public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
-
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-		// Slab test; distance is where the ray enters the box (0 if it starts inside).
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-			float tMin = 0f, tMax = float.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Math.Abs(d[i]) < 1e-12f)
-				{
-					if (o[i] < lo[i] || o[i] > hi[i])
-					{
-						distance = 0f;
-						return false;
-					}
-					continue;
-				}
-				float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-				if (t1 > t2)
-				{
-					float tmp = t1; t1 = t2; t2 = tmp;
-				}
-				if (t1 > tMin) tMin = t1;
-				if (t2 < tMax) tMax = t2;
-				if (tMin > tMax)
-				{
-					distance = 0f;
-					return false;
-				}
-			}
-			distance = tMin;
-			return true;
 		}
 
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }

@@ -47,65 +47,11 @@ namespace UnityEngine
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-		public float maxColorComponent { get { return Math.Max(Math.Max(r, g), b); } }
 
 		public static Color Lerp(Color a, Color b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		public static Color LerpUnclamped(Color a, Color b, float t)
 		{
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		// Hue, saturation and value, each 0..1.
-		public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-		{
-			float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b));
-			float min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
-			float delta = max - min;
-			V = max;
-			S = max > 0f ? delta / max : 0f;
-			if (delta <= 0f)
-			{
-				H = 0f;
-				return;
-			}
-			float h;
-			if (max == rgb.r) h = (rgb.g - rgb.b) / delta;
-			else if (max == rgb.g) h = 2f + (rgb.b - rgb.r) / delta;
-			else h = 4f + (rgb.r - rgb.g) / delta;
-			h /= 6f;
-			if (h < 0f) h += 1f;
-			H = h;
-		}
-		public static Color HSVToRGB(float H, float S, float V) { return HSVToRGB(H, S, V, true); }
-		public static Color HSVToRGB(float H, float S, float V, bool hdr)
-		{
-			if (S <= 0f) return new Color(V, V, V, 1f);
-			float h = Mathf.Repeat(H, 1f) * 6f;
-			int sector = (int)Math.Floor(h);
-			float f = h - sector;
-			float p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
-			Color c;
-			switch (sector % 6)
-			{
-				case 0: c = new Color(V, t, p); break;
-				case 1: c = new Color(q, V, p); break;
-				case 2: c = new Color(p, V, t); break;
-				case 3: c = new Color(p, q, V); break;
-				case 4: c = new Color(t, p, V); break;
-				default: c = new Color(V, p, q); break;
-			}
-			if (!hdr)
-			{
-				c.r = Mathf.Clamp01(c.r); c.g = Mathf.Clamp01(c.g); c.b = Mathf.Clamp01(c.b);
-			}
-			return c;
 		}
 
 		public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }

@@ -12,14 +12,6 @@ namespace UnityEngine
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
 
-		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-		{
-			m00 = column0.x; m10 = column0.y; m20 = column0.z; m30 = column0.w;
-			m01 = column1.x; m11 = column1.y; m21 = column1.z; m31 = column1.w;
-			m02 = column2.x; m12 = column2.y; m22 = column2.z; m32 = column2.w;
-			m03 = column3.x; m13 = column3.y; m23 = column3.z; m33 = column3.w;
-		}
-
 		public float this[int row, int column]
 		{
 			get { return this[row + column * 4]; }
@@ -89,28 +81,6 @@ namespace UnityEngine
 		}
 
 		public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-		public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-		}
-		public void SetRow(int index, Vector4 row)
-		{
-			this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-		}
-		public Vector3 GetPosition() { return new Vector3(m03, m13, m23); }
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 t = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-					for (int c = 0; c < 4; c++)
-						t[r, c] = this[c, r];
-				return t;
-			}
-		}
 
 		// General inverse by Gauss-Jordan elimination with partial pivoting; a singular matrix gives zero.
 		public Matrix4x4 inverse
@@ -206,30 +176,6 @@ namespace UnityEngine
 		}
 		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
-		// OpenGL-style projection, as Unity's camera uses: view space looks down -Z, clip z in -1..1.
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float cot = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = cot / aspect;
-			m.m11 = cot;
-			m.m22 = -(zFar + zNear) / (zFar - zNear);
-			m.m23 = -2f * zFar * zNear / (zFar - zNear);
-			m.m32 = -1f;
-			return m;
-		}
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m03 = -(right + left) / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
 			Matrix4x4 m = new Matrix4x4();
@@ -253,21 +199,6 @@ namespace UnityEngine
 			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
 			float w = r.w == 0f ? 1f : 1f / r.w;
 			return new Vector3(r.x * w, r.y * w, r.z * w);
-		}
-		// Affine transform (bottom row ignored).
-		public Vector3 MultiplyPoint3x4(Vector3 p)
-		{
-			return new Vector3(
-				m00 * p.x + m01 * p.y + m02 * p.z + m03,
-				m10 * p.x + m11 * p.y + m12 * p.z + m13,
-				m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
 		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { return a.Equals(b); }

@@ -54,7 +54,6 @@ namespace UnityEngine
 		}
 
 		public Quaternion normalized { get { return Normalize(this); } }
-		public void Normalize() { this = Normalize(this); }
 
 		public static Quaternion Normalize(Quaternion q)
 		{
@@ -72,15 +71,6 @@ namespace UnityEngine
 			float half = angle * Mathf.Deg2Rad * 0.5f;
 			float s = (float)Math.Sin(half);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-		}
-
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
-			axis = s > 0.0001f ? new Vector3(q.x / s, q.y / s, q.z / s) : Vector3.right;
 		}
 
 		// Rotation about Z, then X, then Y (world axes): Ry * Rx * Rz.
@@ -190,7 +180,6 @@ namespace UnityEngine
 			Vector3 c = Vector3.Cross(a, b);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
 		public static Quaternion Inverse(Quaternion q)
 		{

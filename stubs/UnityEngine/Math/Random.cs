@@ -16,25 +16,7 @@ namespace UnityEngine
 		{
 			return minInclusive + (maxInclusive - minInclusive) * value;
 		}
-		// max is excluded; equal bounds give min; reversed bounds give a value in (max, min].
-		public static int Range(int minInclusive, int maxExclusive)
-		{
-			if (minInclusive == maxExclusive) return minInclusive;
-			if (minInclusive < maxExclusive) return (int)(minInclusive + (long)(generator.NextDouble() * ((long)maxExclusive - minInclusive)));
-			return (int)(minInclusive - (long)(generator.NextDouble() * ((long)minInclusive - maxExclusive)));
-		}
 
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (p.sqrMagnitude <= 1f) return p;
-				}
-			}
-		}
 		public static Vector3 onUnitSphere
 		{
 			get
@@ -47,27 +29,5 @@ namespace UnityEngine
 				}
 			}
 		}
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					Vector2 p = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (p.sqrMagnitude <= 1f) return p;
-				}
-			}
-		}
-		// Uniformly distributed rotation (Shoemake's method).
-		public static Quaternion rotation
-		{
-			get
-			{
-				float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
-				float a = (float)Math.Sqrt(1f - u1), b = (float)Math.Sqrt(u1);
-				return new Quaternion(a * (float)Math.Sin(u2), a * (float)Math.Cos(u2), b * (float)Math.Sin(u3), b * (float)Math.Cos(u3));
-			}
-		}
-		public static Quaternion rotationUniform { get { return rotation; } }
 	}
 }

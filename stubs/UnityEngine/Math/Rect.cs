@@ -13,10 +13,8 @@ namespace UnityEngine
 		float m_Height;
 
 		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
-		public Rect(Vector2 position, Vector2 size) { m_XMin = position.x; m_YMin = position.y; m_Width = size.x; m_Height = size.y; }
 
 		public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
 
 		public float x { get { return m_XMin; } set { m_XMin = value; } }
 		public float y { get { return m_YMin; } set { m_YMin = value; } }
@@ -37,17 +35,6 @@ namespace UnityEngine
 		public float yMin { get { return m_YMin; } set { float oldMax = yMax; m_YMin = value; m_Height = oldMax - m_YMin; } }
 		public float xMax { get { return m_XMin + m_Width; } set { m_Width = value - m_XMin; } }
 		public float yMax { get { return m_YMin + m_Height; } set { m_Height = value - m_YMin; } }
-
-		// Edges min inclusive, max exclusive; a negative width or height is allowed, as in Unity.
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= Math.Min(xMin, xMax) && point.x < Math.Max(xMin, xMax) && point.y >= Math.Min(yMin, yMax) && point.y < Math.Max(yMin, yMax);
-		}
-		public bool Contains(Vector3 point) { return Contains(new Vector2(point.x, point.y)); }
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
 
 		public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
 		public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }

@@ -63,7 +63,6 @@ namespace UnityEngine
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 		public static Vector2 Min(Vector2 a, Vector2 b) { return new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y)); }
 		public static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y)); }
-		public static Vector2 Perpendicular(Vector2 v) { return new Vector2(-v.y, v.x); }
 		public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
 		{
 			return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;

@@ -48,8 +48,6 @@ namespace UnityEngine
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-		public static Vector3 positiveInfinity { get { return new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity); } }
-		public static Vector3 negativeInfinity { get { return new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -57,15 +55,12 @@ namespace UnityEngine
 
 		public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 		public void Normalize() { this = Normalize(this); }
-		public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
 
 		public static Vector3 Normalize(Vector3 value)
 		{
 			float mag = value.magnitude;
 			return mag > kEpsilon ? value / mag : zero;
 		}
-		public static float Magnitude(Vector3 v) { return v.magnitude; }
-		public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b)
@@ -91,25 +86,9 @@ namespace UnityEngine
 			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
 		}
 
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float sqr = onNormal.sqrMagnitude;
-			if (sqr < Mathf.Epsilon) return zero;
-			return onNormal * (Dot(vector, onNormal) / sqr);
-		}
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			return vector - Project(vector, planeNormal);
-		}
 		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
 		{
 			return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
-		}
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			float sqr = vector.sqrMagnitude;
-			if (sqr > maxLength * maxLength) return vector * (maxLength / (float)Math.Sqrt(sqr));
-			return vector;
 		}
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
@@ -157,34 +136,6 @@ namespace UnityEngine
 			axis = Cross(a, right);
 			if (axis.sqrMagnitude < 1e-6f) axis = Cross(a, up);
 			return axis.normalized;
-		}
-
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-		}
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Math.Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			Vector3 originalTarget = target;
-			Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
-			target = current - change;
-			Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			Vector3 output = target + (change + temp) * exp;
-			if (Dot(originalTarget - current, output - originalTarget) > 0f)
-			{
-				output = originalTarget;
-				currentVelocity = zero;
-			}
-			return output;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public Vector3 axis = Vector3.right;
 		public bool autoConfigureConnectedAnchor = true;
 		public float breakForce = float.PositiveInfinity;
-		public float breakTorque = float.PositiveInfinity;
 		public bool enableCollision;
 
 		internal override void OnAddedInternal() { PhysicsWorld.joints.Add(this); }

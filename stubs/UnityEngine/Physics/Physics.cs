@@ -20,21 +20,6 @@ namespace UnityEngine
 			return hits.Count > 0;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return PhysicsWorld.Cast(origin, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-		}
-
 		// Every hit along the ray, nearest first.
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
@@ -77,12 +62,6 @@ namespace UnityEngine
 		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
 		{
 			return OverlapBox(center, halfExtents, Quaternion.identity);
-		}
-
-		// The two colliders no longer touch or trigger each other (or do again with ignore false).
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-		{
-			PhysicsWorld.IgnorePair(collider1, collider2, ignore);
 		}
 	}
 }

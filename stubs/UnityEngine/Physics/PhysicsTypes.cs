@@ -31,26 +31,10 @@ namespace UnityEngine
 		Collide = 2
 	}
 
-	[System.Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0,
-		FreezePositionX = 2,
-		FreezePositionY = 4,
-		FreezePositionZ = 8,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
-	}
-
 	// A PhysX-style surface: friction and bounciness used when two solid colliders meet.
 	public class PhysicMaterial : Object
 	{
 		public float dynamicFriction = 0.6f;
-		public float staticFriction = 0.6f;
 		public float bounciness;
 
 		public PhysicMaterial() { }
@@ -98,7 +82,5 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public Transform transform { get { Rigidbody rb = rigidbody; return rb != null ? rb.transform : (collider != null ? collider.transform : null); } }
 		public GameObject gameObject { get { Transform t = transform; return t != null ? t.gameObject : null; } }
-		public int contactCount { get { return contacts.Length; } }
-		public ContactPoint GetContact(int index) { return contacts[index]; }
 	}
 }

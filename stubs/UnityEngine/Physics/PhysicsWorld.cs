@@ -49,7 +49,6 @@ namespace UnityEngine
 		internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
 		internal static readonly List<Joint> joints = new List<Joint>();
 		private static Dictionary<PairKey, Contact> contacts = new Dictionary<PairKey, Contact>();
-		private static readonly HashSet<PairKey> ignored = new HashSet<PairKey>();
 		private static GameObject hovered, pressed;
 
 		[ModuleInitializer]
@@ -63,16 +62,9 @@ namespace UnityEngine
 				bodies.Clear();
 				joints.Clear();
 				contacts = new Dictionary<PairKey, Contact>();
-				ignored.Clear();
 				hovered = null;
 				pressed = null;
 			};
-		}
-
-		internal static void IgnorePair(Collider a, Collider b, bool ignore)
-		{
-			if (ignore) ignored.Add(new PairKey(a, b));
-			else ignored.Remove(new PairKey(a, b));
 		}
 
 		private static bool Live(Collider c)
@@ -248,7 +240,7 @@ namespace UnityEngine
 					}
 					if (least <= (trigger ? 0f : -Skin)) continue;
 					PairKey key = new PairKey(a.collider, b.collider);
-					if (now.ContainsKey(key) || ignored.Contains(key) || jointed.Contains(key)) continue;
+					if (now.ContainsKey(key) || jointed.Contains(key)) continue;
 					Contact old;
 					bool existed = contacts.TryGetValue(key, out old) && old.trigger == trigger;
 					if (!trigger && !existed && !a.active && !b.active) continue;
@@ -293,7 +285,6 @@ namespace UnityEngine
 			if (rb.isKinematic || rb.sleeping)
 			{
 				if (rb.hasMove) t.position = rb.movePosition;
-				if (rb.hasRotate) t.rotation = rb.moveRotation;
 			}
 			else
 			{
@@ -303,22 +294,14 @@ namespace UnityEngine
 				v *= 1f / (1f + rb.drag * dt);
 				w *= 1f / (1f + rb.angularDrag * dt);
 				if (w.magnitude > rb.maxAngularVelocity) w = w.normalized * rb.maxAngularVelocity;
-				RigidbodyConstraints f = rb.constraints;
-				if ((f & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
-				if ((f & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-				if ((f & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
-				if ((f & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0f;
-				if ((f & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0f;
-				if ((f & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0f;
 				rb.LinearRaw = v;
 				rb.AngularRaw = w;
 				Vector3 start = rb.hasMove ? rb.movePosition : t.position;
 				t.position = start + Travel(rb, v * dt, ref before);
-				if (rb.hasRotate) t.rotation = rb.moveRotation;
 				float angle = w.magnitude * dt;
 				if (angle > 0f) t.rotation = Quaternion.AngleAxis(angle * 57.29578f, w.normalized) * t.rotation;
 			}
-			rb.hasMove = rb.hasRotate = false;
+			rb.hasMove = false;
 			rb.pendingAccel = rb.pendingDeltaV = rb.pendingAngAccel = rb.pendingDeltaW = Vector3.zero;
 			Vector3 moved = rb.hasLastPosition ? t.position - rb.lastPosition : Vector3.zero;
 			rb.kinematicVelocity = rb.isKinematic ? moved / dt : Vector3.zero;
@@ -352,7 +335,6 @@ namespace UnityEngine
 				{
 					// Other moving bodies are met by the contact step, so a group flying together does not hold itself back.
 					if (ReferenceEquals(other.body, rb) || other.collider.isTrigger || Awake(other.body)) continue;
-					if (ignored.Contains(new PairKey(own.collider, other.collider))) continue;
 					// Colliders already touching are left to the contact step.
 					Vector3 lo = other.min - h - new Vector3(Skin, Skin, Skin), hi = other.max + h + new Vector3(Skin, Skin, Skin);
 					if (c.x > lo.x && c.x < hi.x && c.y > lo.y && c.y < hi.y && c.z > lo.z && c.z < hi.z) continue;

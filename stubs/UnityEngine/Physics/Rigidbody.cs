@@ -13,7 +13,6 @@ namespace UnityEngine
 		public float drag;
 		public float angularDrag = 0.05f;
 		public bool useGravity = true;
-		public RigidbodyConstraints constraints;
 		public RigidbodyInterpolation interpolation;
 		public CollisionDetectionMode collisionDetectionMode;
 		public float maxAngularVelocity = 7f;
@@ -31,8 +30,6 @@ namespace UnityEngine
 		internal Vector3 pendingAccel, pendingDeltaV, pendingAngAccel, pendingDeltaW;
 		internal bool hasMove;
 		internal Vector3 movePosition;
-		internal bool hasRotate;
-		internal Quaternion moveRotation;
 		internal bool hasLastPosition;
 		internal Vector3 lastPosition;
 		// For a kinematic body: how it moved over the last step.
@@ -67,16 +64,6 @@ namespace UnityEngine
 			{
 				if (kinematic && !value) WakeUp();
 				kinematic = value;
-			}
-		}
-
-		public bool freezeRotation
-		{
-			get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-			set
-			{
-				if (value) constraints |= RigidbodyConstraints.FreezeRotation;
-				else constraints &= ~RigidbodyConstraints.FreezeRotation;
 			}
 		}
 
@@ -159,13 +146,6 @@ namespace UnityEngine
 		{
 			hasMove = true;
 			movePosition = position;
-			WakeUp();
-		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			hasRotate = true;
-			moveRotation = rot;
 			WakeUp();
 		}
 

@@ -9,13 +9,6 @@ namespace UnityEngine
 		Area = 3
 	}
 
-	public enum LightShadows
-	{
-		None = 0,
-		Hard = 1,
-		Soft = 2
-	}
-
 	public enum LightRenderMode
 	{
 		Auto = 0,
@@ -29,8 +22,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public float intensity = 1f;
 		public float range = 10f;
-		public float spotAngle = 30f;
-		public LightShadows shadows = LightShadows.None;
 		public LightRenderMode renderMode = LightRenderMode.Auto;
 		public int cullingMask = -1;
 	}

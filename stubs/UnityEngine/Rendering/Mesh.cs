@@ -49,11 +49,6 @@ namespace UnityEngine
 			set { trianglesValue = (int[])value.Clone(); }
 		}
 
-		public int vertexCount
-		{
-			get { return verticesValue.Length; }
-		}
-
 		public Bounds bounds;
 
 		public void Clear()
@@ -63,39 +58,6 @@ namespace UnityEngine
 			uvValue = new Vector2[0];
 			colorsValue = new Color[0];
 			trianglesValue = new int[0];
-		}
-
-		public void RecalculateBounds()
-		{
-			if (verticesValue.Length == 0)
-			{
-				bounds = new Bounds(Vector3.zero, Vector3.zero);
-				return;
-			}
-			Vector3 min = verticesValue[0], max = verticesValue[0];
-			foreach (Vector3 v in verticesValue)
-			{
-				min = Vector3.Min(min, v);
-				max = Vector3.Max(max, v);
-			}
-			bounds = new Bounds((min + max) * 0.5f, max - min);
-		}
-
-		// Each vertex's normal is the normalised sum of its triangles' face normals.
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[verticesValue.Length];
-			for (int i = 0; i + 2 < trianglesValue.Length; i += 3)
-			{
-				int a = trianglesValue[i], b = trianglesValue[i + 1], c = trianglesValue[i + 2];
-				Vector3 face = Vector3.Cross(verticesValue[b] - verticesValue[a], verticesValue[c] - verticesValue[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			normalsValue = n;
 		}
 	}
 

@@ -99,8 +99,6 @@ namespace UnityEngine
 
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
 
 		// A new SpriteRenderer shares the default sprite material, as in Unity.
 		internal override void OnAddedInternal()

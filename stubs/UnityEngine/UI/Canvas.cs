@@ -14,26 +14,10 @@ namespace UnityEngine
 		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
 		public Camera worldCamera;
 		public int sortingOrder;
-		public bool overrideSorting;
 
 		public bool isRootCanvas
 		{
 			get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
-		}
-
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas root = this;
-				for (Transform t = transform.parent; t != null; t = t.parent)
-				{
-					Canvas c = t.GetComponent<Canvas>();
-					if (c != null)
-						root = c;
-				}
-				return root;
-			}
 		}
 	}
 

@@ -52,7 +52,6 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable = true;
 	}
 
 	public class Image : MaskableGraphic
@@ -67,13 +66,6 @@ namespace UnityEngine.UI
 
 		public Sprite sprite;
 		public Type type = Type.Simple;
-		private float fillAmountValue = 1f;
-
-		public float fillAmount
-		{
-			get { return fillAmountValue; }
-			set { fillAmountValue = Mathf.Clamp01(value); }
-		}
 	}
 
 	public class Text : MaskableGraphic

@@ -11,18 +11,6 @@ namespace UnityEngine
 		private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
 		private Vector2 sizeDeltaValue = new Vector2(100f, 100f);
 
-		public Vector2 anchorMin
-		{
-			get { return anchorMinValue; }
-			set { Vector2 a = anchoredPosition; anchorMinValue = value; anchoredPosition = a; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return anchorMaxValue; }
-			set { Vector2 a = anchoredPosition; anchorMaxValue = value; anchoredPosition = a; }
-		}
-
 		public Vector2 pivot
 		{
 			get { return pivotValue; }

@@ -9,7 +9,6 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
 
 		// Interactable itself and not switched off by an enclosing CanvasGroup.
 		public virtual bool IsInteractable()
@@ -41,7 +40,6 @@ namespace UnityEngine.UI
 			public string text;
 			public Sprite image;
 
-			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
 
@@ -71,12 +69,6 @@ namespace UnityEngine.UI
 		{
 			foreach (string t in texts)
 				options.Add(new OptionData(t));
-		}
-
-		public void ClearOptions()
-		{
-			options.Clear();
-			valueIndex = 0;
 		}
 	}
 }
