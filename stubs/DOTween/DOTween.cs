@@ -1,5 +1,4 @@
 // Stand-in for DOTween's static DOTween class and its tween manager, advanced by the stand-in engine's frame loop.
-using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;

@@ -48,30 +48,6 @@ namespace DG.Tweening
 			return t;
 		}
 
-		public static T SetId<T>(this T t, object id) where T : Tween
-		{
-			if (t.active) t.id = id;
-			return t;
-		}
-
-		public static T SetTarget<T>(this T t, object target) where T : Tween
-		{
-			if (t.active) t.target = target;
-			return t;
-		}
-
-		public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-		{
-			if (t.active) t.autoKill = autoKillOnCompletion;
-			return t;
-		}
-
-		public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-		{
-			if (t.active) t.onStart = action;
-			return t;
-		}
-
 		public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
 		{
 			if (t.active) t.onUpdate = action;
@@ -82,12 +58,6 @@ namespace DG.Tweening
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
 		{
 			if (t.active) t.onComplete = action;
-			return t;
-		}
-
-		public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-		{
-			if (t.active) t.onKill = action;
 			return t;
 		}
 
@@ -126,26 +96,10 @@ namespace DG.Tweening
 			return t;
 		}
 
-		public static T Pause<T>(this T t) where T : Tween
-		{
-			if (t != null && t.active) t.playing = false;
-			return t;
-		}
-
-		public static bool IsActive(this Tween t)
-		{
-			return t != null && t.active;
-		}
-
 		// Duration without the delay; includeLoops: all loops (infinite loops give Infinity).
 		public static float Duration(this Tween t, bool includeLoops = true)
 		{
 			return includeLoops ? t.FullDuration : t.duration;
-		}
-
-		public static float Elapsed(this Tween t, bool includeLoops = true)
-		{
-			return includeLoops ? t.elapsed : t.position;
 		}
 	}
 }

@@ -6,7 +6,6 @@ namespace Vectrosity
 {
 	public class VectorLine
 	{
-		public string name;
 		public List<Vector3> points3;
 		public float textureScale;
 		public float textureOffset;
@@ -27,7 +26,6 @@ namespace Vectrosity
 
 		public VectorLine(string name, List<Vector3> points, float width)
 		{
-			this.name = name;
 			points3 = points ?? new List<Vector3>();
 			this.width = width;
 			lineObject = new GameObject(name, typeof(RectTransform));
@@ -40,12 +38,6 @@ namespace Vectrosity
 		{
 			get { return lineColor; }
 			set { lineColor = value; }
-		}
-
-		public float lineWidth
-		{
-			get { return width; }
-			set { width = value; }
 		}
 
 		public int layer

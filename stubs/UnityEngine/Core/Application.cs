@@ -5,11 +5,6 @@ namespace UnityEngine
 	{
 		public static int targetFrameRate = -1;
 
-		public static bool isPlaying
-		{
-			get { return true; }
-		}
-
 		public static void Quit()
 		{
 			EngineHost.QuitRequested = true;

@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public Type m_Type0;
 		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent)
 		{
@@ -76,33 +75,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class HeaderAttribute : PropertyAttribute
-	{
-		public readonly string header;
-
-		public HeaderAttribute(string header)
-		{
-			this.header = header;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public sealed class SpaceAttribute : PropertyAttribute
-	{
-		public readonly float height;
-
-		public SpaceAttribute()
-		{
-			height = 8f;
-		}
-
-		public SpaceAttribute(float height)
-		{
-			this.height = height;
-		}
-	}
-
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class TextAreaAttribute : PropertyAttribute
 	{
@@ -113,22 +85,6 @@ namespace UnityEngine
 		{
 			this.minLines = minLines;
 			this.maxLines = maxLines;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class MultilineAttribute : PropertyAttribute
-	{
-		public readonly int lines;
-
-		public MultilineAttribute()
-		{
-			lines = 3;
-		}
-
-		public MultilineAttribute(int lines)
-		{
-			this.lines = lines;
 		}
 	}
 }

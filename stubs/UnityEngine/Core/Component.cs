@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Component and Behaviour (owner GameObject, GetComponent family, enabled with OnEnable/OnDisable).
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -24,12 +22,6 @@ namespace UnityEngine
 			set { if (owner != null) owner.name = value; else base.name = value; }
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return owner.CompareTag(tag);
@@ -50,11 +42,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return owner.GetComponentsInParent<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Coroutine and yield instructions (WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, WaitWhile).
+// Stand-in for UnityEngine's Coroutine and yield instructions (WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,43 +75,12 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		private readonly Func<bool> predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			this.predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			this.predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return predicate(); }
-		}
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal enum Wait { Frame, Seconds, EndOfFrame, FixedUpdate, Routine }
 
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator root;
-		internal readonly string methodName;
 		private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal Wait wait;
 		internal double waitUntil;
@@ -120,11 +89,10 @@ namespace UnityEngine
 		internal int lastFrame;
 		internal bool done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			this.owner = owner;
 			this.root = root;
-			this.methodName = methodName;
 			stack.Push(root);
 		}
 

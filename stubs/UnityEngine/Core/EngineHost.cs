@@ -17,14 +17,6 @@ namespace UnityEngine
 			public double time;
 		}
 
-		private sealed class InvokeEntry
-		{
-			public MonoBehaviour target;
-			public string method;
-			public double time;
-			public bool cancelled;
-		}
-
 		private sealed class SceneEntry
 		{
 			public string name;
@@ -35,7 +27,6 @@ namespace UnityEngine
 		private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		private static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		private static readonly List<PendingDestroy> destroys = new List<PendingDestroy>();
-		private static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		private static readonly SortedDictionary<int, SceneEntry> scenes = new SortedDictionary<int, SceneEntry>();
 		private static int pendingScene = -1;
 		private static double fixedAccumulator;
@@ -108,7 +99,6 @@ namespace UnityEngine
 			RunStarts();
 			RunMessage(1);
 			ResumeFrameCoroutines();
-			RunInvokes();
 			if (AfterUpdate != null) AfterUpdate();
 			RunMessage(2);
 			if (AfterLateUpdate != null) AfterLateUpdate();
@@ -271,7 +261,7 @@ namespace UnityEngine
 			return any;
 		}
 
-		// ---- coroutines and Invoke ----
+		// ---- coroutines ----
 
 		internal static void AddCoroutine(Coroutine c)
 		{
@@ -295,48 +285,6 @@ namespace UnityEngine
 			{
 				Coroutine c = coroutines[i];
 				if (!c.done && c.wait == kind) c.Advance();
-			}
-		}
-
-		internal static void AddInvoke(MonoBehaviour target, string method, float time)
-		{
-			InvokeEntry e = new InvokeEntry();
-			e.target = target;
-			e.method = method;
-			e.time = Time.timeD + Math.Max(0f, time);
-			invokes.Add(e);
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			foreach (InvokeEntry e in invokes)
-				if (e.target == target && (method == null || e.method == method)) e.cancelled = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			foreach (InvokeEntry e in invokes)
-				if (!e.cancelled && e.target == target && (method == null || e.method == method)) return true;
-			return false;
-		}
-
-		private static void RunInvokes()
-		{
-			int n = invokes.Count;
-			for (int i = 0; i < n; i++)
-			{
-				InvokeEntry e = invokes[i];
-				if (e.cancelled) continue;
-				if (e.target.IsDestroyed)
-				{
-					e.cancelled = true;
-					continue;
-				}
-				if (Time.timeD < e.time - Time.Epsilon) continue;
-				e.cancelled = true;
-				MethodInfo m = MessageCache.Find(e.target.GetType(), e.method, null);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + e.target.GetType().Name + "." + e.method + " couldn't be called.");
-				else MessageCache.Invoke(e.target, m, null);
 			}
 		}
 
@@ -421,11 +369,7 @@ namespace UnityEngine
 				foreach (Component c in g.components.ToArray())
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null)
-					{
-						mb.StopAllCoroutines();
-						CancelInvoke(mb, null);
-					}
+					if (mb != null) mb.StopAllCoroutines();
 					if (c.IsDestroyed) continue;
 					c.OnDestroyedInternal();
 					c.IsDestroyed = true;
@@ -443,7 +387,6 @@ namespace UnityEngine
 				mb.StopAllCoroutines();
 				if (mb.awoken) MessageCache.Invoke(mb, mb.messages.OnDestroy, null);
 				mb.StopAllCoroutines();
-				CancelInvoke(mb, null);
 			}
 			if (c.IsDestroyed) return;
 			if (c.gameObject != null) c.gameObject.components.Remove(c);
@@ -456,7 +399,6 @@ namespace UnityEngine
 			gameObjects.RemoveAll(g => g.IsDestroyed);
 			behaviours.RemoveAll(b => b.IsDestroyed);
 			coroutines.RemoveAll(c => c.done);
-			invokes.RemoveAll(e => e.cancelled);
 		}
 
 		// ---- scenes ----
@@ -513,7 +455,6 @@ namespace UnityEngine
 			behaviours.Clear();
 			coroutines.Clear();
 			destroys.Clear();
-			invokes.Clear();
 			scenes.Clear();
 			pendingScene = -1;
 			fixedAccumulator = 0;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's small enums: PrimitiveType, SendMessageOptions.
+// Stand-in for UnityEngine's small enums: PrimitiveType.
 namespace UnityEngine
 {
 	public enum PrimitiveType
@@ -9,11 +9,5 @@ namespace UnityEngine
 		Cube = 3,
 		Plane = 4,
 		Quad = 5
-	}
-
-	public enum SendMessageOptions
-	{
-		RequireReceiver = 0,
-		DontRequireReceiver = 1
 	}
 }

@@ -39,11 +39,6 @@ namespace UnityEngine
 			if (notifyTransform) transformValue.OnAddedInternal();
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public Transform transform
 		{
 			get { return transformValue; }
@@ -117,7 +112,7 @@ namespace UnityEngine
 				return ReplaceTransform(componentType);
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type rt in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				foreach (Type rt in new Type[] { rc.m_Type0, rc.m_Type1 })
 					if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
 			}
 			if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
@@ -265,33 +260,7 @@ namespace UnityEngine
 			return list.Count > 0 ? (T)(object)list[0] : default(T);
 		}
 
-		public T[] GetComponentsInParent<T>()
-		{
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return Cast<T>(InParents(typeof(T), includeInactive, false));
-		}
-
 		// ---- messages ----
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			if (!EngineHost.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
 
 		// ---- finding ----
 

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.LayerMask (layer names: Unity's built-in ones plus those the host adds).
-using System;
 
 namespace UnityEngine
 {

@@ -1,8 +1,7 @@
-// Stand-in for UnityEngine.MonoBehaviour (coroutines, Invoke family, print; messages are sent by EngineHost).
+// Stand-in for UnityEngine.MonoBehaviour (coroutines, print; messages are sent by EngineHost).
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -25,17 +24,17 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
-			return StartCoroutineInternal(routine, null);
+			return StartCoroutineInternal(routine);
 		}
 
-		private Coroutine StartCoroutineInternal(IEnumerator routine, string methodName)
+		private Coroutine StartCoroutineInternal(IEnumerator routine)
 		{
 			if (IsDestroyed || owner == null || !owner.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine(this, routine, methodName);
+			Coroutine c = new Coroutine(this, routine);
 			coroutines.Add(c);
 			EngineHost.AddCoroutine(c);
 			c.Advance();
@@ -58,33 +57,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines.ToArray())
 				c.Stop();
-		}
-
-		// ---- Invoke ----
-
-		public void Invoke(string methodName, float time)
-		{
-			EngineHost.AddInvoke(this, methodName, time);
-		}
-
-		public void CancelInvoke()
-		{
-			EngineHost.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineHost.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineHost.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineHost.IsInvoking(this, methodName);
 		}
 	}
 }

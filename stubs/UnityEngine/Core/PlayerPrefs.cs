@@ -123,7 +123,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 
 		public static int GetInt(string key)
 		{

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.SceneManagement (scenes are the host's registered builders, loaded at the end of the frame).
-using System;
 
 namespace UnityEngine.SceneManagement
 {

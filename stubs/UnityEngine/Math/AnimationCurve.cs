@@ -13,62 +13,32 @@ namespace UnityEngine
 		public float outTangent;
 
 		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 
 	[Serializable]
 	public class AnimationCurve
 	{
-		readonly List<Keyframe> keyList = new List<Keyframe>();
 		// keys added by AddKey(time, value) get smooth tangents, recomputed as neighbours arrive
-		readonly List<bool> autoTangents = new List<bool>();
+		readonly List<Keyframe> keyList = new List<Keyframe>();
 
 		public AnimationCurve() { }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-		}
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value) { return Linear(timeStart, value, timeEnd, value); }
-
-		public Keyframe[] keys
-		{
-			get { return keyList.ToArray(); }
-			set
-			{
-				keyList.Clear();
-				autoTangents.Clear();
-				if (value == null) return;
-				foreach (Keyframe k in value) Insert(k, false);
-			}
-		}
 		public int length { get { return keyList.Count; } }
-		public Keyframe this[int index] { get { return keyList[index]; } }
 
 		// Returns the new key's index, or -1 when a key already sits at that time.
 		public int AddKey(float time, float value)
 		{
-			int index = Insert(new Keyframe(time, value), true);
+			int index = Insert(new Keyframe(time, value));
 			if (index >= 0) SmoothAutoTangents();
 			return index;
 		}
 
-		int Insert(Keyframe key, bool auto)
+		int Insert(Keyframe key)
 		{
 			int i = 0;
 			while (i < keyList.Count && keyList[i].time < key.time) i++;
 			if (i < keyList.Count && keyList[i].time == key.time) return -1;
 			keyList.Insert(i, key);
-			autoTangents.Insert(i, auto);
 			return i;
 		}
 
@@ -77,7 +47,6 @@ namespace UnityEngine
 		{
 			for (int i = 0; i < keyList.Count; i++)
 			{
-				if (!autoTangents[i]) continue;
 				Keyframe k = keyList[i];
 				float slope = 0f;
 				if (i > 0 && i < keyList.Count - 1)

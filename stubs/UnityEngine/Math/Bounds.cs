@@ -9,11 +9,8 @@ namespace UnityEngine
 		Vector3 m_Center;
 		Vector3 m_Extents;
 
-		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
 		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
 		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
 
@@ -21,19 +18,6 @@ namespace UnityEngine
 		{
 			m_Extents = (max - min) * 0.5f;
 			m_Center = min + m_Extents;
-		}
-
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
 		}
 
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }

@@ -121,38 +121,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Rotation part of a TRS matrix (scale divided out).
-		public Quaternion rotation
-		{
-			get
-			{
-				Vector3 r = new Vector3(m00, m10, m20).normalized;
-				Vector3 u = new Vector3(m01, m11, m21).normalized;
-				Vector3 f = new Vector3(m02, m12, m22).normalized;
-				if (r.sqrMagnitude == 0f || u.sqrMagnitude == 0f || f.sqrMagnitude == 0f) return Quaternion.identity;
-				return Quaternion.LookRotation(f, u);
-			}
-		}
-		public Vector3 lossyScale
-		{
-			get
-			{
-				return new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-			}
-		}
-
-		public static Matrix4x4 Translate(Vector3 v)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = v.x; m.m13 = v.y; m.m23 = v.z;
-			return m;
-		}
-		public static Matrix4x4 Scale(Vector3 v)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = v.x; m.m11 = v.y; m.m22 = v.z;
-			return m;
-		}
 		public static Matrix4x4 Rotate(Quaternion q)
 		{
 			float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z;
@@ -201,8 +169,6 @@ namespace UnityEngine
 			return new Vector3(r.x * w, r.y * w, r.z * w);
 		}
 
-		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { return a.Equals(b); }
-		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !a.Equals(b); }
 		public override bool Equals(object other) { return other is Matrix4x4 && Equals((Matrix4x4)other); }
 		public bool Equals(Matrix4x4 other)
 		{

@@ -53,7 +53,6 @@ namespace UnityEngine
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { return Normalize(this); } }
 
-		public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 		public void Normalize() { this = Normalize(this); }
 
 		public static Vector3 Normalize(Vector3 value)
@@ -71,71 +70,10 @@ namespace UnityEngine
 		public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 
-		// Unsigned angle in degrees, 0..180.
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float denominator = (float)Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
-			if (denominator < 1e-15f) return 0f;
-			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-		}
-		// Angle whose sign says which way around axis (left-handed, clockwise looking along axis) from turns to to.
-		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float angle = Angle(from, to);
-			return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
-		}
-
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-		{
-			return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
-		}
-
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
 		{
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-		// Turns the direction of a toward b by t of the angle between them; the length goes linearly.
-		public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-		{
-			float magA = a.magnitude, magB = b.magnitude;
-			if (magA < kEpsilon || magB < kEpsilon) return LerpUnclamped(a, b, t);
-			float mag = magA + (magB - magA) * t;
-			Vector3 dirA = a / magA, dirB = b / magB;
-			float angle = Angle(dirA, dirB);
-			Vector3 axis = TurnAxis(dirA, dirB);
-			return Quaternion.AngleAxis(angle * t, axis) * dirA * mag;
-		}
-
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 d = target - current;
-			float dist = d.magnitude;
-			if (dist <= maxDistanceDelta || dist == 0f) return target;
-			return current + d / dist * maxDistanceDelta;
-		}
-		public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-		{
-			float magCur = current.magnitude, magTar = target.magnitude;
-			if (magCur < kEpsilon || magTar < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-			Vector3 dirCur = current / magCur, dirTar = target / magTar;
-			float angle = Angle(dirCur, dirTar) * Mathf.Deg2Rad;
-			float turn = Math.Min(angle, maxRadiansDelta);
-			if (turn < 0f) turn = 0f;
-			Vector3 dir = angle > 0f ? Quaternion.AngleAxis(turn * Mathf.Rad2Deg, TurnAxis(dirCur, dirTar)) * dirCur : dirCur;
-			return dir * Mathf.MoveTowards(magCur, magTar, maxMagnitudeDelta);
-		}
-		// Axis turning unit vector a toward unit vector b; any perpendicular one when they are (anti)parallel.
-		static Vector3 TurnAxis(Vector3 a, Vector3 b)
-		{
-			Vector3 axis = Cross(a, b);
-			if (axis.sqrMagnitude > 1e-12f) return axis.normalized;
-			axis = Cross(a, right);
-			if (axis.sqrMagnitude < 1e-6f) axis = Cross(a, up);
-			return axis.normalized;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

@@ -25,16 +25,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Bounds bounds
-		{
-			get
-			{
-				Vector3 min, max;
-				GetWorldBounds(out min, out max);
-				return new Bounds((min + max) * 0.5f, max - min);
-			}
-		}
-
 		// World axis-aligned bounds of the shape.
 		internal abstract void GetWorldBounds(out Vector3 min, out Vector3 max);
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics value types: ForceMode and the other enums, RaycastHit, ContactPoint, Collision, PhysicMaterial.
+// Stand-in for UnityEngine's physics value types: ForceMode and the other enums, RaycastHit, Collision, PhysicMaterial.
 namespace UnityEngine
 {
 	public enum ForceMode
@@ -36,15 +36,11 @@ namespace UnityEngine
 	{
 		public float dynamicFriction = 0.6f;
 		public float bounciness;
-
-		public PhysicMaterial() { }
-		public PhysicMaterial(string name) { this.name = name; }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider;
 
@@ -62,25 +58,13 @@ namespace UnityEngine
 		}
 	}
 
-	public struct ContactPoint
-	{
-		public Vector3 point;
-		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
-		public float separation;
-	}
-
 	// What OnCollisionEnter/Exit receive: the other side of the contact, seen from the receiver.
 	public class Collision
 	{
 		public Vector3 relativeVelocity;
-		public Vector3 impulse;
 		public Collider collider;
-		public ContactPoint[] contacts = new ContactPoint[0];
 
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public Transform transform { get { Rigidbody rb = rigidbody; return rb != null ? rb.transform : (collider != null ? collider.transform : null); } }
-		public GameObject gameObject { get { Transform t = transform; return t != null ? t.gameObject : null; } }
 	}
 }

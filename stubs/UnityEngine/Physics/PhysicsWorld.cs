@@ -28,7 +28,6 @@ namespace UnityEngine
 			// From a towards b.
 			public Vector3 normal;
 			public Vector3 relativeVelocity;
-			public float impulse;
 		}
 
 		// An unordered pair of colliders, compared by reference.
@@ -103,24 +102,21 @@ namespace UnityEngine
 		}
 
 		// Slab test of a ray against a box. Starting inside the box is no hit, as in Unity.
-		private static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t, out Vector3 normal)
+		private static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t)
 		{
 			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
-			int axis = 0;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Math.Abs(d[i]) < 1e-9f)
 				{
-					if (o[i] < min[i] || o[i] > max[i]) { t = 0f; normal = Vector3.zero; return false; }
+					if (o[i] < min[i] || o[i] > max[i]) { t = 0f; return false; }
 					continue;
 				}
 				float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
 				if (t1 > t2) { float x = t1; t1 = t2; t2 = x; }
-				if (t1 > enter) { enter = t1; axis = i; }
+				if (t1 > enter) enter = t1;
 				if (t2 < exit) exit = t2;
 			}
-			normal = Vector3.zero;
-			normal[axis] = d[axis] > 0f ? -1f : 1f;
 			t = enter;
 			return enter >= 0f && enter <= exit;
 		}
@@ -133,9 +129,8 @@ namespace UnityEngine
 			foreach (Shape s in Query(layerMask, q))
 			{
 				float t;
-				Vector3 n;
-				if (RayBox(origin, d, s.min, s.max, out t, out n) && t <= maxDistance)
-					hits.Add(new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = s.collider });
+				if (RayBox(origin, d, s.min, s.max, out t) && t <= maxDistance)
+					hits.Add(new RaycastHit { point = origin + d * t, distance = t, collider = s.collider });
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			return hits;
@@ -158,11 +153,10 @@ namespace UnityEngine
 					if (!ReferenceEquals(own.body, body)) continue;
 					Vector3 c = (own.min + own.max) * 0.5f, h = (own.max - own.min) * 0.5f;
 					float t;
-					Vector3 n;
-					if (RayBox(c, d, other.min - h, other.max + h, out t, out n) && t <= maxDistance && t < best.distance)
+					if (RayBox(c, d, other.min - h, other.max + h, out t) && t <= maxDistance && t < best.distance)
 					{
 						Vector3 at = c + d * t;
-						best = new RaycastHit { point = Vector3.Max(other.min, Vector3.Min(other.max, at)), normal = n, distance = t, collider = other.collider };
+						best = new RaycastHit { point = Vector3.Max(other.min, Vector3.Min(other.max, at)), distance = t, collider = other.collider };
 					}
 				}
 				if (best.collider != null) hits.Add(best);
@@ -339,8 +333,7 @@ namespace UnityEngine
 					Vector3 lo = other.min - h - new Vector3(Skin, Skin, Skin), hi = other.max + h + new Vector3(Skin, Skin, Skin);
 					if (c.x > lo.x && c.x < hi.x && c.y > lo.y && c.y < hi.y && c.z > lo.z && c.z < hi.z) continue;
 					float t;
-					Vector3 n;
-					if (RayBox(c, d, other.min - h, other.max + h, out t, out n) && t < first) first = t;
+					if (RayBox(c, d, other.min - h, other.max + h, out t) && t < first) first = t;
 				}
 			}
 			return d * first;
@@ -380,7 +373,6 @@ namespace UnityEngine
 					if (vn >= 0f) continue;
 					float e = it == 0 && vn < -2f ? Bounce(c) : 0f;
 					float j = -(1f + e) * vn / (wa + wb);
-					c.impulse += j;
 					Vector3 tangent = rel - c.normal * vn;
 					float tl = tangent.magnitude;
 					Vector3 jt = tl > 1e-6f ? tangent / tl * Math.Min(tl / (wa + wb), Friction(c) * j) : Vector3.zero;
@@ -449,13 +441,8 @@ namespace UnityEngine
 				sends.Add(() => Send(c.b, message, c.a.collider));
 				return;
 			}
-			Vector3 min = Vector3.Max(c.a.min, c.b.min), max = Vector3.Min(c.a.max, c.b.max);
-			Vector3 point = (min + max) * 0.5f;
-			float separation = -(max[c.axis] - min[c.axis]);
-			Collision forA = new Collision { collider = c.b.collider, relativeVelocity = c.relativeVelocity, impulse = -c.normal * c.impulse };
-			forA.contacts = new ContactPoint[] { new ContactPoint { point = point, normal = -c.normal, thisCollider = c.a.collider, otherCollider = c.b.collider, separation = separation } };
-			Collision forB = new Collision { collider = c.a.collider, relativeVelocity = -c.relativeVelocity, impulse = c.normal * c.impulse };
-			forB.contacts = new ContactPoint[] { new ContactPoint { point = point, normal = c.normal, thisCollider = c.b.collider, otherCollider = c.a.collider, separation = separation } };
+			Collision forA = new Collision { collider = c.b.collider, relativeVelocity = c.relativeVelocity };
+			Collision forB = new Collision { collider = c.a.collider, relativeVelocity = -c.relativeVelocity };
 			sends.Add(() => Send(c.a, message, forA));
 			sends.Add(() => Send(c.b, message, forB));
 		}

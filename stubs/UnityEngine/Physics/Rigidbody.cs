@@ -73,12 +73,6 @@ namespace UnityEngine
 			set { transform.position = value; }
 		}
 
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
-		}
-
 		public void Sleep()
 		{
 			sleeping = true;

@@ -24,12 +24,7 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		private int samplesValue;
-		private int channelsValue;
 		private int frequencyValue;
-
-		public int samples { get { return samplesValue; } }
-		public int channels { get { return channelsValue; } }
-		public int frequency { get { return frequencyValue; } }
 
 		public float length
 		{
@@ -41,7 +36,6 @@ namespace UnityEngine
 			AudioClip clip = new AudioClip();
 			clip.name = name;
 			clip.samplesValue = lengthSamples;
-			clip.channelsValue = channels;
 			clip.frequencyValue = frequency;
 			return clip;
 		}

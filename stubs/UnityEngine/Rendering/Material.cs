@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Shader, Material, Texture, Texture2D and Sprite (held values; nothing is drawn).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -45,12 +44,6 @@ namespace UnityEngine
 			colors = new Dictionary<string, Color>(source.colors);
 		}
 
-		public Shader shader
-		{
-			get { return shaderValue; }
-			set { shaderValue = value; }
-		}
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }
@@ -79,26 +72,9 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		private Texture2D textureValue;
-		private Rect rectValue;
-		private Vector2 pivotValue;
-		private float pixelsPerUnitValue;
-
-		public Texture2D texture { get { return textureValue; } }
-		public Rect rect { get { return rectValue; } }
-		// In pixels from the rect's bottom left, as in Unity.
-		public Vector2 pivot { get { return pivotValue; } }
-		public float pixelsPerUnit { get { return pixelsPerUnitValue; } }
-
-		// pivot is normalised (0..1) over rect.
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
-			Sprite s = new Sprite();
-			s.textureValue = texture;
-			s.rectValue = rect;
-			s.pivotValue = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-			s.pixelsPerUnitValue = pixelsPerUnit;
-			return s;
+			return new Sprite();
 		}
 	}
 }

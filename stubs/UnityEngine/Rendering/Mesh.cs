@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Mesh and MeshFilter (vertex data held and copied as Unity does; nothing is drawn).
-using System;
 
 namespace UnityEngine
 {
@@ -50,15 +49,6 @@ namespace UnityEngine
 		}
 
 		public Bounds bounds;
-
-		public void Clear()
-		{
-			verticesValue = new Vector3[0];
-			normalsValue = new Vector3[0];
-			uvValue = new Vector2[0];
-			colorsValue = new Color[0];
-			trianglesValue = new int[0];
-		}
 	}
 
 	public class MeshFilter : Component

@@ -17,12 +17,6 @@ namespace UnityEngine
 				ps.playing = true;
 		}
 
-		public void Stop(bool withChildren = true)
-		{
-			foreach (ParticleSystem ps in Targets(withChildren))
-				ps.playing = false;
-		}
-
 		private ParticleSystem[] Targets(bool withChildren)
 		{
 			return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Renderer, MeshRenderer, SpriteRenderer and UnityEngine.Rendering.ShadowCastingMode (held values; nothing is drawn).
-using System;
 
 namespace UnityEngine.Rendering
 {
@@ -37,24 +36,12 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])shared.Clone(); }
-			set { shared = (Material[])value.Clone(); }
-		}
-
 		// Reading gives this renderer its own copies of materials it does not own yet, as Unity
 		// does, so changing them touches no other renderer.
 		public Material material
 		{
 			get { OwnMaterials(); return sharedMaterial; }
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get { OwnMaterials(); return sharedMaterials; }
-			set { sharedMaterials = value; }
 		}
 
 		private void OwnMaterials()

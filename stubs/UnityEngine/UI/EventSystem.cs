@@ -1,23 +1,13 @@
-// Stand-in for UnityEngine.EventSystems (EventSystem with a rectangle-based UI raycast, pointer data, click handler).
-using System;
+// Stand-in for UnityEngine.EventSystems (EventSystem with a rectangle-based UI raycast and pointer data).
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
-	public interface IEventSystemHandler { }
-
-	public interface IPointerClickHandler : IEventSystemHandler
-	{
-		void OnPointerClick(PointerEventData eventData);
-	}
-
 	public class BaseEventData
 	{
-		private readonly EventSystem eventSystem;
-
-		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
@@ -30,9 +20,6 @@ namespace UnityEngine.EventSystems
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public float distance;
-		public int index;
-		public Vector2 screenPosition;
 	}
 
 	public class EventSystem : UIBehaviour
@@ -95,8 +82,6 @@ namespace UnityEngine.EventSystems
 			{
 				RaycastResult r = new RaycastResult();
 				r.gameObject = hits[i].gameObject;
-				r.index = raycastResults.Count;
-				r.screenPosition = eventData.position;
 				raycastResults.Add(r);
 			}
 		}

@@ -1,14 +1,9 @@
 // Stand-in for UnityEngine.UI's UIBehaviour, Graphic, MaskableGraphic, Image and Text (held values; nothing is drawn).
-using System;
 
 namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		public virtual bool IsActive()
-		{
-			return enabled && gameObject.activeInHierarchy;
-		}
 	}
 }
 
@@ -28,11 +23,6 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform
 		{
 			get { return transform as RectTransform; }
-		}
-
-		public Canvas canvas
-		{
-			get { return GetComponentInParent<Canvas>(); }
 		}
 
 		// Without its own material a Graphic uses the shared default UI material, as in Unity.
@@ -56,22 +46,11 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type
-		{
-			Simple,
-			Sliced,
-			Tiled,
-			Filled
-		}
-
 		public Sprite sprite;
-		public Type type = Type.Simple;
 	}
 
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
-		public int fontSize = 14;
-		public TextAnchor alignment = TextAnchor.UpperLeft;
 	}
 }

@@ -11,12 +11,6 @@ namespace UnityEngine
 		private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
 		private Vector2 sizeDeltaValue = new Vector2(100f, 100f);
 
-		public Vector2 pivot
-		{
-			get { return pivotValue; }
-			set { Vector2 a = anchoredPosition; pivotValue = value; anchoredPosition = a; }
-		}
-
 		public Vector2 sizeDelta
 		{
 			get { return sizeDeltaValue; }

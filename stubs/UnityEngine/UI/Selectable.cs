@@ -9,27 +9,14 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-
-		// Interactable itself and not switched off by an enclosing CanvasGroup.
-		public virtual bool IsInteractable()
-		{
-			return interactable && CanvasGroup.Allows(transform, false);
-		}
 	}
 
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-		// What a left click on the button does: the listeners run only if it is active and interactable.
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (IsActive() && IsInteractable())
-				onClick.Invoke();
-		}
 	}
 
 	public class Dropdown : Selectable
@@ -38,7 +25,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public string text;
-			public Sprite image;
 
 			public OptionData(string text) { this.text = text; }
 		}
