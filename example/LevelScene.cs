@@ -335,9 +335,10 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A VoxelBlocksContainer of the group's type: 27 voxels under a child object, and the aim node
-	/// (a trigger box over the cube) beside them.
+	/// (a trigger box over the cube) beside them; a movable group's aim node carries the
+	/// MovableBlockSideContainer.
 	/// </summary>
-	static void BuildVoxelGroup (string name, Transform parent, VoxelGroup group)
+	public static GameObject BuildVoxelGroup (string name, Transform parent, VoxelGroup group, bool movable = false)
 	{
 		GameObject container = Obj (name, parent);
 		container.transform.position = group.center;
@@ -363,8 +364,11 @@ public static partial class Scenes
 		aimNode.GetComponent<BoxCollider> ().isTrigger = true;
 		aimNode.GetComponent<Rigidbody> ().isKinematic = true;
 		aimNode.GetComponent<Rigidbody> ().useGravity = false;
+		if (movable)
+			aimNode.AddComponent<MovableBlockSideContainer> ();
 		aimNode.AddComponent<AimNode> ();
 		Configured<VoxelBlocksContainer> (container, c => c.type = group.type);
+		return container;
 	}
 
 	/// <summary>The ball the weapons manager fires (meteor, superball), with its trails and effect.</summary>

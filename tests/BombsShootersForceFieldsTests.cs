@@ -125,30 +125,6 @@ public class BombsShootersForceFieldsTests
 
 	const int DIMMED_LAYER = 12;
 
-	/// <summary>A group of 3x3x3 strong voxels and its aim node, as the level's groups are built.</summary>
-	static void StrongGroup (string name, Vector3 at)
-	{
-		GameObject container = Scenes.Obj (name, Program.Find ("BlocksMainContainer").transform);
-		container.transform.position = at;
-		GameObject voxels = Scenes.Obj ("Blocks", container.transform);
-		for (int i = 0; i < 27; i++) {
-			GameObject voxel = Cube ("VoxelBlock", voxels.transform, new Vector3 (i % 3 - 1, i / 3 % 3 - 1, i / 9 - 1), Vector3.one);
-			voxel.tag = VoxelBlock.TAG;
-			voxel.AddComponent<Rigidbody> ();
-			voxel.AddComponent<MeshRendererColorScript> ();
-			voxel.AddComponent<VoxelBlock> ().animateConnectionLine = true;
-		}
-		GameObject aimNode = Scenes.Obj ("AimNode", container.transform, typeof(BoxCollider), typeof(Rigidbody));
-		aimNode.tag = LayersAndTags.Tag.AIM_NODE;
-		aimNode.layer = Scenes.AIM_NODE_LAYER;
-		aimNode.GetComponent<BoxCollider> ().size = new Vector3 (3.2f, 3.2f, 3.2f);
-		aimNode.GetComponent<BoxCollider> ().isTrigger = true;
-		aimNode.GetComponent<Rigidbody> ().isKinematic = true;
-		aimNode.GetComponent<Rigidbody> ().useGravity = false;
-		aimNode.AddComponent<AimNode> ();
-		Scenes.Configured<VoxelBlocksContainer> (container, c => c.type = EVoxelBlockType.STRONG);
-	}
-
 	/// <summary>A force-field wall and its action points (the first where it stands), in world space.</summary>
 	static ForceWallScript Wall (string name, Transform walls, Vector3 at, params Vector3[] points)
 	{
@@ -320,7 +296,7 @@ public class BombsShootersForceFieldsTests
 		// ball faces a group of strong voxels, its front ball open space.
 		ShootingBlockScript shooter = null;
 		Play (() => shooter = Shooter ("Shooter", new Vector3 (8, 2, -3), Vector3.back, Vector3.forward),
-			() => StrongGroup ("StrongGroup", new Vector3 (8, 2, -10)));
+			() => Scenes.BuildVoxelGroup ("StrongGroup", Program.Find ("BlocksMainContainer").transform, new Scenes.VoxelGroup (8, 2, -10, EVoxelBlockType.STRONG)));
 		Intro ();
 		ShooterSideScript[] balls = shooter.transform.parent.GetComponentsInChildren<ShooterSideScript> ();
 		Vector3[] ballsAt = Positions (balls);

@@ -43,7 +43,7 @@ public class MoversTests
 		b.connectedNodes.Add (c);
 		c.connectedNodes.Add (d);
 		nodes.AddComponent<LineNodesContainerScript> ();
-		GameObject group = MovableVoxelGroup ("MovableGroup", NodeA);
+		GameObject group = Scenes.BuildVoxelGroup ("MovableGroup", null, new Scenes.VoxelGroup (NodeA.x, NodeA.y, NodeA.z, EVoxelBlockType.LIGHT), true);
 
 		Scenes.BuildLevel (2);
 		group.transform.SetParent (GameObject.Find ("BlocksMainContainer").transform, true);
@@ -80,40 +80,6 @@ public class MoversTests
 		go.transform.localScale = Vector3.one * 0.6f;
 		go.GetComponent<SphereCollider> ().isTrigger = true;
 		return go.AddComponent<LineNodeScript> ();
-	}
-
-	/// <summary>A voxel group whose aim node carries the MovableBlockSideContainer.</summary>
-	static GameObject MovableVoxelGroup (string name, Vector3 center)
-	{
-		GameObject container = Scenes.Obj (name);
-		container.transform.position = center;
-		GameObject voxels = Scenes.Obj ("Blocks", container.transform);
-		for (int x = -1; x <= 1; x++) {
-			for (int y = -1; y <= 1; y++) {
-				for (int z = -1; z <= 1; z++) {
-					GameObject voxel = GameObject.CreatePrimitive (PrimitiveType.Cube);
-					voxel.name = "VoxelBlock";
-					voxel.tag = VoxelBlock.TAG;
-					voxel.layer = Scenes.VOXEL_BLOCK_LAYER;
-					voxel.transform.SetParent (voxels.transform, false);
-					voxel.transform.localPosition = new Vector3 (x, y, z);
-					voxel.AddComponent<Rigidbody> ();
-					voxel.AddComponent<MeshRendererColorScript> ();
-					voxel.AddComponent<VoxelBlock> ();
-				}
-			}
-		}
-		GameObject aimNode = Scenes.Obj ("AimNode", container.transform, typeof(BoxCollider), typeof(Rigidbody));
-		aimNode.tag = LayersAndTags.Tag.AIM_NODE;
-		aimNode.layer = Scenes.AIM_NODE_LAYER;
-		aimNode.GetComponent<BoxCollider> ().size = new Vector3 (3.2f, 3.2f, 3.2f);
-		aimNode.GetComponent<BoxCollider> ().isTrigger = true;
-		aimNode.GetComponent<Rigidbody> ().isKinematic = true;
-		aimNode.GetComponent<Rigidbody> ().useGravity = false;
-		aimNode.AddComponent<MovableBlockSideContainer> ();
-		aimNode.AddComponent<AimNode> ();
-		Scenes.Configured<VoxelBlocksContainer> (container, v => v.type = EVoxelBlockType.LIGHT);
-		return container;
 	}
 
 	static Transform BlockMoverBallPrefab (Transform prefabs)
