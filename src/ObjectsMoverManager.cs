@@ -99,8 +99,9 @@ public class ObjectsMoverManager : MonoBehaviour
             if (touchedDestinationSide != null && GetActiveObject1() != null && GetActiveObject1().GetComponent<MovableBlock>() != null)
             {
                 HandleDestinationSideClickedByMovableBlock(touchedDestinationSide, GetActiveObject1());
-                touchedDestinationSide = null;
             }
+
+            touchedDestinationSide = null;
         }
     }
 

@@ -167,7 +167,8 @@ public class SolutionManager : MonoBehaviour {
         }
       }
     }
-    return isPercentAimNodesReady && isShooters && isBombs;
+    bool isConnectors = ConnectorsSolutionManager.Get() == null || ConnectorsSolutionManager.Get().IsSolved();
+    return isPercentAimNodesReady && isShooters && isBombs && isConnectors;
   }
 
   /// <summary>

@@ -5,7 +5,7 @@ public class SphereRingRotator : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		transform.DORotate(new Vector3(0f, 0f, transform.eulerAngles.z + 360f), 5f, RotateMode.LocalAxisAdd)
+		transform.DORotate(new Vector3(0f, 0f, 360f), 5f, RotateMode.LocalAxisAdd)
 			.SetEase(Ease.Linear).SetLoops(-1);
 
 	}

@@ -72,6 +72,8 @@ public class UIScript : MonoBehaviour {
 		uiAnimationsCount--;
 		if (uiAnimationsCount < 0) {
 			uiAnimationsCount = 0;
+		} else if (uiAnimationsCount == 0) {
+			WeaponButtonsManager.Get().ToggleSelectedWeaponButtonVisibility(true);
 		}
 	}
 

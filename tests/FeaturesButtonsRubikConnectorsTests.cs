@@ -607,6 +607,24 @@ public class FeaturesButtonsRubikConnectorsTests
 	}
 
 	[Fact]
+	public void Connectors_AJoinedPairDoesNotCompleteTheLevelWhileAConnectorIsLeft ()
+	{
+		TestHost.Begin ();
+		EngineHost.RegisterScene (4, "Connectors", () => {
+			ConnectorsLevel ();
+			ConnectorBlock ("BlockC", new Vector3 (3, 2, 3),
+				t => Connector (t, "SquareC", new Vector3 (3, 2, 3), true, EConnectorTypes.SQUARE));
+		});
+		TestHost.Load (4);
+		TestHost.Run (6f);
+		DragOnto (Find ("DotA"), Find ("DotB"), true);
+		TestHost.Run (4f);
+		Assert.True (Program.Find ("BlockA") == null);
+		Assert.False (SolutionManager.Get ().isLevelComplete);
+		Assert.Equal (0, PlayerPrefs.GetInt ("level_progress"));
+	}
+
+	[Fact]
 	public void Connectors_DifferentTypesOrNoSecond_ResetHighlight_ABlockWithAConnectorLeftStays ()
 	{
 		TestHost.Begin ();

@@ -267,14 +267,18 @@ public class MenuTutorialHelpersTests
 	public void Job23_SphereRingSpinsForever ()
 	{
 		GameObject ring = null;
-		Scene (() => ring = Scenes.Obj ("SphereRing", null, typeof(SphereRingRotator)));
-		// 72 degrees a second, one frame (1.2 degrees) already run by the load.
+		Scene (() => {
+			ring = Scenes.Obj ("SphereRing");
+			ring.transform.eulerAngles = new Vector3 (0, 0, 45);
+			ring.AddComponent<SphereRingRotator> ();
+		});
+		// From where it stands, 72 degrees a second, one frame (1.2 degrees) already run by the load.
 		TestHost.Run (1.25f);
-		Assert.InRange (ring.transform.eulerAngles.z, 90f, 92.5f);
+		Assert.InRange (ring.transform.eulerAngles.z, 135f, 137.5f);
 		TestHost.Run (10f);
-		Assert.InRange (ring.transform.eulerAngles.z, 90f, 92.5f);
+		Assert.InRange (ring.transform.eulerAngles.z, 135f, 137.5f);
 		TestHost.Run (1.25f);
-		Assert.InRange (ring.transform.eulerAngles.z, 180f, 182.5f);
+		Assert.InRange (ring.transform.eulerAngles.z, 225f, 227.5f);
 	}
 
 	[Fact]

@@ -356,6 +356,14 @@ public class MoversTests
 		Assert.False (from.IsOccupied ());
 		Assert.True (to.IsOccupied ());
 		Assert.Null (ObjectsMoverManager.Get ().GetActiveObject1 ());
+
+		// The side clicked for the box is not taken for the next click: the block is selected, not moved.
+		Transform block = Find ("Block1").transform;
+		Vector3 blockStart = block.position;
+		Click (block.position);
+		TestHost.Run (1.5f);
+		Assert.Equal (blockStart, block.position);
+		Assert.Equal (block.GetComponent<MovableObject> (), ObjectsMoverManager.Get ().GetActiveObject1 ());
 	}
 
 	[Fact]

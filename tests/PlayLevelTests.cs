@@ -124,6 +124,9 @@ public class PlayLevelTests
 		Assert.Equal (100f, WeaponsManager.Get ().GetWeaponPointsPercent (EWeaponType.METEOR));
 		Assert.Equal (1, Count (EWeaponType.METEOR));
 		Assert.Contains ("sound: new_weapon", TestHost.Output);
+		// The earned icon has flown in: the selected weapon's overlay shows again.
+		Assert.False (UIScript.Get ().IsUIAnimationsRunning ());
+		Assert.Contains ("alpha=0.60", Program.State ("SelectedWeaponOverlay"));
 	}
 
 	[Fact]
