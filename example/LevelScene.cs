@@ -1,4 +1,4 @@
-// The example's level scenes (build index 1..LEVEL_COUNT, and the game's last level), built in code as
+// The example's level scenes (build index 1..GameManagaer.LAST_LEVEL), built in code as
 // the engine's scene files would hold them: cameras, managers, UI, prefabs and a few voxel groups.
 // Art (sprites, materials, meshes) is blank placeholders.
 using System;
@@ -62,7 +62,7 @@ public static partial class Scenes
 		};
 	}
 
-	/// <summary>The setup of a level: 1..LEVEL_COUNT and GameManagaer.LAST_LEVEL.</summary>
+	/// <summary>The setup of a level: 1 and 2 their own, every later level level 3's.</summary>
 	public static LevelSetup Setup (int level)
 	{
 		LevelSetup s = new LevelSetup ();
@@ -189,7 +189,7 @@ public static partial class Scenes
 		return script;
 	}
 
-	/// <summary>A level: build index 1..LEVEL_COUNT, or GameManagaer.LAST_LEVEL.</summary>
+	/// <summary>A level: build index 1..GameManagaer.LAST_LEVEL.</summary>
 	public static void BuildLevel (int level)
 	{
 		LevelSetup setup = Setup (level);
@@ -282,6 +282,7 @@ public static partial class Scenes
 		UI ("Background", screen.transform, Vector2.zero, new Vector2 (Screen.width, Screen.height), typeof(Image));
 		UI ("WeaponsInCubes", screen.transform, Vector2.zero, new Vector2 (400, 100), typeof(WeaponsInCubesGenerator));
 		screen.AddComponent<CanvasGroupFader> ();
+		screen.AddComponent<UICanvasScript> ();
 		screen.AddComponent<UILevelStartScreen> ();
 
 		// The level's UI.
@@ -304,6 +305,7 @@ public static partial class Scenes
 		GameObject levelNumber = UI ("LevelNumber", ui.transform, new Vector2 (0, 320), new Vector2 (60, 60));
 		Numbers (levelNumber.transform, "", Vector2.zero);
 		levelNumber.AddComponent<LevelNumberChangerScript> ();
+		levelNumber.AddComponent<LevelNumberStartScript> ();
 		if (level == 1)
 			BuildTutorial (ui.transform);
 
@@ -335,11 +337,18 @@ public static partial class Scenes
 
 	/// <summary>
 	/// A VoxelBlocksContainer of the group's type: 27 voxels under a child object, and the aim node
-	/// (a trigger box over the cube) beside them; a movable group's aim node carries the
-	/// MovableBlockSideContainer.
+	/// (a trigger box over the cube) beside them. A movable group is a block root holding that
+	/// container and, beside it at the group's centre, the MovableBlockSideContainer.
 	/// </summary>
 	public static GameObject BuildVoxelGroup (string name, Transform parent, VoxelGroup group, bool movable = false)
 	{
+		if (movable) {
+			GameObject root = Obj (name, parent);
+			root.transform.position = group.center;
+			Obj ("MovableBlockSideContainer", root.transform, typeof(MovableBlockSideContainer));
+			BuildVoxelGroup ("VoxelBlocksContainer", root.transform, group);
+			return root;
+		}
 		GameObject container = Obj (name, parent);
 		container.transform.position = group.center;
 		GameObject voxels = Obj ("Blocks", container.transform);
@@ -364,8 +373,6 @@ public static partial class Scenes
 		aimNode.GetComponent<BoxCollider> ().isTrigger = true;
 		aimNode.GetComponent<Rigidbody> ().isKinematic = true;
 		aimNode.GetComponent<Rigidbody> ().useGravity = false;
-		if (movable)
-			aimNode.AddComponent<MovableBlockSideContainer> ();
 		aimNode.AddComponent<AimNode> ();
 		Configured<VoxelBlocksContainer> (container, c => c.type = group.type);
 		return container;

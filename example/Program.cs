@@ -139,6 +139,10 @@ public static class Program
 			Console.WriteLine ("no active button: " + name);
 			return;
 		}
+		if (!button.IsInteractable ()) {
+			Console.WriteLine ("button not interactable: " + name);
+			return;
+		}
 		button.onClick.Invoke ();
 		EngineHost.Step ();
 	}

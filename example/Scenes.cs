@@ -7,19 +7,16 @@ using DarkTonic.MasterAudio;
 
 public static partial class Scenes
 {
-	public const int LEVEL_COUNT = 3;
-
 	/// <summary>Registers the layer names, scene 0 and the levels by build index.</summary>
 	public static void RegisterAll ()
 	{
 		RegisterLayers ();
 		EngineHost.RegisterScene (0, "Start", BuildStart);
-		for (int i = 1; i <= LEVEL_COUNT; i++) {
+		// Every level to the game's last (its finish unlocks the achievement); past 2 they are level 3.
+		for (int i = 1; i <= GameManagaer.LAST_LEVEL; i++) {
 			int level = i;
 			EngineHost.RegisterScene (level, "Level" + level, () => BuildLevel (level));
 		}
-		// The game's last level (its finish unlocks the achievement) is played at its own index.
-		EngineHost.RegisterScene (GameManagaer.LAST_LEVEL, "Level" + GameManagaer.LAST_LEVEL, () => BuildLevel (GameManagaer.LAST_LEVEL));
 	}
 
 	public static GameObject Obj (string name, Transform parent = null, params Type[] components)

@@ -265,6 +265,13 @@ public class MoversTests
 		Program.Run ("press RewindButton");
 		TestHost.Run (1f);
 		Assert.Equal (NodeA, group.position);
+
+		// The movable group is shot like any other: its node goes down.
+		Program.Run ("press WeaponButton(Clone)#2");
+		Drag (group.position, new Vector3 (250, 0, 0));
+		AimNode node = group.GetComponentInChildren<AimNode> ();
+		Assert.True (TestHost.RunUntil (() => node.isDisabled, 5f));
+		Assert.DoesNotContain ("Exception", TestHost.Output);
 	}
 
 	// Screen drags that the aim reads as -x and -z (camera yaw 45 after the intro).

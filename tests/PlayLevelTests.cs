@@ -34,6 +34,13 @@ public class PlayLevelTests
 		// Past level 1 the previous-level button shows; next waits for the level to be reached.
 		Assert.True (GameObject.Find ("PreviousLevelButton").GetComponent<Button> ().interactable);
 		Assert.False (GameObject.Find ("NextLevelButton").GetComponent<Button> ().interactable);
+		// A press does only what a click could: not on a button turned off, nor in the closed menu.
+		Program.Run ("press NextLevelButton");
+		Program.Run ("press PreviousLevelButton");
+		TestHost.Run (1f);
+		Assert.Contains ("button not interactable: NextLevelButton", TestHost.Output);
+		Assert.Contains ("button not interactable: PreviousLevelButton", TestHost.Output);
+		Assert.Equal (2, SceneManager.GetActiveScene ().buildIndex);
 		// The go-to-level button offers level 1.
 		Assert.Contains ("image=\"digit_1\"", Program.State ("GoToLevelLowerNumber"));
 	}
@@ -145,22 +152,28 @@ public class PlayLevelTests
 	[Fact]
 	public void Job8_AllNodesDownCompletesAndTheButtonLoadsTheNextLevel ()
 	{
-		Play (1);
+		Play (3);
 		Intro ();
 		Drag (1, 250, 0);
 		TestHost.Run (4f);
+		Drag (2, 250, 0);
+		TestHost.Run (4f);
 		Assert.False (SolutionManager.Get ().isLevelComplete);
-		Drag (2, 0, 250);
+		Drag (3, 0, 250);
 		Assert.True (RunUntil (() => SolutionManager.Get ().isLevelComplete, 5f));
-		Assert.Equal (2, PlayerPrefs.GetInt ("level_progress"));
+		Assert.Equal (4, PlayerPrefs.GetInt ("level_progress"));
 		Assert.Contains ("sound: level_finished", TestHost.Output);
 		Button next = GameObject.Find ("GoToNextLevelButton").GetComponent<Button> ();
 		Assert.True (next.interactable);
 		Assert.True (RunUntil (() => next.GetComponent<Image> ().color.a > 0.99f, 8f));
 		Program.Run ("press GoToNextLevelButton");
-		Assert.True (RunUntil (() => SceneManager.GetActiveScene ().buildIndex == 2, 3f));
+		// The start screen fades in over the level, and the level number fades out (in slowed time).
+		TestHost.Run (1f);
+		Assert.Contains ("alpha=0.00", Program.State ("LowerNumber"));
+		// Past the example's three levels the next one is there too.
+		Assert.True (RunUntil (() => SceneManager.GetActiveScene ().buildIndex == 4, 3f));
 		TestHost.Run (0.5f);
-		Assert.Equal (2, PlayerPrefs.GetInt ("last_level"));
+		Assert.Equal (4, PlayerPrefs.GetInt ("last_level"));
 	}
 
 	[Fact]

@@ -9,6 +9,9 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
+
+		// Interactable itself and in every canvas group above it.
+		public bool IsInteractable() { return interactable && CanvasGroup.Allows(transform, false); }
 	}
 
 	public class Button : Selectable
