@@ -208,7 +208,7 @@ public static partial class Scenes
 
 		// Lights: the level's own and the finish lights.
 		GameObject levelLights = Obj ("LevelLights");
-		Obj ("DirectionalLight", levelLights.transform, typeof(Light)).GetComponent<Light> ().type = LightType.Directional;
+		Obj ("DirectionalLight", levelLights.transform, typeof(Light));
 		levelLights.AddComponent<LightSwitchScript> ();
 		GameObject finishLights = Obj ("LevelFinishLights");
 		for (int i = 0; i < 2; i++) {
@@ -250,31 +250,15 @@ public static partial class Scenes
 
 		GameObject assets = Obj ("GameAssetsHolder");
 		GameAssetsHolder holder = assets.AddComponent<GameAssetsHolder> ();
-		holder.CUBE_SPRITE = Sprite ("cube");
 		holder.BLOCK_FEATURE_ROTATOR = Sprite ("block_feature_rotator");
 		holder.BLOCK_FEATURE_MOVER = Sprite ("block_feature_mover");
 		holder.CONNECTOR_TYPE_DOT = Sprite ("connector_dot");
 		holder.CONNECTOR_TYPE_SQUARE = Sprite ("connector_square");
 		holder.CONNECTOR_TYPE_X = Sprite ("connector_x");
-		holder.FIELD_DESTROYED = Sprite ("field_destroyed");
-		holder.voxelBlockULMesh = new Mesh ();
 		holder.cubeTypeBlockPrefab = cubeTypeBlockPrefab;
-		holder.voxelBlockULMaterial = Material ("voxel_ul");
-		holder.voxelBlockLMaterial = Material ("voxel_l");
-		holder.voxelBlockMMaterial = Material ("voxel_m");
-		holder.voxelBlockSMaterial = Material ("voxel_s");
-		holder.voxelBlockUSMaterial = Material ("voxel_us");
-		holder.voxelBlockMaterial = Material ("voxel");
-		holder.voxelBlockMaterialWhite = Material ("voxel_white");
-		holder.voxelBlockMaterialPink = Material ("voxel_pink");
 		holder.voxelBlockGravitableMaterial = Material ("voxel_gravitable");
-		holder.voxelBlockSelectedMaterial = Material ("voxel_selected");
-		holder.insideSphereOrangeMaterial = Material ("inside_orange");
-		holder.insideSphereBlueMaterial = Material ("inside_blue");
-		holder.insideSphereDarkMaterial = Material ("inside_dark");
 		holder.aimPointerPrefab = PointerPrefab ("AimPointer", prefabs.transform, typeof(AimPointerScript));
 		holder.movePointerPrefab = PointerPrefab ("MovePointer", prefabs.transform, typeof(MovePointerScript));
-		holder.dimLayerMask = LayerMask.GetMask (LayersAndTags.Layer.DEFAULT);
 
 		// The start screen covers the level and fades out.
 		GameObject screen = Canvas ("LevelStartScreen", typeof(CanvasGroup));

@@ -26,7 +26,6 @@ public class Annihilator : MonoBehaviour
     public int flyingVoxels = 0;
 
     private Dictionary<EVoxelBlockType, int> aimNodesCountersByType;
-    private Dictionary<EVoxelBlockType, int> annihilatedAimNodesCounters;
     private Dictionary<EVoxelBlockType, int> voxelsCounters;
     private Dictionary<EVoxelBlockType, int> annihilatedVoxelsCounters;
     private int aimNodesCounter = 0;
@@ -34,12 +33,7 @@ public class Annihilator : MonoBehaviour
     private bool isCounted = false;
 
     private int[] flyingVoxelsSnapshot;
-    private Dictionary<EVoxelBlockType, int>[] annihilatedAimNodesSnapshot;
     private int snapshotCounter = 0;
-
-    // Voxels annihilated in the same frame get growing delays, so their UI lines follow one another.
-    private float lastAnnihilationTime = -1;
-    private int annihilationsThisFrame = 0;
 
     public static Annihilator Get()
     {
@@ -75,7 +69,6 @@ public class Annihilator : MonoBehaviour
         isCounted = true;
 
         aimNodesCountersByType = NewCounters();
-        annihilatedAimNodesCounters = NewCounters();
         voxelsCounters = NewCounters();
         annihilatedVoxelsCounters = NewCounters();
 
@@ -142,14 +135,6 @@ public class Annihilator : MonoBehaviour
             flyingVoxels++;
         }
 
-        if (Time.time != lastAnnihilationTime)
-        {
-            lastAnnihilationTime = Time.time;
-            annihilationsThisFrame = 0;
-        }
-        float delay = annihilationsThisFrame * 0.02f;
-        annihilationsThisFrame++;
-
         if (voxel.GetVoxelBlockConfig() == null)
         {
             return;
@@ -160,7 +145,7 @@ public class Annihilator : MonoBehaviour
 
         if (WeaponsManager.Get() != null)
         {
-            WeaponsManager.Get().HandleVoxelAnnihilated(voxel, delay, GetPercentVoxels(type));
+            WeaponsManager.Get().HandleVoxelAnnihilated(voxel, 0, GetPercentVoxels(type));
         }
     }
 
@@ -201,13 +186,11 @@ public class Annihilator : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts an aim node of this type as down by a sweep (its voxels went mad or the force field took
-    /// them); rewinds restore this count from the snapshots.
+    /// Called by an aim node that a sweep takes down (its voxels went mad or the force field took
+    /// them); nothing is kept per type, IncrementAnnihilatedAimNodesCounter counts the node.
     /// </summary>
     public void AnnihilateAimNode(EVoxelBlockType type)
     {
-        CountLevel();
-        annihilatedAimNodesCounters[type]++;
     }
 
     /// <summary>
@@ -260,9 +243,9 @@ public class Annihilator : MonoBehaviour
     }
 
     /// <summary>
-    /// Saves the flying voxels and the aim nodes swept per type; a stack of at most 50 like the other
-    /// snapshots. Voxel and aim node totals are not saved: the voxels and nodes take them back
-    /// themselves through DeAnnihilate and DecrementAnnihilatedAimNodesCounter.
+    /// Saves the flying voxels; a stack of at most 50 like the other snapshots. Voxel and aim node
+    /// totals are not saved: the voxels and nodes take them back themselves through DeAnnihilate and
+    /// DecrementAnnihilatedAimNodesCounter.
     /// </summary>
     public void OnSnaphost()
     {
@@ -271,11 +254,9 @@ public class Annihilator : MonoBehaviour
         if (flyingVoxelsSnapshot == null)
         {
             flyingVoxelsSnapshot = new int[TimeKeeper.MAX_SNAPSHOTS];
-            annihilatedAimNodesSnapshot = new Dictionary<EVoxelBlockType, int>[TimeKeeper.MAX_SNAPSHOTS];
         }
 
         flyingVoxelsSnapshot[snapshotCounter] = flyingVoxels;
-        annihilatedAimNodesSnapshot[snapshotCounter] = new Dictionary<EVoxelBlockType, int>(annihilatedAimNodesCounters);
 
         snapshotCounter++;
         if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS)
@@ -292,7 +273,6 @@ public class Annihilator : MonoBehaviour
         }
 
         flyingVoxels = flyingVoxelsSnapshot[snapshotCounter - 1];
-        annihilatedAimNodesCounters = annihilatedAimNodesSnapshot[snapshotCounter - 1];
 
         snapshotCounter--;
     }

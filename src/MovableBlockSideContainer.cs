@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Makes a voxel group movable with the block-mover weapon. It sits beside the group under the
@@ -195,7 +194,6 @@ public class MovableBlockSideContainer : MonoBehaviour
     {
         isMoving = true;
         TouchAimScript.Get().SetIsMovingABlock(true);
-        MasterAudio.PlaySound("teleporters_active");
 
         Transform root = GetBlockRoot();
         Vector3 offset = targetNode.transform.position - transform.position;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// An object that stands on a DestinationSideScript and moves between such sides: a click selects it
@@ -93,7 +92,6 @@ public abstract class MovableObject : MonoBehaviour, IMovable
     {
         isSelected = true;
         originDestinationSide = GetActiveDestinationSide();
-        MasterAudio.PlaySound("click");
         TintRenderers(true);
     }
 
@@ -118,7 +116,6 @@ public abstract class MovableObject : MonoBehaviour, IMovable
 
     public void MoveActiveObjectToPosition(Vector3 position)
     {
-        MasterAudio.PlaySound("teleporters_active");
         ObjectsMover.MoveToPosition(this, transform, position, moveTime);
     }
 

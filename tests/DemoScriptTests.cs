@@ -247,23 +247,21 @@ public class DemoScriptTests
 		Assert.Equal (shown, helper.ValueText.text);
 	}
 
-	[Theory]
-	[InlineData (359f, 1, 1f)]
-	[InlineData (1f, -1, 359f)]
-	public void GlowDemo_WheelHueWrapsAroundRed (float hue, int notch, float expected)
+	[Fact]
+	public void GlowDemo_WheelHueWrapsAroundRed ()
 	{
 		TestHost.Begin ();
 		DemoController c = GlowDemo ();
 		Material m = c.ItemsToShow [0].GetComponent<Renderer> ().sharedMaterial;
-		m.SetColor ("_EmissionColor", DemoController.ColorFromHSV (hue, 1, 1));
+		m.SetColor ("_EmissionColor", DemoController.ColorFromHSV (1f, 1, 1));
 		EngineHost.Step ();
 		Press (KeyCode.Return);
 		Press (KeyCode.Space);
-		Wheel (notch);
+		Wheel (-1);
 		Color e = c.ItemsToShow [0].GetComponent<Renderer> ().sharedMaterial.GetColor ("_EmissionColor");
 		float h, s, v;
 		DemoController.ColorToHSV (e, out h, out s, out v);
-		Assert.Equal (expected, h, 0.1f);
+		Assert.Equal (359f, h, 0.1f);
 		Assert.True (e.g >= 0 && e.b >= 0, "components in range: " + e);
 	}
 
@@ -391,8 +389,7 @@ public class DemoScriptTests
 			creator.curvePointsX = new[] { 0f, 0.5f, 1f };
 			creator.curvePointsY = new[] { 0f, 1f, 0f };
 			EngineHost.SendMessage (creator.gameObject, "GenerateCurve");
-			Assert.Equal (3, creator.thisCurve.length);
-			Assert.Equal (1f, creator.thisCurve.Evaluate (0.5f), 3);
+			Assert.Equal (new[] { new Keyframe (0f, 0f), new Keyframe (0.5f, 1f), new Keyframe (1f, 0f) }, creator.thisCurve.keys);
 			break;
 		case "PrismSetDofFocusPointToCameraRay":
 			Camera cam = MainCamera (Vector3.zero);

@@ -139,11 +139,25 @@ public class RopeDemoTests
 		RopeScenes.Scene1 ();
 		EngineHost.Step ();
 		int before = Object.FindObjectsOfType<Rope> ().Sum (r => r.getSegments ().Count);
+		Dictionary<string, List<Segment>> segs = Object.FindObjectsOfType<Rope> ().ToDictionary (r => r.name, r => new List<Segment> (r.getSegments ()));
+		Dictionary<string, float> lengths = Object.FindObjectsOfType<Rope> ().ToDictionary (r => r.name, r => r.getLength ());
+		Dictionary<string, ControlPoint> ends = Object.FindObjectsOfType<Rope> ().ToDictionary (r => r.name, r => r.controlPoints.Last ());
 		Hold (KeyCode.B, 1);
 		Rope[] ropes = Object.FindObjectsOfType<Rope> ();
 		Assert.Equal (3, ropes.Length);
 		Assert.Single (ropes, r => r.name.EndsWith ("_part") && r.getSegments ().Count > 0);
 		Assert.Equal (before, ropes.Sum (r => r.getSegments ().Count));
+		// The broken rope keeps the segments up to the break, unjoined there and with a loose end;
+		// the part takes the rest and the end control point.
+		Rope part = ropes.Single (r => r.name.EndsWith ("_part"));
+		Rope rope = ropes.Single (r => r.name + "_part" == part.name);
+		Segment last = rope.getSegments ().Last ();
+		Assert.Equal (segs [rope.name], rope.getSegments ().Concat (part.getSegments ()));
+		Assert.Null (last.next);
+		Assert.DoesNotContain (last.seg.GetComponents<ConfigurableJoint> (), j => j.connectedBody == part.getSegments () [0].body);
+		Assert.False (rope.controlPoints.Last ().attached);
+		Assert.Same (ends [rope.name], part.controlPoints.Last ());
+		Assert.Equal (lengths [rope.name], rope.getLength () + part.getLength (), 3);
 		Assert.Contains ("Rope Broken", TestHost.Output);
 		Assert.Contains ("Rope Created", TestHost.Output);
 	}
@@ -169,6 +183,11 @@ public class RopeDemoTests
 		Hold (KeyCode.D, 1);
 		EngineHost.Run (1f);
 		Assert.InRange (held - rope.getLength (), 0.45f, 0.55f);
+		// Hauling in goes on past the demo's two-segment check (made only at the key press): segments
+		// come off the start down to the last one, and their bodies go.
+		EngineHost.Run (13f);
+		Assert.Single (rope.getSegments ());
+		Assert.Single (Object.FindObjectsOfType<Rigidbody> ());
 	}
 
 	[Fact]
@@ -281,46 +300,5 @@ public class RopeDemoTests
 		Rope chain = RopeScenes.Rope ("Chain", true, true, RopeScenes.Cp (Vector3.zero), RopeScenes.Cp (new Vector3 (0, 3, 0)));
 		Assert.Equal (3, chain.getSegments ().Count);
 		Assert.NotNull (chain.getSegments () [0].seg.GetComponent<BoxCollider> ());
-	}
-
-	[Fact]
-	public void Rope_LengthChangeAddsAndRemovesSegments ()
-	{
-		TestHost.Begin ();
-		Rope rope = RopeScenes.Rope ("Rope", false, true, RopeScenes.Cp (new Vector3 (0, 9, 0)), RopeScenes.Cp (new Vector3 (0, 5, 0), null, false));
-		Assert.Equal (4, rope.getSegments ().Count);
-		rope.changeLength (1.5f);
-		Assert.Equal (6, rope.getSegments ().Count);
-		Assert.Equal (5.5f, rope.getLength (), 3);
-		rope.changeLength (-3.2f);
-		Assert.Equal (3, rope.getSegments ().Count);
-		Assert.Equal (2.3f, rope.getLength (), 3);
-		rope.changeLength (-10f);
-		Assert.Single (rope.getSegments ());
-		EngineHost.Step ();
-		Assert.Single (Object.FindObjectsOfType<Rigidbody> ());
-	}
-
-	[Fact]
-	public void Rope_BreakSplitsIntoTwoRopes ()
-	{
-		TestHost.Begin ();
-		Rope rope = RopeScenes.Rope ("Rope", false, false, RopeScenes.Cp (new Vector3 (0, 5, 0)), RopeScenes.Cp (new Vector3 (6, 5, 0)));
-		int broken = 0, created = 0;
-		rope.Broken += s => broken++;
-		rope.Created += s => created++;
-		rope.gameObject.SetActive (true);
-		List<Segment> segs = new List<Segment> (rope.getSegments ());
-		rope.breakRope (0.5f);
-		EngineHost.Step ();
-		Rope part = GameObject.Find ("Rope_part").GetComponent<Rope> ();
-		Assert.Equal (new[] { 1, 2 }, new[] { broken, created });
-		Assert.Equal (segs.Take (3), rope.getSegments ());
-		Assert.Equal (segs.Skip (3), part.getSegments ());
-		Assert.Null (segs [2].next);
-		Assert.Empty (segs [2].seg.GetComponents<ConfigurableJoint> ());
-		Assert.False (rope.controlPoints.Last ().attached);
-		Assert.Equal (new Vector3 (6, 5, 0), part.controlPoints.Last ().localPos);
-		Assert.Equal (6f, rope.getLength () + part.getLength (), 3);
 	}
 }

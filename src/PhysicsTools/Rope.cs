@@ -151,8 +151,7 @@ namespace PhysicsTools
 	{
 		public enum RendererType
 		{
-			Segment,	// every segment renders its own mesh
-			None		// the segments are invisible
+			Segment	// every segment renders its own mesh
 		}
 
 		public List<ControlPoint> controlPoints = new List<ControlPoint> ();

@@ -72,7 +72,7 @@ namespace DG.Tweening
 		}
 	}
 
-	// Interpolations on an eased progress p (unclamped, so Back/Elastic overshoot and Incremental loops work).
+	// Interpolations on an eased progress p (unclamped, so Incremental loops work).
 	internal static class Interp
 	{
 		internal static float Float(float a, float b, float p)

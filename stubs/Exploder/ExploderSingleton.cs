@@ -40,18 +40,8 @@ namespace Exploder.Utils
 				{
 					GameObject go = new GameObject("Exploder");
 					instance = go.AddComponent<ExploderObject>();
-					go.AddComponent<ExploderSingleton>();
 				}
 				return instance;
-			}
-		}
-
-		void Awake()
-		{
-			ExploderObject exploder = GetComponent<ExploderObject>();
-			if (exploder != null)
-			{
-				instance = exploder;
 			}
 		}
 	}

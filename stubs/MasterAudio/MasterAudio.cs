@@ -8,9 +8,6 @@ namespace DarkTonic.MasterAudio
 {
 	public class MasterAudio : MonoBehaviour
 	{
-		// The audio object of the start scene carries on into the levels, as the game's prefab does.
-		public bool persistBetweenScenes = true;
-
 		private static MasterAudio instance;
 		private readonly List<Pending> pending = new List<Pending>();
 
@@ -29,10 +26,8 @@ namespace DarkTonic.MasterAudio
 				return;
 			}
 			instance = this;
-			if (persistBetweenScenes)
-			{
-				DontDestroyOnLoad(gameObject);
-			}
+			// The audio object of the start scene carries on into the levels, as the game's prefab does.
+			DontDestroyOnLoad(gameObject);
 		}
 
 		void OnDestroy()

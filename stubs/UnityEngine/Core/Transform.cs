@@ -134,12 +134,6 @@ namespace UnityEngine
 			return Quaternion.Inverse(rotation) * direction;
 		}
 
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			if (parentValue != null) vector = parentValue.InverseTransformVector(vector);
-			return Unscale(Quaternion.Inverse(localRotationValue) * vector, localScaleValue);
-		}
-
 		private static Vector3 Unscale(Vector3 v, Vector3 s)
 		{
 			return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);

@@ -202,9 +202,6 @@ namespace UnityEngine
 			Vector3 t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-		// Same rotation when the dot product is within 1e-6 of 1 (q and -q are the same rotation but unequal, as in Unity).
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - kEpsilon; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
 		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }

@@ -7,22 +7,12 @@ namespace UnityEngine
 	[Serializable]
 	public struct Vector4 : IEquatable<Vector4>
 	{
-		public const float kEpsilon = 0.00001f;
-
 		public float x;
 		public float y;
 		public float z;
 		public float w;
 
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-		public float sqrMagnitude { get { return Dot(this, this); } }
-
-		public static float Dot(Vector4 a, Vector4 b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
-
-		public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
-		public static bool operator ==(Vector4 a, Vector4 b) { return (a - b).sqrMagnitude < kEpsilon * kEpsilon; }
-		public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
 
 		public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
 

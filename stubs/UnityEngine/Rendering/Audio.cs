@@ -5,11 +5,6 @@ namespace UnityEngine
 {
 	public enum FFTWindow
 	{
-		Rectangular = 0,
-		Triangle = 1,
-		Hamming = 2,
-		Hanning = 3,
-		Blackman = 4,
 		BlackmanHarris = 5
 	}
 
@@ -115,7 +110,7 @@ namespace UnityEngine
 			double windowSum = 0;
 			for (int i = 0; i < size; i++)
 			{
-				double w = Window(window, i, size);
+				double w = Window(i, size);
 				windowSum += w;
 				re[i] = output[i] * w;
 			}
@@ -124,19 +119,11 @@ namespace UnityEngine
 				samples[k] = (float)(Math.Sqrt(re[k] * re[k] + im[k] * im[k]) / windowSum);
 		}
 
-		private static double Window(FFTWindow window, int i, int size)
+		// The Blackman-Harris window, the only one asked for.
+		private static double Window(int i, int size)
 		{
 			double x = 2.0 * Math.PI * i / (size - 1);
-			switch (window)
-			{
-				case FFTWindow.Triangle: return 1.0 - Math.Abs((i - (size - 1) / 2.0) / ((size - 1) / 2.0));
-				case FFTWindow.Hamming: return 0.54 - 0.46 * Math.Cos(x);
-				case FFTWindow.Hanning: return 0.5 - 0.5 * Math.Cos(x);
-				case FFTWindow.Blackman: return 0.42 - 0.5 * Math.Cos(x) + 0.08 * Math.Cos(2 * x);
-				case FFTWindow.BlackmanHarris:
-					return 0.35875 - 0.48829 * Math.Cos(x) + 0.14128 * Math.Cos(2 * x) - 0.01168 * Math.Cos(3 * x);
-				default: return 1.0;
-			}
+			return 0.35875 - 0.48829 * Math.Cos(x) + 0.14128 * Math.Cos(2 * x) - 0.01168 * Math.Cos(3 * x);
 		}
 
 		// In-place iterative radix-2 FFT; the length is a power of two.

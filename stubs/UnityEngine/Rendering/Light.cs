@@ -1,14 +1,6 @@
 // Stand-in for UnityEngine's Light and its enums (held values; nothing is lit).
 namespace UnityEngine
 {
-	public enum LightType
-	{
-		Spot = 0,
-		Directional = 1,
-		Point = 2,
-		Area = 3
-	}
-
 	public enum LightRenderMode
 	{
 		Auto = 0,
@@ -18,7 +10,6 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
-		public LightType type = LightType.Point;
 		public Color color = Color.white;
 		public float intensity = 1f;
 		public LightRenderMode renderMode = LightRenderMode.Auto;

@@ -6,8 +6,6 @@ namespace UnityEngine
 	{
 		private Vector3[] verticesValue = new Vector3[0];
 		private Vector3[] normalsValue = new Vector3[0];
-		private Vector2[] uvValue = new Vector2[0];
-		private Color[] colorsValue = new Color[0];
 		private int[] trianglesValue = new int[0];
 		// The filter that made this copy for itself (MeshFilter.mesh).
 		internal MeshFilter owner;
@@ -30,25 +28,11 @@ namespace UnityEngine
 			set { normalsValue = (Vector3[])value.Clone(); }
 		}
 
-		public Vector2[] uv
-		{
-			get { return (Vector2[])uvValue.Clone(); }
-			set { uvValue = (Vector2[])value.Clone(); }
-		}
-
-		public Color[] colors
-		{
-			get { return (Color[])colorsValue.Clone(); }
-			set { colorsValue = (Color[])value.Clone(); }
-		}
-
 		public int[] triangles
 		{
 			get { return (int[])trianglesValue.Clone(); }
 			set { trianglesValue = (int[])value.Clone(); }
 		}
-
-		public Bounds bounds;
 	}
 
 	public class MeshFilter : Component
@@ -72,10 +56,7 @@ namespace UnityEngine
 					copy.name = shared.name + " Instance";
 					copy.vertices = shared.vertices;
 					copy.normals = shared.normals;
-					copy.uv = shared.uv;
-					copy.colors = shared.colors;
 					copy.triangles = shared.triangles;
-					copy.bounds = shared.bounds;
 					copy.owner = this;
 					shared = copy;
 				}

@@ -42,40 +42,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector2 offsetMin
-		{
-			get
-			{
-				Vector2 a = anchoredPosition;
-				return new Vector2(a.x - sizeDeltaValue.x * pivotValue.x, a.y - sizeDeltaValue.y * pivotValue.y);
-			}
-			set
-			{
-				Vector2 old = offsetMin;
-				Vector2 d = new Vector2(value.x - old.x, value.y - old.y);
-				Vector2 a = anchoredPosition;
-				sizeDeltaValue = new Vector2(sizeDeltaValue.x - d.x, sizeDeltaValue.y - d.y);
-				anchoredPosition = new Vector2(a.x + d.x * (1f - pivotValue.x), a.y + d.y * (1f - pivotValue.y));
-			}
-		}
-
-		public Vector2 offsetMax
-		{
-			get
-			{
-				Vector2 a = anchoredPosition;
-				return new Vector2(a.x + sizeDeltaValue.x * (1f - pivotValue.x), a.y + sizeDeltaValue.y * (1f - pivotValue.y));
-			}
-			set
-			{
-				Vector2 old = offsetMax;
-				Vector2 d = new Vector2(value.x - old.x, value.y - old.y);
-				Vector2 a = anchoredPosition;
-				sizeDeltaValue = new Vector2(sizeDeltaValue.x + d.x, sizeDeltaValue.y + d.y);
-				anchoredPosition = new Vector2(a.x + d.x * pivotValue.x, a.y + d.y * pivotValue.y);
-			}
-		}
-
 		// The rectangle in local space, around the pivot. A root screen-space canvas covers the screen.
 		public Rect rect
 		{

@@ -8,34 +8,26 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	[Serializable]
-	public abstract class UnityEventBase
-	{
-		public abstract void RemoveAllListeners();
-	}
-
-	[Serializable]
-	public class UnityEvent : UnityEventBase
+	public class UnityEvent
 	{
 		private readonly List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public override void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke()
 		{
-			// A snapshot, so listeners may add or remove listeners while being called.
+			// A snapshot, so listeners may add listeners while being called.
 			foreach (UnityAction call in listeners.ToArray())
 				call();
 		}
 	}
 
 	[Serializable]
-	public class UnityEvent<T0> : UnityEventBase
+	public class UnityEvent<T0>
 	{
 		private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-		public override void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{
