@@ -47,16 +47,5 @@ namespace UnityEngine
 				if (names[i] != null && names[i] == layerName) return i;
 			return -1;
 		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l >= 0) m |= 1 << l;
-			}
-			return m;
-		}
 	}
 }
