@@ -46,4 +46,9 @@ public class ActionReveicerSpriteGuideLine : MonoBehaviour
         if (myLine != null)
             myLine.Draw3D();
 	}
+
+    private void OnDestroy()
+    {
+        VectorLine.Destroy(ref myLine);
+    }
 }

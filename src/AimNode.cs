@@ -119,8 +119,8 @@ public class AimNode : MonoBehaviour, IAimable {
     }
 
     /// <summary>
-    /// Pushes the current state onto a stack of at most 50. Once full, the counter stays at 49, so
-    /// each later snapshot overwrites slot 49.
+    /// Pushes the current state onto a stack of at most 50. Once full, each later snapshot
+    /// overwrites slot 49.
     /// </summary>
     public void TakeSnapshot() {
         if (isDisabledSnapshot == null) {
@@ -128,14 +128,14 @@ public class AimNode : MonoBehaviour, IAimable {
             isColliderEnabledSnapshot = new bool[50];
         }
 
+        if (snapshotCounter >= 50) {
+            snapshotCounter = 49;
+        }
+
         isDisabledSnapshot[snapshotCounter] = this.isDisabled;
         isColliderEnabledSnapshot[snapshotCounter] = collider.enabled;
 
         snapshotCounter++;
-
-        if (snapshotCounter >= 50) {
-            snapshotCounter = 49;
-        }
     }
 
     /// <summary>

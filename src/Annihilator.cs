@@ -256,13 +256,14 @@ public class Annihilator : MonoBehaviour
             flyingVoxelsSnapshot = new int[TimeKeeper.MAX_SNAPSHOTS];
         }
 
-        flyingVoxelsSnapshot[snapshotCounter] = flyingVoxels;
-
-        snapshotCounter++;
         if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS)
         {
             snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         }
+
+        flyingVoxelsSnapshot[snapshotCounter] = flyingVoxels;
+
+        snapshotCounter++;
     }
 
     public void RevertSnapshot()

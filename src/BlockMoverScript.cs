@@ -75,9 +75,12 @@ public class BlockMoverScript : Weapon
         this.collider.isTrigger = true;
 
         Sequence s = DOTween.Sequence();
-        // Retraces the path: to the first contact point, then to the start point, then the ball is
-        // destroyed.
-        s.Append(transform.DOMove(collisionPosition, 0.1f));
+        // Retraces the path: to the first contact point, if there was one, then to the start point,
+        // then the ball is destroyed.
+        if (wasCollision)
+        {
+            s.Append(transform.DOMove(collisionPosition, 0.1f));
+        }
         s.Append(transform.DOMove(initPosition, 0.1f));
         s.OnComplete(OnRevertComplete);
         s.Play();
@@ -136,6 +139,7 @@ public class BlockMoverScript : Weapon
         }
         // Physics clamps the spin to 7 radians per second.
         rigidbody.maxAngularVelocity = 7;
+        rigidbody.angularVelocity = angularVelocity;
 
         // The velocity is set in the next FixedUpdate, so the Rigidbody change happens inside the
         // physics step.

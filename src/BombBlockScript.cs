@@ -37,16 +37,15 @@ public class BombBlockScript : MonoBehaviour
     {
         if (initIsDetonated == null)
         {
-            // Holds up to 50 snapshots. Past that the counter stays at 49, and each new snapshot
-            // overwrites slot 49.
+            // Holds up to 50 snapshots. Past that each new snapshot overwrites slot 49.
             initIsDetonated = new bool[50];
         }
-        initIsDetonated[snapshotCounter] = isDetonated;
-        snapshotCounter++;
         if (snapshotCounter >= 50)
         {
             snapshotCounter = 49;
         }
+        initIsDetonated[snapshotCounter] = isDetonated;
+        snapshotCounter++;
     }
 
     public void RevertSnapshot()

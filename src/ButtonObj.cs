@@ -160,6 +160,7 @@ public class ButtonObj : MonoBehaviour {
 		if (movableObjectOnButtonIn == null) {
 			if (movableObjectOnButton != null) {
 				GetMovableObjectOnButton ().SetButtonUnderObject (null);
+				movableObjectOnButton = null;
 			}
 		} else {
 			movableObjectOnButton = movableObjectOnButtonIn;

@@ -29,11 +29,16 @@ public class ButtonTouchObj : MonoBehaviour
     }
 
     /// <summary>
-    /// Unity sends OnMouseUp only to objects with a collider; each release flips the pressed state.
+    /// Unity sends OnMouseUp only to objects with a collider; each release flips the pressed state
+    /// unless the button is locked.
     /// </summary>
     private void OnMouseUp()
     {
         Debug.Log("OnMouseUpButton");
+        if (isButtonLocked)
+        {
+            return;
+        }
         if (!isPressed)
         {
             TurnButtonOn();
@@ -61,7 +66,9 @@ public class ButtonTouchObj : MonoBehaviour
         {
             moveValue = 0.4f;
         }
-        // Moves the cylinder 0.4 down on press and 0.4 up on release, relative to where it is now.
+        // Moves the cylinder 0.4 down on press and 0.4 up on release, relative to where the running
+        // move ends.
+        cylinder.transform.DOKill(true);
         cylinder.transform.DOLocalMoveY(cylinder.transform.localPosition.y + moveValue, 0.2f);
     }
 

@@ -17,7 +17,7 @@ public class ButtonsActionSequencer : MonoBehaviour, IButtonActionReceiver {
 
 	private List<VectorLine> vectorLines;
 
-	private List<ButtonObj> entangledButtons;
+	private List<ButtonObj> entangledButtons = new List<ButtonObj>();
 	// Use this for initialization
 	void Start () {
 		pressedActionReceivers = new List<ButtonActionReceiver>();

@@ -24,6 +24,10 @@ public class CircleInstantiator : MonoBehaviour {
 
         }
 
+        if (isCircular) {
+            radiusY = radiusX;
+        }
+
         VoxelBlock prevBlock = null;
         centerPos = this.transform.position;
         for (int i = 0; i < numPoints; i++)
@@ -61,6 +65,7 @@ public class CircleInstantiator : MonoBehaviour {
                 if (prevBlock != null)
                 {
                     FixedJoint joint = gO.AddComponent<FixedJoint>();
+                    joint.connectedBody = prevBlock.GetComponent<Rigidbody>();
                 }
             }
             
@@ -73,10 +78,6 @@ public class CircleInstantiator : MonoBehaviour {
             // facing.
             gO.transform.RotateAround(centerPos, Vector3.up, transform.eulerAngles.y);
             prevBlock = gO.GetComponent<VoxelBlock>();
-        }
-
-        if (isCircular) {
-            radiusY = radiusX;
         }
 
         if (vertical){

@@ -22,7 +22,7 @@ public class ColorConfig : MonoBehaviour
     {
         public static string POINT_DIMMED = "B8A982FF";
         public static string POINT_BRIGHT = "FFD158FF";
-        public static string POINT_ON_LOGO = "D19EFFF";
+        public static string POINT_ON_LOGO = "D19EFFFF";
     }
 
     public class Weapon

@@ -58,18 +58,18 @@ public class ConnectionLinesManager : MonoBehaviour {
 
   private void FadeBlinkLineIn(MyVectorLine myVectorLine, float duration, Color color) {
     if (myVectorLine.vectorLine != null) {
-      DOTween.Kill(myVectorLine.vectorLine.color);
+      DOTween.Kill(myVectorLine.vectorLine);
       Color newColor = myVectorLine.vectorLine.color;
       newColor.a = 0;
       myVectorLine.vectorLine.color = newColor;
-      DOTween.ToAlpha(() => myVectorLine.vectorLine.color, x => myVectorLine.vectorLine.color = x, 0.15f, duration);
+      DOTween.ToAlpha(() => myVectorLine.vectorLine.color, x => myVectorLine.vectorLine.color = x, 0.15f, duration).SetTarget(myVectorLine.vectorLine);
     }
   }
 
   private void FadeLineOut(MyVectorLine myVectorLine, float duration) {
     if (myVectorLine.vectorLine != null) {
-      DOTween.Kill(myVectorLine.vectorLine.color);
-      DOTween.ToAlpha(() => myVectorLine.vectorLine.color, x => myVectorLine.vectorLine.color = x, 0, duration)
+      DOTween.Kill(myVectorLine.vectorLine);
+      DOTween.ToAlpha(() => myVectorLine.vectorLine.color, x => myVectorLine.vectorLine.color = x, 0, duration).SetTarget(myVectorLine.vectorLine)
         .OnComplete(()=>OnLineFadeOutComplete(myVectorLine));
     }
   }

@@ -89,6 +89,7 @@ public class ConnectorsSolutionManager : MonoBehaviour {
             ResetTouchedConnectors();
             ResetTouchOfTouchedSideConnectors();
             UnDestroyNotConnectedConnectors();
+            touchedSideConnectors.Clear();
             return;
         }
 

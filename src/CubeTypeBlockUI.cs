@@ -126,7 +126,7 @@ public class CubeTypeBlockUI : MonoBehaviour
 
     /// <summary>
     /// Stores a copy of the icon list for undo, sharing the icon objects. There are 50 slots; once
-    /// the counter reaches 49, each further snapshot overwrites slot 49.
+    /// all are used, each further snapshot overwrites slot 49.
     /// </summary>
     public void TakeSnapshot()
     {
@@ -134,11 +134,11 @@ public class CubeTypeBlockUI : MonoBehaviour
             initWeaponImages = new List<WeaponImageUI>[50];
         }
         
-        initWeaponImages[snapshotCounter] = new List<WeaponImageUI>(weaponImages);
-        snapshotCounter++;
         if (snapshotCounter > 49 ){
             snapshotCounter = 49;
         }
+        initWeaponImages[snapshotCounter] = new List<WeaponImageUI>(weaponImages);
+        snapshotCounter++;
     }
 
     /// <summary>

@@ -129,8 +129,8 @@ public class DestinationSideScript : MonoBehaviour
 	private void OnTriggerExit(Collider collider)
 	{
 		MovableObject movable = collider.transform.GetComponentInParent<MovableObject>();
-		// Any exiting movable clears the flag; occupyingMovableObject keeps its last value.
-		if (movable != null) {
+		// Only the occupying movable clears the flag when it exits; others pass through.
+		if (movable != null && movable == occupyingMovableObject) {
 			SetIsOccupied (false);
 		}
 	}

@@ -23,13 +23,15 @@ public class DiamondLaserShaft : MovableObject {
     {
         Debug.Log("DiamondLaserShaft OnMouseUp");
         // The first click selects this shaft; a click while another shaft is active links that
-        // shaft to this one and completes its move.
+        // shaft to this one and completes its move. Clicking the active shaft again deselects it.
         if (DiamondLaserShaftsController.Get().GetActiveLaserShaft() == null) {
             DiamondLaserShaftsController.Get().SetActiveLaserShaft(this);
             base.OnMouseUp();
         }
         else {
-            DiamondLaserShaftsController.Get().GetActiveLaserShaft().CreateLine(gameObject);
+            if (DiamondLaserShaftsController.Get().GetActiveLaserShaft() != this) {
+                DiamondLaserShaftsController.Get().GetActiveLaserShaft().CreateLine(gameObject);
+            }
             DiamondLaserShaftsController.Get().GetActiveLaserShaft().OnMoveComplete();
         }
     }

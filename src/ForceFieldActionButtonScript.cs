@@ -179,13 +179,13 @@ public class ForceFieldActionButtonScript : MonoBehaviour
             initActiveIndex = new int[50];
         }
 
-        initActiveIndex[snapshotCounter] = activeIndex;
-        snapshotCounter++;
-
         if (snapshotCounter >= 50)
         {
             snapshotCounter = 49;
         }
+
+        initActiveIndex[snapshotCounter] = activeIndex;
+        snapshotCounter++;
     }
 
     public void RevertSnapshot()
@@ -423,12 +423,12 @@ public class ForceFieldActionButtonScript : MonoBehaviour
     }
     public void TryToFadeIn()
     {
-        bool toFadeIn = true;
+        bool toFadeIn = false;
         for (int i = 0; i < connectedFields.Count; i++)
         {
             if (!connectedFields[i].isConnectedObjectDestroyed)
             {
-                toFadeIn = false;
+                toFadeIn = true;
             }
         }
 

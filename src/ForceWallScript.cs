@@ -41,15 +41,15 @@ public class ForceWallScript : MonoBehaviour
                 initTargetIndex = new int[50];
             }
 
-            initPosition[snapshotCounter] = transform.position;
-            initIsDestroyed[snapshotCounter] = isDestroyed;
-            initTargetIndex[snapshotCounter] = targetActionIndex;
-            snapshotCounter++;
-
             if (snapshotCounter >= 50)
             {
                 snapshotCounter = 49;
             }
+
+            initPosition[snapshotCounter] = transform.position;
+            initIsDestroyed[snapshotCounter] = isDestroyed;
+            initTargetIndex[snapshotCounter] = targetActionIndex;
+            snapshotCounter++;
         }
     }
 

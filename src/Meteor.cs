@@ -138,6 +138,11 @@ public class Meteor : Weapon
             initCollisionPositionSet = new bool[50];
         }
 
+        if (snapshotCounter >= 50)
+        {
+            snapshotCounter = 49;
+        }
+
         initPositions[snapshotCounter] = transform.position;
         initRotation[snapshotCounter] = transform.rotation;
         initVelocity[snapshotCounter] = rigidbody.velocity;
@@ -157,10 +162,6 @@ public class Meteor : Weapon
         initWasDestroyedByForceField[snapshotCounter] = wasDestroyedByForceField;
 
         snapshotCounter++;
-        if (snapshotCounter >= 50)
-        {
-            snapshotCounter = 49;
-        }
     }
 
     public override void TakeSnapshot()
@@ -444,7 +445,8 @@ public class Meteor : Weapon
         appearEffect.localPosition = Vector3.zero;
         appearEffect.position = transform.position;
 
-        StartCoroutine(DestroyAppearEffect(1, appearEffect));
+        // Run by the weapons manager, so a meteor removed within the second still clears its effect.
+        WeaponsManager.Get().StartCoroutine(DestroyAppearEffect(1, appearEffect));
 
         Sequence seq = DOTween.Sequence();
 

@@ -218,13 +218,14 @@ public class MovableBlockSideContainer : MonoBehaviour
             positionSnapshot = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
         }
 
-        positionSnapshot[snapshotCounter] = GetBlockRoot().position;
-
-        snapshotCounter++;
         if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS)
         {
             snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         }
+
+        positionSnapshot[snapshotCounter] = GetBlockRoot().position;
+
+        snapshotCounter++;
     }
 
     /// <summary>

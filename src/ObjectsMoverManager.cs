@@ -142,7 +142,7 @@ public class ObjectsMoverManager : MonoBehaviour
             return false;
         }
 
-        return activeObject1.Equals(activeObjectIn);
+        return activeObject1.transform.Equals(activeObjectIn);
     }
 
     public void HandleDestinationSideClicked(DestinationSideScript destinationSide, MovableObject objectToMove)

@@ -21,7 +21,7 @@ public class PrismSetDofFocusPointToCameraRay : MonoBehaviour {
 			prismEffects.dofFocusPoint = Mathf.MoveTowards(prismEffects.dofFocusPoint, Vector3.Distance(transform.position, Hit.point),Time.deltaTime * lerpSpeed);
 			currentHitObject = Hit.collider.gameObject;
 			
-			Debug.DrawRay(transform.position,  transform.TransformDirection(transform.forward) * Hit.distance);
+			Debug.DrawRay(transform.position,  transform.forward * Hit.distance);
 		}
 	}
 }

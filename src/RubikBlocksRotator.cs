@@ -52,6 +52,30 @@ public class RubikBlocksRotator : MonoBehaviour
 	private void CalculateTargetsAndStoreOrigins()
 	{
 		this.CalculateRotations();
+		this.CalculateMovements();
+	}
+
+	private void CalculateMovements()
+	{
+		this.originPosition = base.transform.position;
+		float num = 1f;
+		if (this.reverseInitAction)
+		{
+			num *= -1f;
+		}
+		this.targetPosition = base.transform.position;
+		switch (this.planeOfMovement)
+		{
+		case EBlockSides.PLANE_X:
+			this.targetPosition.x += this.moveByUnits * num;
+			break;
+		case EBlockSides.PLANE_Y:
+			this.targetPosition.y += this.moveByUnits * num;
+			break;
+		case EBlockSides.PLANE_Z:
+			this.targetPosition.z += this.moveByUnits * num;
+			break;
+		}
 	}
 
 	private void CalculateRotations(EBlockSides newPlaneOfRotation)

@@ -72,7 +72,7 @@ public class Scene4Events : MonoBehaviour {
 					"\r\n" + "RPM: " + format (winch.rpm);
 		txtStatus.text = text;
 		Quaternion qt = winch.gameObject.transform.localRotation;
-		Quaternion W = Quaternion.AngleAxis(winch.rpm / 60f * 2 * 3.14159f, new Vector3 (0f, 0f, -1f));
+		Quaternion W = Quaternion.AngleAxis(winch.rpm / 60f * 360f * Time.deltaTime, new Vector3 (0f, 0f, -1f));
 		qt = W * qt;
 		winch.gameObject.transform.rotation = qt;
 	}

@@ -13,6 +13,7 @@ public class ShooterSideScript : MonoBehaviour {
 	private Vector3 originalScale;
 	private Transform originalParent;
 	private Quaternion originalRotation;
+	private float originalMass;
 
 	private bool isSpawnedNewMeteor;
 
@@ -52,6 +53,7 @@ public class ShooterSideScript : MonoBehaviour {
 		originalRotation = transform.rotation;
 		originalScale = transform.localScale;
 		rigidbody = GetComponent<Rigidbody>();
+		originalMass = rigidbody.mass;
 		collider = GetComponent<SphereCollider>();
 	
 		buttonConnected = transform.parent.GetComponent<ForceWallScript>();
@@ -70,6 +72,8 @@ public class ShooterSideScript : MonoBehaviour {
 			meshColorScript.SetColor(ColorHelper.hexToColor(ColorConfig.Weapon.SUPERBALL));
 
 			Destroy (forceField.gameObject);
+			Destroy (GetComponent<Exploder.ExploderOption>());
+			rigidbody.mass = originalMass;
 		}
 
 		isRevertingSnapshot = true;
@@ -237,8 +241,10 @@ public class ShooterSideScript : MonoBehaviour {
 					colliderIn.transform.GetComponent<ForceWallScript>().Explode();
 					DestroyAfterForceFieldUse();
 
-					ballRemoved = true;
-					CameraTopDownRotator.Get().RemoveFlyingBall();
+					if (!ballRemoved) {
+						ballRemoved = true;
+						CameraTopDownRotator.Get().RemoveFlyingBall();
+					}
 			}
 		}
 	}

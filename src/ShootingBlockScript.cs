@@ -43,14 +43,14 @@ public class ShootingBlockScript : MonoBehaviour {
 			initIsFired = new bool[50];
 			initIsTrigger = new bool[50];
 		}
+		if (snapshotCounter >= 50) {
+			snapshotCounter = 49;
+		}
+
 		initIsFired[snapshotCounter] = isFired;
 		initIsTrigger[snapshotCounter] = collider.isTrigger;
 
 		snapshotCounter ++;
-
-		if (snapshotCounter >= 50) {
-			snapshotCounter = 49;
-		}
 		
 	}
 

@@ -65,11 +65,11 @@ public class TimeKeeper : MonoBehaviour {
 			initIsSlowMotion = new bool[TimeKeeper.MAX_SNAPSHOTS];
 		}
 		
-		initIsSlowMotion [snapshotsCounter] = isSlowMotion;
-		snapshotsCounter++;
 		if (snapshotsCounter >= MAX_SNAPSHOTS) {
 			snapshotsCounter = MAX_SNAPSHOTS - 1;
 		}
+		initIsSlowMotion [snapshotsCounter] = isSlowMotion;
+		snapshotsCounter++;
 
 		if (snapshotsCounter == 1) {
 			rewindButton.ActivateButton (0.2f);
@@ -246,7 +246,7 @@ public class TimeKeeper : MonoBehaviour {
 				revertTimeScaleTween.Kill ();
 				revertFixedDeltaTimeTween.Kill ();
 			}
-			if (fixedDeltaTimeTween != null) {
+			if (timeScaleTween != null) {
 				timeScaleTween.Kill ();
 				fixedDeltaTimeTween.Kill ();
 			}

@@ -83,7 +83,7 @@ public class TouchAimScript : MonoBehaviour {
                     Ray ray = Camera.main.ViewportPointToRay(touchDownPosition);
 
                     RaycastHit[] hits;
-                    hits = Physics.RaycastAll(ray, aimNodesMask.value);
+                    hits = Physics.RaycastAll(ray, Mathf.Infinity, aimNodesMask.value);
 
                     float nearDistance = 10000;
                     float aimColliderDistance = 10000;
@@ -377,7 +377,7 @@ public class TouchAimScript : MonoBehaviour {
                     touchDownPositionWorld = Camera.main.ScreenToWorldPoint(worldPosTemp);
                     Ray ray = Camera.main.ViewportPointToRay(touchDownPosition);
                     RaycastHit[] hits;
-                    hits = Physics.RaycastAll(ray, aimNodesMask.value);
+                    hits = Physics.RaycastAll(ray, Mathf.Infinity, aimNodesMask.value);
                     float nearDistance = 1000;
                     VoxelBlock voxelBlock = null;
                     AimNode touchedAimNode = null;
@@ -431,7 +431,7 @@ public class TouchAimScript : MonoBehaviour {
 
     private void FadeBlinkLineIn(VectorLine vectorLine, float duration) {
         if (vectorLine != null) {
-            DOTween.Kill(vectorLine.color);
+            DOTween.Kill(vectorLine);
             Color tempColor = vectorLine.color;
             tempColor.a = 0.0f;
             vectorLine.color = tempColor;
@@ -442,7 +442,7 @@ public class TouchAimScript : MonoBehaviour {
                 },
                 1.0f,
                 duration
-            ).OnComplete(() => {
+            ).SetTarget(vectorLine).OnComplete(() => {
                 FadeLineOut(vectorLine, 0.3f);
             });
         }
@@ -450,7 +450,7 @@ public class TouchAimScript : MonoBehaviour {
 
     private void FadeLineIn(VectorLine vectorLine, float duration, float toAlpha) {
         if (vectorLine != null) {
-            DOTween.Kill(vectorLine.color);
+            DOTween.Kill(vectorLine);
             Color tempColor = vectorLine.color;
             tempColor.a = 0.0f;
             vectorLine.color = tempColor;
@@ -461,13 +461,13 @@ public class TouchAimScript : MonoBehaviour {
                 },
                 toAlpha,
                 duration
-            );
+            ).SetTarget(vectorLine);
         }
     }
 
     private void FadeLineInTo(VectorLine vectorLine, float duration, float toAlpha) {
         if (vectorLine != null) {
-            DOTween.Kill(vectorLine.color);
+            DOTween.Kill(vectorLine);
             DOTween.ToAlpha(
                 () => vectorLine.color,
                 x => {
@@ -475,14 +475,14 @@ public class TouchAimScript : MonoBehaviour {
                 },
                 toAlpha,
                 duration
-            );
+            ).SetTarget(vectorLine);
         }
     }
 
 
     private void FadeLineIn(VectorLine vectorLine, float duration) {
         if (vectorLine != null) {
-            DOTween.Kill(vectorLine.color);
+            DOTween.Kill(vectorLine);
             Color tempColor = vectorLine.color;
             tempColor.a = 0.0f;
             vectorLine.color = tempColor;
@@ -493,7 +493,7 @@ public class TouchAimScript : MonoBehaviour {
                 },
                 1.0f,
                 duration
-            );
+            ).SetTarget(vectorLine);
         }
     }
 
@@ -569,7 +569,7 @@ public class TouchAimScript : MonoBehaviour {
 
     private void FadeLineOut(VectorLine vectorLine, float duration) {
         if (vectorLine != null) {
-            DOTween.Kill(vectorLine.color);
+            DOTween.Kill(vectorLine);
             DOTween.ToAlpha(
                 () => vectorLine.color,
                 x => {
@@ -577,13 +577,20 @@ public class TouchAimScript : MonoBehaviour {
                 },
                 0.0f,
                 duration
-            ).OnComplete(() => {
+            ).SetTarget(vectorLine).OnComplete(() => {
                 OnLineFadeOutComplete(vectorLine);
             });
         }
     }
 
     private void OnLineFadeOutComplete(VectorLine vectorLine) {
+        if (touchLine == vectorLine) {
+            touchLine = null;
+        }
+        int aimLineIndex = System.Array.IndexOf(aimLines, vectorLine);
+        if (aimLineIndex >= 0) {
+            aimLines[aimLineIndex] = null;
+        }
         VectorLine.Destroy(ref vectorLine);
     }
 

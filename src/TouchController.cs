@@ -41,7 +41,7 @@ public class TouchController : MonoBehaviour {
       touchDownPositionWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition);
       Ray camRay = Camera.main.ViewportPointToRay(touchDownPosition);
       RaycastHit[] hits;
-      hits = Physics.RaycastAll(camRay, rubikCubeLayerMask.value);
+      hits = Physics.RaycastAll(camRay, Mathf.Infinity, rubikCubeLayerMask.value);
       float minDistance = 1000;
       for (int i = 0; i < hits.Length; i++) {
         if (hits[i].collider != null) {
@@ -81,6 +81,9 @@ public class TouchController : MonoBehaviour {
             Debug.Log("End");
           }
           buttonDown = false;
+        } else {
+          // No turn starts: the next press must not turn this cube. A turn clears it on reset.
+          touchedRubikCube = null;
         }
       }
     }
@@ -141,7 +144,7 @@ public class TouchController : MonoBehaviour {
   private bool IsFullAngle(float radAngle) {
     float degreeAngle = radAngle * Mathf.Rad2Deg;
     Debug.Log("=======>>>>>> degree Angle: " + (degreeAngle));
-    if (degreeAngle == 0 || degreeAngle == 45 || degreeAngle == 90 || degreeAngle == 135 || degreeAngle == -180 || degreeAngle == -135 || degreeAngle == -90 || degreeAngle == -45) {
+    if (degreeAngle == 0 || degreeAngle == 45 || degreeAngle == 90 || degreeAngle == 135 || degreeAngle == 180 || degreeAngle == -180 || degreeAngle == -135 || degreeAngle == -90 || degreeAngle == -45) {
       return true;
     }
     return false;

@@ -156,7 +156,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
 
     public void SetCollisionsEnabled(bool state)
     {
-        collider.isTrigger = true;
+        collider.isTrigger = !state;
     }
 
     public void EnableExplosionMode()
@@ -458,6 +458,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
             intiIsKinematic = new bool[50];
             initMass = new float[50];
         }
+        if(snapshotCounter >= 50) snapshotCounter = 49;
         initPosition[snapshotCounter] = transform.position;
         initRotation[snapshotCounter] = transform.rotation;
         initVelocity[snapshotCounter] = rigidbody.velocity;
@@ -473,7 +474,6 @@ public class VoxelBlock : MonoBehaviour, IAimable {
         intiIsKinematic[snapshotCounter] = rigidbody.isKinematic;
         initMass[snapshotCounter] = rigidbody.mass;
         snapshotCounter++;
-        if(snapshotCounter >= 50) snapshotCounter = 49;
     }
 
     void RevertSnapshot()

@@ -24,13 +24,13 @@ public class WeaponButtonBlinkSprite : MonoBehaviour
     {
         if (image != null)
         {
-            DOTween.Kill(image.color);
+            DOTween.Kill(image);
             var color = image.color;
             // Starts fully transparent so each blink fades in over the given duration, then out
             // over 0.1 s.
             color.a = 0;
             image.color = color;
-            DOTween.ToAlpha(() => image.color, x => image.color = x, 1, duration).OnComplete(FadeLineOut);
+            DOTween.ToAlpha(() => image.color, x => image.color = x, 1, duration).SetTarget(image).OnComplete(FadeLineOut);
         }
     }
 
@@ -38,8 +38,8 @@ public class WeaponButtonBlinkSprite : MonoBehaviour
     {
         if (image != null)
         {
-            DOTween.Kill(image.color);
-            DOTween.ToAlpha(() => image.color, x => image.color = x, 0, 0.1f);
+            DOTween.Kill(image);
+            DOTween.ToAlpha(() => image.color, x => image.color = x, 0, 0.1f).SetTarget(image);
 
         }
     }

@@ -476,11 +476,10 @@ public class WeaponButtonScript : MonoBehaviour
 
         if (availableWeaponsList.Count > 0)
         {
-            UIScript.Get().IncrementUIAnimationsCount();
-
             DOTween.Kill(availableWeaponsList[0]);
             if (availableWeaponsList[0].isReadyToFire && !weaponType.Equals(EWeaponType.BLOCK_MOVER))
             {
+                UIScript.Get().IncrementUIAnimationsCount();
                 availableWeaponsList[0].isReadyToFire = false;
                 availableWeaponsList[0].isLoaded = false;
                 availableWeaponsList[0].isUsed = true;
@@ -492,6 +491,7 @@ public class WeaponButtonScript : MonoBehaviour
             {
                 WeaponImageUI weaponImage = availableWeaponsList[i];
                 DOTween.Kill(availableWeaponsList[i]);
+                UIScript.Get().IncrementUIAnimationsCount();
                 if (i == 0)
                 {
                     DOTween.To(() =>
@@ -728,7 +728,7 @@ public class WeaponButtonScript : MonoBehaviour
 
         if (newWeaponOverlay != null)
         {
-            DOTween.Kill(newWeaponOverlay.color);
+            DOTween.Kill(newWeaponOverlay);
         }
         isBlinkingOverlay = false;
         BlinkNewWeaponOverlay(0.3f, 0.2f, 1f);
@@ -747,7 +747,7 @@ public class WeaponButtonScript : MonoBehaviour
         if(!isBlinkingOverlay && newWeaponOverlay != null)
         {
             isBlinkingOverlay = true;
-            DOTween.ToAlpha(() => newWeaponOverlay.color, x => newWeaponOverlay.color = x, toAlpha, timeIn).SetEase(Ease.OutCirc).
+            DOTween.ToAlpha(() => newWeaponOverlay.color, x => newWeaponOverlay.color = x, toAlpha, timeIn).SetEase(Ease.OutCirc).SetTarget(newWeaponOverlay).
                 OnComplete(() =>
                 {
                     OnNewWeaponOverlayFadeComplete(timeOut);
@@ -757,7 +757,7 @@ public class WeaponButtonScript : MonoBehaviour
 
     private void OnNewWeaponOverlayFadeComplete(float time)
     {
-        DOTween.ToAlpha(() => newWeaponOverlay.color, x => newWeaponOverlay.color = x, 0, time).SetEase(Ease.OutCirc)
+        DOTween.ToAlpha(() => newWeaponOverlay.color, x => newWeaponOverlay.color = x, 0, time).SetEase(Ease.OutCirc).SetTarget(newWeaponOverlay)
             .OnComplete(OnNewWeaponOverlayFadeOutComplete);
     }
 

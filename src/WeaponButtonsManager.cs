@@ -47,7 +47,7 @@ public class WeaponButtonsManager : MonoBehaviour
 	{
 		for (int i = 0; i < weaponButtons.Count; i++)
 		{
-			Destroy(weaponButtons[i]);
+			Destroy(weaponButtons[i].gameObject);
 		}
 		weaponButtons.Clear();
 	}
@@ -96,7 +96,7 @@ public class WeaponButtonsManager : MonoBehaviour
 		}
 		else
 		{
-			StartCoroutine(BuildWeaponButtonCO(availableWeapons));		
+			coroutines.Add(StartCoroutine(BuildWeaponButtonCO(availableWeapons)));		
 		}
 	}
 

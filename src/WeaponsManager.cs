@@ -533,7 +533,7 @@ public class WeaponsManager : MonoBehaviour {
 	public static MovableBlockSideContainer GetMovableBlock(Transform touchedVoxel) {
 		if (touchedVoxel.GetComponent<MovableBlockSideContainer>() != null) {
 			return touchedVoxel.GetComponent<MovableBlockSideContainer>();
-		} else if (touchedVoxel.GetComponent<AimNode>() != null && touchedVoxel.GetComponent<AimNode>().IsPartOfMovable() && touchedVoxel.GetComponent<MovableBlockSideContainer>() == null) {
+		} else if (touchedVoxel.GetComponent<AimNode>() != null && touchedVoxel.GetComponent<AimNode>().IsPartOfMovable() && touchedVoxel.GetComponent<MovableBlockSideContainer>() == null && touchedVoxel.parent.parent != null) {
 			return touchedVoxel.parent.parent.GetComponentInChildren<MovableBlockSideContainer>();
 		} else if (touchedVoxel.GetComponent<AimNode>() != null && touchedVoxel.GetComponent<AimNode>().IsPartOfMovable() && touchedVoxel.parent.GetComponentInChildren<VoxelBlock>() != null) {
 			return touchedVoxel.parent.GetComponentInChildren<MovableBlockSideContainer>();
@@ -667,6 +667,7 @@ public class WeaponsManager : MonoBehaviour {
 				AddNewSpawnedWeapon(forceFieldBall);
 
 				if (isSequence) {
+					(spawnedWeapons).Add(forceFieldBall);
 				} else {
 					forceFieldBall.Fire();
 

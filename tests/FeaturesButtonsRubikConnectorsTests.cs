@@ -264,6 +264,7 @@ public class FeaturesButtonsRubikConnectorsTests
 		box.transform.position = new Vector3 (-4, 0.5f, 0);
 		TestHost.Run (1f);
 		Assert.False (button.IsPressed ());
+		Assert.Null (button.GetMovableObjectOnButton ());
 		Assert.Equal (0.1f, CylinderY (button), 2);
 		Same (Quaternion.identity, figure.transform.rotation);
 		Near (new Vector3 (1, 0, 5), figureBlock.transform.position);
@@ -309,6 +310,29 @@ public class FeaturesButtonsRubikConnectorsTests
 		a.transform.position = new Vector3 (-6, 0.5f, 0);
 		TestHost.Run (1f);
 		Near (new Vector3 (-2, 0, 5), first.transform.position);
+	}
+
+	[Fact]
+	public void Sequencer_DrivenByATouchButtonAlone_PressesAndUndoes ()
+	{
+		// No pressure button registers with this sequencer before it starts.
+		TestHost.Begin ();
+		MainCamera (new Vector3 (0, 0, -10), Quaternion.identity);
+		ButtonActionReceiver lift = Lift ("Lift", new Vector3 (-2, 2, 5));
+		ButtonsActionSequencer sequencer = Obj ("Sequencer", null, Vector3.zero, typeof(ButtonsActionSequencer)).GetComponent<ButtonsActionSequencer> ();
+		sequencer.actionReceivers = new List<ButtonActionReceiver> { lift };
+		GameObject touch = Obj ("TouchButton", null, new Vector3 (0, -3, 0), typeof(BoxCollider));
+		Obj ("Cylinder", touch.transform, new Vector3 (0, -2.9f, 0), typeof(ButtonCylinder));
+		Scenes.Configured<ButtonTouchObj> (touch, b => b.connectedGameObjects = new List<GameObject> { sequencer.gameObject });
+		TestHost.Run (0.2f);
+
+		Click (touch.transform.position);
+		TestHost.Run (1f);
+		Near (new Vector3 (-2, 3, 5), lift.transform.position);
+		Click (touch.transform.position);
+		TestHost.Run (1f);
+		Near (new Vector3 (-2, 2, 5), lift.transform.position);
+		Assert.DoesNotContain ("Exception", TestHost.Output);
 	}
 
 	static SpacesCubeScript SpacesCube (string name, Transform parent, Vector3 at)
@@ -481,12 +505,21 @@ public class FeaturesButtonsRubikConnectorsTests
 		RubikSideManager bottom = RubikCube ("Bottom", group, Vector3.zero);
 		RubikSideManager upper = RubikCube ("Upper", group, new Vector3 (0, 1, 0));
 		RubikSideManager beside = RubikCube ("Beside", group, new Vector3 (1, 0, 0));
+		RubikSideManager unmasked = RubikCube ("Unmasked", group, new Vector3 (-3, -2, 0));
+		unmasked.gameObject.layer = 0;
 		TestHost.Run (0.1f);
 
+		// A short swipe is ignored, and the cube it touched is not turned by a later swipe on empty space.
 		Swipe (bottom, new Vector2 (10, 5));
 		TestHost.Run (1f);
 		Assert.Empty (touch.selectedRubikCubes);
+		Program.Drag (new Vector3 (1100, 100, 0), new Vector3 (1200, 273, 0));
+		TestHost.Run (1f);
 		Same (Quaternion.identity, bottom.transform.rotation);
+		// A cube outside the touch controller's layer mask takes no swipe.
+		Swipe (unmasked, new Vector2 (300, 20));
+		TestHost.Run (1f);
+		Same (Quaternion.identity, unmasked.transform.rotation);
 
 		// A near-horizontal swipe works in the Y plane: the column joined through Y sides turns about Y.
 		Swipe (bottom, new Vector2 (300, 20));
@@ -640,10 +673,11 @@ public class FeaturesButtonsRubikConnectorsTests
 		TestHost.Run (0.2f);
 		SideConnector dotA = Find ("DotA"), xB = Find ("XB"), squareA = Find ("SquareA"), squareB = Find ("SquareB");
 
-		// Pressed and released with no second connector: the highlight goes.
+		// Pressed and released with no second connector: the highlight goes, and it is no longer touched.
 		Click (dotA.transform.position);
 		TestHost.Run (0.3f);
 		Assert.Equal (1f, dotA.transform.localScale.x, 2);
+		Assert.Empty ((List<SideConnector>)Field (ConnectorsSolutionManager.Get (), "touchedSideConnectors"));
 
 		// Dragged onto another type: both were highlighted, both go back.
 		DragOnto (dotA, xB, false);

@@ -97,8 +97,8 @@ public class RewindTests
 			TimeKeeper.Get ().TakeSnapshot ();
 			Voxels (1) [0].transform.position += Vector3.up;
 		}
-		// Past 50 the count stays at 49 and each later snapshot overwrites the top, as in every part:
-		// 49 rewinds, the last back to the level's start, then the button hides.
+		// Past 50 each later snapshot overwrites the top, as in every part: 50 rewinds, the last back
+		// to the level's start, then the button hides.
 		int presses = 0;
 		while (Rewind.interactable && presses < 100) {
 			Program.Run ("press RewindButton");
@@ -106,7 +106,7 @@ public class RewindTests
 			Assert.True (RunUntil (() => !TimeKeeper.Get ().isRewinding, 1f));
 			presses++;
 		}
-		Assert.Equal (TimeKeeper.MAX_SNAPSHOTS - 1, presses);
+		Assert.Equal (TimeKeeper.MAX_SNAPSHOTS, presses);
 		Assert.DoesNotContain ("Exception", TestHost.Output);
 		AssertAt (start, 1);
 		Assert.Equal (1, WeaponsManager.Get ().GetAvailableWeaponOfType (EWeaponType.METEOR));

@@ -30,6 +30,7 @@ namespace PhysicsTools
 				joint.axis = new Vector3(0, 0, 1);
 				
 				hinge.limits = limits;
+				hinge.useLimits = true;
 				break;
 			case JointProperties.Type.CONFIGURABLE_JOINT:
 				var configJoint = seg1.seg.AddComponent<ConfigurableJoint>();

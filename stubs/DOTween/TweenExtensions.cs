@@ -24,6 +24,13 @@ namespace DG.Tweening
 			return t.SetLoops(loops);
 		}
 
+		// DOTween.Kill(target) then finds the tween by this target.
+		public static T SetTarget<T>(this T t, object target) where T : Tween
+		{
+			if (t.active) t.target = target;
+			return t;
+		}
+
 		public static T SetDelay<T>(this T t, float delay) where T : Tween
 		{
 			if (t.active && t.parent == null && !t.started) t.delay = Math.Max(0f, delay);

@@ -52,6 +52,7 @@ namespace UnityEngine
 	public class HingeJoint : Joint
 	{
 		public JointLimits limits;
+		public bool useLimits;
 	}
 
 	public class ConfigurableJoint : Joint
