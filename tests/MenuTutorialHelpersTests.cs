@@ -160,7 +160,7 @@ public class MenuTutorialHelpersTests
 
 	// ---- 22: voxel ring ----
 
-	static CircleInstantiator Ring (bool vertical)
+	static CircleInstantiator Ring (bool vertical, float radiusY = 3f, bool circular = false)
 	{
 		CircleInstantiator ring = null;
 		Scene (() => {
@@ -179,7 +179,9 @@ public class MenuTutorialHelpersTests
 			go.transform.position = new Vector3 (1, 10, 2);
 			ring = Scenes.Configured<CircleInstantiator> (go, c => {
 				c.pointPrefab = voxel;
-				c.radiusX = c.radiusY = 3f;
+				c.radiusX = 3f;
+				c.radiusY = radiusY;
+				c.isCircular = circular;
 				c.vertical = vertical;
 			});
 		});
@@ -200,6 +202,16 @@ public class MenuTutorialHelpersTests
 		Assert.Equal (new[] { 1, 9 }, Enumerable.Range (0, 20).Where (i => blocks [i].GetComponent<Rigidbody> ().isKinematic));
 		Assert.Equal (new[] { 1, 9 }, Enumerable.Range (0, 20).Where (i => !blocks [i].GetComponent<Rigidbody> ().useGravity));
 		Assert.Equal (Enumerable.Range (1, 19), Enumerable.Range (0, 20).Where (i => blocks [i].GetComponent<FixedJoint> () != null));
+		// Each joint links the block to the one before it.
+		Assert.All (Enumerable.Range (1, 19), i => Assert.Same (blocks [i - 1].GetComponent<Rigidbody> (), blocks [i].GetComponent<FixedJoint> ().connectedBody));
+	}
+
+	[Fact]
+	public void CircularRingTakesItsXRadiusOnBothAxes ()
+	{
+		CircleInstantiator ring = Ring (true, 5f, true);
+		Vector3 c = ring.transform.position;
+		Assert.All (ring.GetComponentsInChildren<VoxelBlock> (), b => Assert.Equal (3f, (b.transform.position - c).magnitude, 1));
 	}
 
 	[Fact]

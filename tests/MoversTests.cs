@@ -400,6 +400,24 @@ public class MoversTests
 	}
 
 	[Fact]
+	public void AnotherMovablePassingThroughLeavesAnOccupiedSideHeld ()
+	{
+		StartLevel (MOVERS_SCENE);
+		MovableObject passing = Find ("Box2").GetComponent<MovableObject> ();
+		DestinationSideScript held = Find ("A1").GetComponent<DestinationSideScript> ();
+		Vector3 start = passing.transform.position;
+		Assert.True (held.IsOccupied ());
+
+		passing.SetIsMoving (true);
+		passing.transform.position = held.transform.position + new Vector3 (0.3f, 0.5f, 0);
+		TestHost.Run (0.1f);
+		passing.transform.position = start;
+		TestHost.Run (0.1f);
+		passing.SetIsMoving (false);
+		Assert.True (held.IsOccupied ());
+	}
+
+	[Fact]
 	public void DiamondShaftClickedAfterAnotherIsLinkedToItByALine ()
 	{
 		StartLevel (MOVERS_SCENE);

@@ -99,6 +99,14 @@ public class PlayLevelTests
 		Assert.Empty (UnityEngine.Object.FindObjectsOfType<Meteor> ());
 		Assert.Equal (1, Count (EWeaponType.METEOR));
 		Assert.DoesNotContain ("ball_charge", Output (mark));
+		// A group outside the aim layers takes no press.
+		Node (1).gameObject.layer = 0;
+		Assert.All (Voxels (1), v => v.gameObject.layer = 0);
+		int pressed = TestHost.Output.Length;
+		Drag (1, 0, 0);
+		Assert.DoesNotContain ("sound: node_aimed", Output (pressed));
+		Node (1).gameObject.layer = Scenes.AIM_NODE_LAYER;
+		Assert.All (Voxels (1), v => v.gameObject.layer = Scenes.VOXEL_BLOCK_LAYER);
 
 		Drag (1, 250, 0);
 		Assert.Equal (0, Count (EWeaponType.METEOR));

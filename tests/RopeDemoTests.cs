@@ -300,5 +300,12 @@ public class RopeDemoTests
 		Rope chain = RopeScenes.Rope ("Chain", true, true, RopeScenes.Cp (Vector3.zero), RopeScenes.Cp (new Vector3 (0, 3, 0)));
 		Assert.Equal (3, chain.getSegments ().Count);
 		Assert.NotNull (chain.getSegments () [0].seg.GetComponent<BoxCollider> ());
+		// Hinge links swing only within their limit.
+		Rope hinged = RopeScenes.Rope ("Hinged", false, false, RopeScenes.Cp (new Vector3 (0, 5, 3)), RopeScenes.Cp (new Vector3 (3, 5, 3), null, false));
+		hinged.jointProperties.type = JointProperties.Type.HINGE_JOINT;
+		hinged.gameObject.SetActive (true);
+		HingeJoint hinge = hinged.getSegments () [0].seg.GetComponent<HingeJoint> ();
+		Assert.True (hinge.useLimits);
+		Assert.Equal (50f, hinge.limits.max);
 	}
 }
