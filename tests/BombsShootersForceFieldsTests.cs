@@ -325,6 +325,34 @@ public class BombsShootersForceFieldsTests
 		}
 	}
 
+	[Fact]
+	public void ForceFieldBallFiresAShooterWhoseBallsBreakThroughAndTakeTheirMassBack ()
+	{
+		// A force-field ball fired at group 2 meets the shooter: its back ball breaks through a group
+		// and then bursts a wall far beyond, while its front ball flies on.
+		ShootingBlockScript shooter = null;
+		ForceWallScript wall = null;
+		Play (() => {
+			shooter = Shooter ("Shooter", new Vector3 (8, 2, -3), Vector3.back, Vector3.forward);
+			wall = Wall ("FarWall", Scenes.Obj ("ForceFieldWalls").transform, new Vector3 (8, 2, -110), new Vector3 (8, 2, -110));
+			wall.transform.localScale = new Vector3 (10, 10, 6);
+		}, () => {
+			Weapons (new WeaponsManager.AvailableWeapon { weaponType = EWeaponType.METEOR_FORCE_FIELD, count = 1 });
+			Scenes.BuildVoxelGroup ("BackGroup", Program.Find ("BlocksMainContainer").transform, new Scenes.VoxelGroup (8, 2, -9, EVoxelBlockType.MEDIUM));
+		});
+		Intro ();
+		ShooterSideScript back = shooter.transform.parent.GetComponentsInChildren<ShooterSideScript> () [0];
+
+		Fire (2);
+		Assert.True (RunUntil (wall.IsDestroyed, 10f));
+		Assert.Equal (1, CameraTopDownRotator.Get ().FlyingBallsCount ());
+
+		TestHost.Run (1f);
+		Program.Press ("RewindButton");
+		TestHost.Run (1.5f);
+		Assert.Equal (1f, back.GetComponent<Rigidbody> ().mass);
+	}
+
 	// ---- job 12: force fields ----
 
 	[Fact]

@@ -2,6 +2,7 @@
 // slow motion and level complete (jobs 2-8), driven by typed commands as a player would.
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -118,6 +119,45 @@ public class PlayLevelTests
 		Assert.True (meteor.GetComponent<Rigidbody> ().velocity.x < -50);
 		string log = Output (mark);
 		Assert.True (log.IndexOf ("sound: ball_charge") < log.IndexOf ("sound: ball_flying_2"));
+	}
+
+	[Fact]
+	public void FiringOneOfTwoQueuedIconsEndsOnlyItsOwnPanelAnimations ()
+	{
+		Play (3);
+		Intro ();
+		Program.Run ("press WeaponButton(Clone)#2");
+		TestHost.Run (0.5f);
+		Assert.Equal (EWeaponType.METEOR, WeaponsManager.Get ().GetSelectedWeapon ());
+		Drag (1, 250, 0);
+		// Another panel animation (a weapon earned at once) is still running.
+		UIScript.Get ().IncrementUIAnimationsCount ();
+		TestHost.Run (0.5f);
+		Assert.Equal (1, Count (EWeaponType.METEOR));
+		Assert.True (UIScript.Get ().IsUIAnimationsRunning ());
+	}
+
+	[Fact]
+	public void AimLinesFadeOnceAndAreLetGo ()
+	{
+		Play (1);
+		Intro ();
+		Vector3 p = Camera.main.WorldToScreenPoint (Node (1).transform.position);
+		Program.Run (FormattableString.Invariant ($"mouse {p.x:F0} {p.y:F0}"));
+		Program.Run ("down");
+		Program.Run (FormattableString.Invariant ($"mouse {p.x + 250:F0} {p.y:F0}"));
+		TestHost.Run (0.2f);
+		// Back over the group and held there: the touch line fades out once, not once a frame.
+		Program.Run (FormattableString.Invariant ($"mouse {p.x + 5:F0} {p.y:F0}"));
+		TestHost.Run (0.1f);
+		// The level's own tweens number about 40; a fade started every frame would add some 50.
+		Assert.True (DG.Tweening.DOTween.KillAll () < 50);
+		// Released: once faded out, the lines are let go.
+		Program.Run ("up");
+		TestHost.Run (1f);
+		BindingFlags own = BindingFlags.NonPublic | BindingFlags.Instance;
+		Assert.Null (typeof(TouchAimScript).GetField ("touchLine", own).GetValue (TouchAimScript.Get ()));
+		Assert.All ((Vectrosity.VectorLine[])typeof(TouchAimScript).GetField ("aimLines", own).GetValue (TouchAimScript.Get ()), Assert.Null);
 	}
 
 	[Fact]
