@@ -24,13 +24,13 @@ public class ActionReveicerSpriteGuideLine : MonoBehaviour
     {
         // Points are local; drawTransform maps them through this transform, so Vector3.zero is
         // this object's origin.
-        List<Vector3>   pList = new List<Vector3>
+        List<Vector3>   points = new List<Vector3>
         {
             spriteRenderer.transform.localPosition,
             Vector3.zero            
         };
 
-        myLine = new VectorLine("line1", pList, 2);
+        myLine = new VectorLine("line1", points, 2);
         myLine.SetColor(Color.red);
         myLine.drawTransform = transform;
         myLine.Draw3D();

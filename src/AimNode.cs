@@ -45,11 +45,10 @@ public class AimNode : MonoBehaviour, IAimable {
         try {
             // If any child of the parent has a MovableBlockSideContainer, voxels stay null and the
             // node counts as empty. A missing parent throws, and the catch also marks it empty.
-            var t = transform.parent.GetComponentInChildren<MovableBlockSideContainer>();
+            var movableContainer = transform.parent.GetComponentInChildren<MovableBlockSideContainer>();
 
-            if (t == null) {
-                var array = transform.parent.GetComponentsInChildren<VoxelBlock>();
-                voxels = array;
+            if (movableContainer == null) {
+                voxels = transform.parent.GetComponentsInChildren<VoxelBlock>();
             } else {
                 isEmpty = true;
             }
@@ -124,12 +123,12 @@ public class AimNode : MonoBehaviour, IAimable {
     /// </summary>
     public void TakeSnapshot() {
         if (isDisabledSnapshot == null) {
-            isDisabledSnapshot = new bool[50];
-            isColliderEnabledSnapshot = new bool[50];
+            isDisabledSnapshot = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            isColliderEnabledSnapshot = new bool[TimeKeeper.MAX_SNAPSHOTS];
         }
 
-        if (snapshotCounter >= 50) {
-            snapshotCounter = 49;
+        if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS) {
+            snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         }
 
         isDisabledSnapshot[snapshotCounter] = this.isDisabled;
@@ -181,12 +180,12 @@ public class AimNode : MonoBehaviour, IAimable {
         // Kept as float so the division below is not integer division. Example: 8 of 10 remaining
         // gives 0.8, which is <= 0.8, so the node is disabled. An empty array gives 0/0 = NaN,
         // which never passes the check.
-        float size1 = voxels.Length;
+        float voxelCount = voxels.Length;
 
         int remainingCnt = CheckRemainingVoxelCount();
 
 
-        float percent = (remainingCnt / size1);
+        float percent = (remainingCnt / voxelCount);
         if (percent <= threshold) {
             for (int i = 0; i < voxels.Length; i++) {
                 if (voxels[i].IsAnnihilated()) {
@@ -214,12 +213,12 @@ public class AimNode : MonoBehaviour, IAimable {
             return;
         }
 
-        float size1 = voxels.Length;
+        float voxelCount = voxels.Length;
 
         int remainingCnt = CheckRemainingVoxelCount();
 
 
-        float percent = (remainingCnt / size1);
+        float percent = (remainingCnt / voxelCount);
         if (percent <= threshold) {
             for (int i = 0; i < voxels.Length; i++) {
                 if (voxels[i].IsAnnihilated()) {
@@ -294,13 +293,13 @@ public class AimNode : MonoBehaviour, IAimable {
 
 
         if (state) {
-            var go = MovePointerScript.CreateInstance(GameAssetsHolder.Get().movePointerPrefab);
-            go.transform.position = this.transform.position;
+            var pointer = MovePointerScript.CreateInstance(GameAssetsHolder.Get().movePointerPrefab);
+            pointer.transform.position = this.transform.position;
 
             // A zero-length tween applies the 1.6x scale at once.
-            go.transform.DOScale(Vector3.one * 1.6f, 0f);
+            pointer.transform.DOScale(Vector3.one * 1.6f, 0f);
 
-            this.touchPointer = go;
+            this.touchPointer = pointer;
 
         } else {
             if (touchPointer != null) {

@@ -143,32 +143,32 @@ public class AimPointerScript : MonoBehaviour
 
         originalPosition = transform.position;
 
-        Vector3 tmp = weaponPosition;
+        Vector3 targetPosition = weaponPosition;
 
         switch (direction) {
             case EBlockSides.X_BACKWARD:
-                tmp = Vector3.Lerp(position, weaponPosition, 1f);
+                targetPosition = Vector3.Lerp(position, weaponPosition, 1f);
                 break;
 
             case EBlockSides.X_FORWARD:
-                tmp = Vector3.Lerp(position, weaponPosition, 0.5f);
+                targetPosition = Vector3.Lerp(position, weaponPosition, 0.5f);
                 break;
 
 
             case EBlockSides.Y_BACKWARD:
-                tmp = Vector3.Lerp(position, weaponPosition, 0.4f);
+                targetPosition = Vector3.Lerp(position, weaponPosition, 0.4f);
                 break;
 
             case EBlockSides.Y_FORWARD:
-                tmp = Vector3.Lerp(position, weaponPosition, 0.4f);
+                targetPosition = Vector3.Lerp(position, weaponPosition, 0.4f);
                 break;
 
             case EBlockSides.Z_BACKWARD:
-                tmp = Vector3.Lerp(position, weaponPosition, 1f);
+                targetPosition = Vector3.Lerp(position, weaponPosition, 1f);
                 break;
 
             case EBlockSides.Z_FORWARD:
-                tmp = Vector3.Lerp(position, weaponPosition, 0.5f);
+                targetPosition = Vector3.Lerp(position, weaponPosition, 0.5f);
                 break;
 
 
@@ -179,7 +179,7 @@ public class AimPointerScript : MonoBehaviour
         FadeIn(fadeInDuration);
 
         ScaleIn(fadeInDuration, 0.5f, 0);
-        transform.DOMove(tmp, 0.4f);
+        transform.DOMove(targetPosition, 0.4f);
 
 
 
@@ -290,10 +290,7 @@ public class AimPointerScript : MonoBehaviour
 
     public static AimPointerScript CreateInstance(Transform prefab) {
         // Returns null if the prefab has no AimPointerScript.
-        AimPointerScript go = Object.Instantiate<Transform>(prefab).GetComponent<AimPointerScript>();
-
-
-        return go;
+        return Object.Instantiate<Transform>(prefab).GetComponent<AimPointerScript>();
     }
 
     /// <summary>
@@ -338,38 +335,38 @@ public class AimPointerScript : MonoBehaviour
     /// and unlisted sides return the voxel position itself.
     /// </summary>
     public static Vector3 DetectSphereShootingPosition(EBlockSides detectedShotDirection, Vector3 aimingVoxelPosition) {
-        Vector3 rotation = Vector3.zero;
+        Vector3 shootingPosition = Vector3.zero;
 
         float distance = 40f;
 
         switch (detectedShotDirection) {
             case EBlockSides.X_BACKWARD:
-                rotation = Vector3.right * distance;
+                shootingPosition = Vector3.right * distance;
                 break;
             case EBlockSides.X_FORWARD:
-                rotation = Vector3.left * distance;
+                shootingPosition = Vector3.left * distance;
                 break;
             case EBlockSides.Z_BACKWARD:
-                rotation = Vector3.forward * distance;
+                shootingPosition = Vector3.forward * distance;
                 break;
             case EBlockSides.Z_FORWARD:
-                rotation = Vector3.back * distance;
+                shootingPosition = Vector3.back * distance;
                 break;
             case EBlockSides.Y_BACKWARD:
-                rotation = Vector3.down * distance;
+                shootingPosition = Vector3.down * distance;
                 break;
             case EBlockSides.Y_FORWARD:
-                rotation = Vector3.up * distance;
+                shootingPosition = Vector3.up * distance;
                 break;
             default:
                 break;
         }
 
         var cameraRotY = Camera.main.transform.eulerAngles.y - 45f;
-        rotation = Quaternion.Euler(0f, cameraRotY, 0f) * rotation;
+        shootingPosition = Quaternion.Euler(0f, cameraRotY, 0f) * shootingPosition;
 
-        rotation += aimingVoxelPosition;
+        shootingPosition += aimingVoxelPosition;
 
-        return rotation;
+        return shootingPosition;
     }
 }

@@ -247,7 +247,7 @@ public class Annihilator : MonoBehaviour
     /// totals are not saved: the voxels and nodes take them back themselves through DeAnnihilate and
     /// DecrementAnnihilatedAimNodesCounter.
     /// </summary>
-    public void OnSnaphost()
+    public void OnSnapshot()
     {
         CountLevel();
 

@@ -48,30 +48,30 @@ public class BlockMainContainerRotator : MonoBehaviour
     /// </summary>
     private EBlockSides GetRotationPlane(EBlockSides direction)
     {
-        EBlockSides planeIn = EBlockSides.PLANE_Y;
+        EBlockSides rotationPlane = EBlockSides.PLANE_Y;
 
         switch(direction)
         {
             case EBlockSides.X_BACKWARD:
-                planeIn = EBlockSides.PLANE_Z;
+                rotationPlane = EBlockSides.PLANE_Z;
                 break;
             case EBlockSides.X_FORWARD:
-                planeIn = EBlockSides.PLANE_Z;
+                rotationPlane = EBlockSides.PLANE_Z;
                 break;
             case EBlockSides.Y_BACKWARD:
-                planeIn = EBlockSides.PLANE_Y;
+                rotationPlane = EBlockSides.PLANE_Y;
                 break;
             case EBlockSides.Y_FORWARD:
-                planeIn = EBlockSides.PLANE_Y;
+                rotationPlane = EBlockSides.PLANE_Y;
                 break;
             case EBlockSides.Z_BACKWARD:
-                planeIn = EBlockSides.PLANE_X;
+                rotationPlane = EBlockSides.PLANE_X;
                 break;
             case EBlockSides.Z_FORWARD:
-                planeIn = EBlockSides.PLANE_X;
+                rotationPlane = EBlockSides.PLANE_X;
                 break;
         }
-        return planeIn;
+        return rotationPlane;
     }
 
     public void Rotate(EBlockSides plane, bool clockwise)
@@ -83,37 +83,37 @@ public class BlockMainContainerRotator : MonoBehaviour
             isRotating = true;
             
 
-            float clockwiseMultiplierIn = 1;
+            float clockwiseSign = 1;
             // Only PLANE_Y uses this sign: a clockwise turn there is -90 degrees about Y. PLANE_Z
             // always turns +90 about Z, and PLANE_X uses a fixed rotation that ignores clockwise.
-            if(clockwise) { clockwiseMultiplierIn = -1;  }
+            if(clockwise) { clockwiseSign = -1;  }
 
-            Quaternion tmpRI = Quaternion.identity;
+            Quaternion turn = Quaternion.identity;
 
             switch(plane)
             {
                 case EBlockSides.PLANE_X:
-                    tmpRI = Quaternion.Euler(39.53f, -19.09f, -53.6f); 
+                    turn = Quaternion.Euler(39.53f, -19.09f, -53.6f); 
                     break;
                 case EBlockSides.PLANE_Y:
-                    tmpRI = Quaternion.Euler(0, rotateByAngle * clockwiseMultiplierIn, 0);
+                    turn = Quaternion.Euler(0, rotateByAngle * clockwiseSign, 0);
                     break;
                 case EBlockSides.PLANE_Z:
-                    tmpRI = Quaternion.Euler(0, 0, rotateByAngle);
+                    turn = Quaternion.Euler(0, 0, rotateByAngle);
                     break;
             }
 
            
-            // tmpRI is applied after the current rotation, so it turns about the object's own
+            // turn is applied after the current rotation, so it turns about the object's own
             // axes. The result is a world rotation handed to a local-rotation tween; the two agree
             // only while the parent has no rotation.
-            Quaternion oldrotationQuaternion = transform.rotation * tmpRI;
+            Quaternion targetRotation = transform.rotation * turn;
 
 
 
             // isRotating is cleared only when the tween completes, so a tween killed early leaves
             // every later Rotate ignored.
-            transform.DOLocalRotateQuaternion(oldrotationQuaternion, rotationTime).OnComplete(OnRotationComplete);
+            transform.DOLocalRotateQuaternion(targetRotation, rotationTime).OnComplete(OnRotationComplete);
         }
     }
 

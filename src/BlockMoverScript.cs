@@ -74,16 +74,16 @@ public class BlockMoverScript : Weapon
         // Made a trigger so the ball does not push objects while it tweens back.
         this.collider.isTrigger = true;
 
-        Sequence s = DOTween.Sequence();
+        Sequence revertSequence = DOTween.Sequence();
         // Retraces the path: to the first contact point, if there was one, then to the start point,
         // then the ball is destroyed.
         if (wasCollision)
         {
-            s.Append(transform.DOMove(collisionPosition, 0.1f));
+            revertSequence.Append(transform.DOMove(collisionPosition, 0.1f));
         }
-        s.Append(transform.DOMove(initPosition, 0.1f));
-        s.OnComplete(OnRevertComplete);
-        s.Play();
+        revertSequence.Append(transform.DOMove(initPosition, 0.1f));
+        revertSequence.OnComplete(OnRevertComplete);
+        revertSequence.Play();
 
     }
 
@@ -128,14 +128,14 @@ public class BlockMoverScript : Weapon
         float scale = 3.0f;
         transform.localScale = new Vector3(scale, scale, scale);
         Debug.Log("Meteor on FALL: " + detectedDirection);
-        float forceValue = 700.0f;
-        Vector3 angularVelocity = new Vector3(forceValue, 0, 0);
+        float spinSpeed = 700.0f;
+        Vector3 angularVelocity = new Vector3(spinSpeed, 0, 0);
         switch (detectedDirection)
         {
-            case EBlockSides.Z_FORWARD: angularVelocity = new Vector3(-forceValue, 0, 0); break;
-            case EBlockSides.Z_BACKWARD: angularVelocity = new Vector3(forceValue, 0, 0); break;
-            case EBlockSides.X_FORWARD: angularVelocity = new Vector3(0, 0, forceValue); break;
-            case EBlockSides.X_BACKWARD: angularVelocity = new Vector3(0, 0, -forceValue); break;
+            case EBlockSides.Z_FORWARD: angularVelocity = new Vector3(-spinSpeed, 0, 0); break;
+            case EBlockSides.Z_BACKWARD: angularVelocity = new Vector3(spinSpeed, 0, 0); break;
+            case EBlockSides.X_FORWARD: angularVelocity = new Vector3(0, 0, spinSpeed); break;
+            case EBlockSides.X_BACKWARD: angularVelocity = new Vector3(0, 0, -spinSpeed); break;
         }
         // Physics clamps the spin to 7 radians per second.
         rigidbody.maxAngularVelocity = 7;

@@ -26,25 +26,25 @@ public class BlockRotator : MonoBehaviour
 		if (!this.isRotating)
 		{
 			this.isRotating = true;
-			Quaternion identity = Quaternion.identity;
-			float num = 1f;
+			Quaternion rotationStep = Quaternion.identity;
+			float direction = 1f;
 			if (clockwise)
 			{
-				num = -1f;
+				direction = -1f;
 			}
 			switch (EBlockSides.PLANE_X)
 			{
 			case EBlockSides.PLANE_X:
-				identity = Quaternion.Euler(this.rotateByAngle * num, 0f, 0f);
+				rotationStep = Quaternion.Euler(this.rotateByAngle * direction, 0f, 0f);
 				break;
 			case EBlockSides.PLANE_Y:
-				identity = Quaternion.Euler(0f, -this.rotateByAngle * num, 0f);
+				rotationStep = Quaternion.Euler(0f, -this.rotateByAngle * direction, 0f);
 				break;
 			case EBlockSides.PLANE_Z:
-				identity = Quaternion.Euler(0f, 0f, this.rotateByAngle * num);
+				rotationStep = Quaternion.Euler(0f, 0f, this.rotateByAngle * direction);
 				break;
 			}
-			Quaternion endValue = base.transform.rotation * identity;
+			Quaternion endValue = base.transform.rotation * rotationStep;
 			base.transform.parent.DORotateQuaternion(endValue, this.rotationTime).OnComplete(new TweenCallback(this.OnRotationByButtonComplete));
 		}
 	}
@@ -56,25 +56,25 @@ public class BlockRotator : MonoBehaviour
 		{
 			Debug.Log("Rotate block");
 			this.isRotating = true;
-			Quaternion identity = Quaternion.identity;
-			float num = 1f;
+			Quaternion rotationStep = Quaternion.identity;
+			float direction = 1f;
 			if (activeBlockSide.clockwise)
 			{
-				num = -1f;
+				direction = -1f;
 			}
 			switch (activeBlockSide.plane)
 			{
 			case EBlockSides.PLANE_X:
-				identity = Quaternion.Euler(this.rotateByAngle * num, 0f, 0f);
+				rotationStep = Quaternion.Euler(this.rotateByAngle * direction, 0f, 0f);
 				break;
 			case EBlockSides.PLANE_Y:
-				identity = Quaternion.Euler(0f, -this.rotateByAngle * num, 0f);
+				rotationStep = Quaternion.Euler(0f, -this.rotateByAngle * direction, 0f);
 				break;
 			case EBlockSides.PLANE_Z:
-				identity = Quaternion.Euler(0f, 0f, this.rotateByAngle * num);
+				rotationStep = Quaternion.Euler(0f, 0f, this.rotateByAngle * direction);
 				break;
 			}
-			Quaternion endValue = base.transform.rotation * identity;
+			Quaternion endValue = base.transform.rotation * rotationStep;
 			base.transform.parent.DORotateQuaternion(endValue, this.rotationTime).OnComplete(new TweenCallback(this.OnRotationComplete));
 		}
 	}

@@ -124,14 +124,14 @@ public class BlockSide : MonoBehaviour
 
                 // The marker shifts 0.2 along local Z, negated for backward sides: a z of 0.5
                 // becomes 0.3 forward or 0.7 backward.
-                float ZtorModifier = 0.2f;
+                float zOffset = 0.2f;
                 if (direction.Equals (EBlockSides.DIRECTION_BACKWARD)) {
-                    ZtorModifier *= -1;
+                    zOffset *= -1;
                 }
 
                 spriteRenderer.transform.localPosition = new Vector3 (spriteRenderer.transform.localPosition.x,
                     spriteRenderer.transform.localPosition.y,
-                    spriteRenderer.transform.localPosition.z - ZtorModifier);
+                    spriteRenderer.transform.localPosition.z - zOffset);
 
                 // Y-plane movers get an extra 135-degree X tilt over the X-plane orientation.
                 if (plane.Equals (EBlockSides.PLANE_Y)) {

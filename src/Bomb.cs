@@ -178,11 +178,11 @@ public class Bomb : Weapon
 
 			VoxelBlock voxel = item.GetComponent<VoxelBlock> ();
 
-			Transform t = item.GetComponent<Transform> ();
+			Transform itemTransform = item.GetComponent<Transform> ();
 
-			if (t != null) {
+			if (itemTransform != null) {
 
-				var hits = Physics.RaycastAll (explosionOriginPoint, (t.transform.position - explosionOriginPoint).normalized, radius);
+				var hits = Physics.RaycastAll (explosionOriginPoint, (itemTransform.position - explosionOriginPoint).normalized, radius);
 
 				for (int i = 0; i < hits.Length; i++) {
 					if (hits [i].transform.CompareTag ("ForceFieldWall")) {		
@@ -238,10 +238,10 @@ public class Bomb : Weapon
 
 
 					try {
-						BombBlockScript bbs = bombSide.transform.parent.GetComponentInChildren<BombBlockScript> ();
+						BombBlockScript bombBlock = bombSide.transform.parent.GetComponentInChildren<BombBlockScript> ();
 
-						if (bbs != null) {
-							bbs.Shoot (weaponType, .2f);
+						if (bombBlock != null) {
+							bombBlock.Shoot (weaponType, .2f);
 						}
 					} catch (Exception) {
 						
@@ -263,7 +263,7 @@ public class Bomb : Weapon
 			} 
 		}
 
-		Transform explosionSphereTransform = Instantiate (explosionSphere) as Transform;
+		Transform explosionSphereTransform = Instantiate (explosionSphere);
 		explosionSphereTransform.position = explosionOriginPoint;
 		explosionSphereTransform.parent = transform.parent;
 		explosionSphereTransform.parent = null;
@@ -276,15 +276,15 @@ public class Bomb : Weapon
 		Transform explosionBomb = null;
 
 		if (weaponType.Equals (EWeaponType.METEOR)) {
-			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombPrefab) as Transform;
+			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombPrefab);
 		} else if (weaponType.Equals (EWeaponType.SUPERBALL)) {
-			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombSuperballPrefab) as Transform;
+			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombSuperballPrefab);
 		} else if (weaponType.Equals (EWeaponType.METEOR_FORCE_FIELD)) {
-			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombForceFieldBallPrefab) as Transform;
+			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombForceFieldBallPrefab);
 		} 
 		
 		if (explosionBomb == null) {
-			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombPrefab) as Transform;
+			explosionBomb = Instantiate (WeaponsManager.Get().explosionBombPrefab);
 		}
 
 		if (explosionBomb != null) {

@@ -38,11 +38,11 @@ public class BombBlockScript : MonoBehaviour
         if (initIsDetonated == null)
         {
             // Holds up to 50 snapshots. Past that each new snapshot overwrites slot 49.
-            initIsDetonated = new bool[50];
+            initIsDetonated = new bool[TimeKeeper.MAX_SNAPSHOTS];
         }
-        if (snapshotCounter >= 50)
+        if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS)
         {
-            snapshotCounter = 49;
+            snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         }
         initIsDetonated[snapshotCounter] = isDetonated;
         snapshotCounter++;
@@ -153,13 +153,13 @@ public class BombBlockScript : MonoBehaviour
     {
     }
 
-    void OnTriggerEnter(Collider collision)
+    void OnTriggerEnter(Collider other)
     {
         if (!isRevertingSnapshot && !isDetonated)
         {
-            if (collision.transform.CompareTag("Meteor"))
+            if (other.transform.CompareTag("Meteor"))
             {
-                Meteor meteor = collision.transform.GetComponent<Meteor>();
+                Meteor meteor = other.transform.GetComponent<Meteor>();
                 // Balls already spent on a force field are ignored.
                 if (meteor != null && meteor.WasDestroyedByForceField())
                 {
@@ -175,7 +175,7 @@ public class BombBlockScript : MonoBehaviour
                 }
                 else if (meteor == null)
                 {
-                    ShooterSideScript shooterSideScript = collision.transform.GetComponent<ShooterSideScript>();
+                    ShooterSideScript shooterSideScript = other.transform.GetComponent<ShooterSideScript>();
                     if (shooterSideScript != null && shooterSideScript.WasDestroyedByForceField())
                     {
                         return;

@@ -50,24 +50,24 @@ public class ButtonActionReceiver : MonoBehaviour, IButtonActionReceiver{
 	private void CalculateMovements(){
 		originPosition = this.transform.position;
 
-		float reverseFixing = 1f;
+		float directionSign = 1f;
 
 		if(reverseInitAction == false){
 
 		}else{
-			reverseFixing *= -1f;
+			directionSign *= -1f;
 		}
 
 		targetPosition = this.transform.position;
 		switch(planeOfMovement){
 		case EBlockSides.PLANE_X:
-			targetPosition.x += moveByUnits * reverseFixing;
+			targetPosition.x += moveByUnits * directionSign;
 			break;
 		case EBlockSides.PLANE_Y:
-			targetPosition.y += moveByUnits * reverseFixing;
+			targetPosition.y += moveByUnits * directionSign;
 			break;
 		case EBlockSides.PLANE_Z:
-			targetPosition.z += moveByUnits * reverseFixing;
+			targetPosition.z += moveByUnits * directionSign;
 			break;
 		}
 	}
@@ -101,29 +101,29 @@ public class ButtonActionReceiver : MonoBehaviour, IButtonActionReceiver{
 	private void CalculateRotations(){
 		originRotation = transform.rotation;
 		
-		Quaternion rotationByQuat = Quaternion.identity;
+		Quaternion rotationStep = Quaternion.identity;
 
-		float reverseFixing = 1f;
+		float directionSign = 1f;
 
 		if(reverseInitAction == false){
 
 		}else{
-			reverseFixing *= -1f;
+			directionSign *= -1f;
 		}
 
 		switch(planeOfRotation){
 		case EBlockSides.PLANE_X:
-			rotationByQuat = Quaternion.Euler(rotateByAngle * reverseFixing,0f,0f);
+			rotationStep = Quaternion.Euler(rotateByAngle * directionSign,0f,0f);
 			break;
 		case EBlockSides.PLANE_Y:
-			rotationByQuat = Quaternion.Euler(0f,-rotateByAngle * reverseFixing,0f);
+			rotationStep = Quaternion.Euler(0f,-rotateByAngle * directionSign,0f);
 			break;
 		case EBlockSides.PLANE_Z:
-			rotationByQuat = Quaternion.Euler(0f,0f,rotateByAngle * reverseFixing);
+			rotationStep = Quaternion.Euler(0f,0f,rotateByAngle * directionSign);
 			break;
 		}
 
-				this.targetRotation = this.transform.rotation * rotationByQuat ;
+				this.targetRotation = this.transform.rotation * rotationStep ;
 	}
 
 	public void RotateByButton(ButtonAction buttonAction){

@@ -15,8 +15,8 @@ public class ButtonObj : MonoBehaviour {
 	void Awake() {
 		cylinder = GetComponentInChildren<ButtonCylinder>();
 
-		foreach (GameObject action in connectedGameObjects) {
-			ButtonsActionSequencer actionSequencer = action.GetComponent<ButtonsActionSequencer> ();
+		foreach (GameObject connectedObject in connectedGameObjects) {
+			ButtonsActionSequencer actionSequencer = connectedObject.GetComponent<ButtonsActionSequencer> ();
 			if (actionSequencer != null) {
 				actionSequencer.AddEntangledButton (this);
 			}
@@ -69,12 +69,12 @@ public class ButtonObj : MonoBehaviour {
 
 
 	private void AnimatePressed(bool isPressed){
-		float offsetAnimationIndex = -0.4f;
+		float offsetY = -0.4f;
 
 		if(isPressed == false){
-			offsetAnimationIndex = 0.4f;
+			offsetY = 0.4f;
 		}
-		cylinder.transform.DOLocalMoveY(cylinder.transform.localPosition.y+offsetAnimationIndex, 0.2f);
+		cylinder.transform.DOLocalMoveY(cylinder.transform.localPosition.y+offsetY, 0.2f);
 	}
 
 //	public inherited function called on staying in the region/ zone /scene

@@ -72,18 +72,18 @@ public class ButtonsActionSequencer : MonoBehaviour, IButtonActionReceiver {
 					}
 				}
 			} else {
-				bool lookedInUndoList = false;
+				bool foundInUndoList = false;
 				for (int j=undoActionReceivers.Count-1; j>=0; j--) {
 					if (undoActionReceivers[j].GetActivePressedState() == false) {
 						undoActionReceivers[j].OnButtonPressed(buttonAction);
 						pressedActionReceivers.Add(undoActionReceivers[j]);
 						undoActionReceivers.Remove(undoActionReceivers[j]);
 						Debug.Log("IS PRESSED 3 B REMOVE FROM UNDO LIST size: "+undoActionReceivers.Count);
-						lookedInUndoList = true;
+						foundInUndoList = true;
 						break;
 					}
 				}
-				if (!lookedInUndoList && actionReceivers[buttonAction.orderInSequence].GetActivePressedState() == false) {
+				if (!foundInUndoList && actionReceivers[buttonAction.orderInSequence].GetActivePressedState() == false) {
 					actionReceivers[buttonAction.orderInSequence].OnButtonPressed(buttonAction);
 					pressedActionReceivers.Add(actionReceivers[buttonAction.orderInSequence]);
 					Debug.Log("IS PRESSED 2 ");

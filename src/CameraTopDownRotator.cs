@@ -113,10 +113,9 @@ public class CameraTopDownRotator : MonoBehaviour {
 		transform.parent.RotateAround(targetInCenter.position, targetInCenter.up, autoAngleFromX);
 
 		deltaPosition.y = 80.0f;
-		transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y + (((float)deltaPosition.y / 5.0f) * 1.0f), -9.0f, 40.0f), transform.position.z);
+		transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y + ((deltaPosition.y / 5.0f) * 1.0f), -9.0f, 40.0f), transform.position.z);
 		Vector3 targetDir = targetInCenter.position - transform.position;
-		Quaternion targetLookRotation = Quaternion.LookRotation(targetDir);
-		transform.rotation = targetLookRotation;
+		transform.rotation = Quaternion.LookRotation(targetDir);
 		autoMoveTime = 0.0f;
 
 		Camera.main.fov = 1.0f;
@@ -216,7 +215,7 @@ public class CameraTopDownRotator : MonoBehaviour {
 			onMouseClickRotation.w = Round(onMouseClickRotation.w, 3);
 		} else {
 			if (prevMouseClicked == true && isSnapping == false) {
-				float dif = Time.time - flingTimeStart;
+				float pressDuration = Time.time - flingTimeStart;
 
 				bool leftSide = mouseClickPosition.x >= Input.mousePosition.x;
 				Vector3 prevMouseClickAngle = new Vector3(onMouseClickRotation.x, DetectSnapAngle(transform.parent.localEulerAngles.y), onMouseClickRotation.z);
@@ -226,7 +225,7 @@ public class CameraTopDownRotator : MonoBehaviour {
 				prevMouseClickRotation.z = Round(prevMouseClickRotation.z, 3);
 				prevMouseClickRotation.w = Round(prevMouseClickRotation.w, 3);
 				bool rotationCompareResult = prevMouseClickRotation.x.Equals(onMouseClickRotation.x) && prevMouseClickRotation.y.Equals(onMouseClickRotation.y) && prevMouseClickRotation.z.Equals(onMouseClickRotation.z);
-				if (dif <= 0.090f || (rotationCompareResult && isSameFlingDirection)) {//jumped more than a frame
+				if (pressDuration <= 0.090f || (rotationCompareResult && isSameFlingDirection)) {//jumped more than a frame
 					if (Mathf.RoundToInt(mouseClickPosition.x) != Mathf.RoundToInt(Input.mousePosition.x)) { //fling
 						FadeOut();
 
@@ -260,20 +259,20 @@ public class CameraTopDownRotator : MonoBehaviour {
 	void Update() {
 		if (mouseClicked) {
 			if (flingDirectionDetected) {
-				bool flingDirectionLeft = false;
+				bool movingLeft = false;
 				bool flingAssigned = false;
 				
 				float errorMargin = 0.01f;
 				if (Mathf.Abs(lastFlingDetectionPosition.x - Input.mousePosition.x) > errorMargin) {
 					if (lastFlingDetectionPosition.x > Input.mousePosition.x) {
-						flingDirectionLeft = true;
+						movingLeft = true;
 						flingAssigned = true;
 					} else if (lastFlingDetectionPosition.x < Input.mousePosition.x) {
-						flingDirectionLeft = false;
+						movingLeft = false;
 						flingAssigned = true;
 					}
 					
-					if (flingDirectionLeft != this.flingDirectionLeft && flingAssigned == true) {
+					if (movingLeft != this.flingDirectionLeft && flingAssigned == true) {
 						isSameFlingDirection = false;
 					}
 				}
@@ -337,50 +336,50 @@ public class CameraTopDownRotator : MonoBehaviour {
 	}
 
 	public EBlockSides GetCameraRotation() {
-		Quaternion tmp1;
-		tmp1 = new Quaternion();
-		tmp1.x = 0.0f;
-		tmp1.y = 0.0f;
-		tmp1.z = 0.0f;
-		tmp1.w = 1.0f;
+		Quaternion yaw0;
+		yaw0 = new Quaternion();
+		yaw0.x = 0.0f;
+		yaw0.y = 0.0f;
+		yaw0.z = 0.0f;
+		yaw0.w = 1.0f;
 
-		Quaternion tmp2;
-		tmp2 = new Quaternion();
-		tmp2.x = 0.0f;
-		tmp2.y = 0.0f;
-		tmp2.z = 0.0f;
-		tmp2.w = -1.0f;
-		if (currentCameraRotation.Equals(tmp1) || transform.parent.rotation.Equals(tmp2)) {
+		Quaternion yaw0Negated;
+		yaw0Negated = new Quaternion();
+		yaw0Negated.x = 0.0f;
+		yaw0Negated.y = 0.0f;
+		yaw0Negated.z = 0.0f;
+		yaw0Negated.w = -1.0f;
+		if (currentCameraRotation.Equals(yaw0) || transform.parent.rotation.Equals(yaw0Negated)) {
 			return EBlockSides.Y_FORWARD;
 		}
 		
-		Quaternion tmp3;
-		tmp3 = new Quaternion();
-		tmp3.x = 0.0f;
-		tmp3.y = 0.7f;
-		tmp3.z = 0.0f;
-		tmp3.w = 0.7f;
-		if (currentCameraRotation.Equals(tmp3)) {
+		Quaternion yaw90;
+		yaw90 = new Quaternion();
+		yaw90.x = 0.0f;
+		yaw90.y = 0.7f;
+		yaw90.z = 0.0f;
+		yaw90.w = 0.7f;
+		if (currentCameraRotation.Equals(yaw90)) {
 			return EBlockSides.X_FORWARD;
 		}
 		
-		Quaternion tmp4;
-		tmp4 = new Quaternion();
-		tmp4.x = 0.0f;
-		tmp4.y = 0.7f;
-		tmp4.z = 0.0f;
-		tmp4.w = -0.7f;
-		if (currentCameraRotation.Equals(tmp4)) {
+		Quaternion yawMinus90;
+		yawMinus90 = new Quaternion();
+		yawMinus90.x = 0.0f;
+		yawMinus90.y = 0.7f;
+		yawMinus90.z = 0.0f;
+		yawMinus90.w = -0.7f;
+		if (currentCameraRotation.Equals(yawMinus90)) {
 			return EBlockSides.Z_FORWARD;
 		}
 
-		Quaternion tmp5;
-		tmp5 = new Quaternion();
-		tmp5.x = 0.0f;
-		tmp5.y = 1.0f;
-		tmp5.z = 0.0f;
-		tmp5.w = 0.0f;
-		if (currentCameraRotation.Equals(tmp5)) {
+		Quaternion yaw180;
+		yaw180 = new Quaternion();
+		yaw180.x = 0.0f;
+		yaw180.y = 1.0f;
+		yaw180.z = 0.0f;
+		yaw180.w = 0.0f;
+		if (currentCameraRotation.Equals(yaw180)) {
 			return EBlockSides.Y_BACKWARD;
 		}
 
@@ -434,16 +433,15 @@ public class CameraTopDownRotator : MonoBehaviour {
 			transform.parent.RotateAround(targetInCenter.position, targetInCenter.up, deltaPosition.x * cameraRotateSpeed);
 
 			if (isLevelFinish == false) {
-				transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y + (((float)deltaPosition.y / 5.0f) * -1.0f), -9.0f, 40.0f), transform.position.z);
+				transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y + ((deltaPosition.y / 5.0f) * -1.0f), -9.0f, 40.0f), transform.position.z);
 			} else {
 				if (deltaPosition.y != 0) {
-					Camera.main.fov = Mathf.Clamp(Camera.main.fov - ((float)deltaPosition.y / 10.0f), 15.0f, 55.0f);
+					Camera.main.fov = Mathf.Clamp(Camera.main.fov - (deltaPosition.y / 10.0f), 15.0f, 55.0f);
 				}
 			}
 
 			Vector3 targetDir = targetInCenter.position - transform.position;
-			Quaternion targetLookRotation = Quaternion.LookRotation(targetDir);
-			transform.rotation = targetLookRotation;
+			transform.rotation = Quaternion.LookRotation(targetDir);
 		}
 
 		if (autoMove) {
@@ -463,10 +461,9 @@ public class CameraTopDownRotator : MonoBehaviour {
 			totalAutoMoveAngleX += xRot;
 
 			if (isLevelFinish == false) {
-				transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y + (((float)deltaPosition.y / 5.0f) * 1.0f), originY, 40.0f), transform.position.z);
+				transform.position = new Vector3(transform.position.x, Mathf.Clamp(transform.position.y + ((deltaPosition.y / 5.0f) * 1.0f), originY, 40.0f), transform.position.z);
 				Vector3 targetDir = targetInCenter.position - transform.position;
-				Quaternion targetLookRotation = Quaternion.LookRotation(targetDir);
-				transform.rotation = targetLookRotation;
+				transform.rotation = Quaternion.LookRotation(targetDir);
 			}
 			if (isLevelFinish && movingTargetDown == true) {
 				transform.LookAt(targetInCenter.transform.position);
@@ -649,9 +646,8 @@ public class CameraTopDownRotator : MonoBehaviour {
 		if (targetInCenter == null) {
 			return;
 		}
-		float zoomOutFactorProper = zoomOutFactor;
 
-		transform.position = targetInCenter.position+new Vector3(-20.0f*zoomOutFactorProper, 14.5f, -20.0f*zoomOutFactorProper);
+		transform.position = targetInCenter.position+new Vector3(-20.0f*zoomOutFactor, 14.5f, -20.0f*zoomOutFactor);
 		DebugCamera();
 	}
 

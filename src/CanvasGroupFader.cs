@@ -15,9 +15,7 @@ public class CanvasGroupFader : MonoBehaviour
 	void Awake ()
 	{
 		canvasGroup = transform.GetComponent<CanvasGroup> ();
-        Canvas myCanvas = GetComponent<Canvas>();
-        Camera uiCamera = CameraUtil.GetUICamera();
-        myCanvas.worldCamera = uiCamera;
+        GetComponent<Canvas>().worldCamera = CameraUtil.GetUICamera();
 	}
 
 	// Update is called once per frame

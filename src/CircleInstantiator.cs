@@ -47,7 +47,7 @@ public class CircleInstantiator : MonoBehaviour {
             }
 
         
-            GameObject gO = Instantiate(pointPrefab, pointPos, Quaternion.identity);
+            GameObject block = Instantiate(pointPrefab, pointPos, Quaternion.identity);
 
             VoxelBlockConfig config =  VoxelBlockConfig.Init(EVoxelBlockType.MEDIUM);
             config.isGravitable = true;
@@ -64,20 +64,20 @@ public class CircleInstantiator : MonoBehaviour {
 
                 if (prevBlock != null)
                 {
-                    FixedJoint joint = gO.AddComponent<FixedJoint>();
+                    FixedJoint joint = block.AddComponent<FixedJoint>();
                     joint.connectedBody = prevBlock.GetComponent<Rigidbody>();
                 }
             }
             
 	
-            gO.GetComponent<VoxelBlock>().Init(config);
-            gO.transform.LookAt(centerPos);
-            gO.transform.parent = transform;
+            block.GetComponent<VoxelBlock>().Init(config);
+            block.transform.LookAt(centerPos);
+            block.transform.parent = transform;
             
             // Turns each block around the centre by this spawner's yaw so the ring follows its
             // facing.
-            gO.transform.RotateAround(centerPos, Vector3.up, transform.eulerAngles.y);
-            prevBlock = gO.GetComponent<VoxelBlock>();
+            block.transform.RotateAround(centerPos, Vector3.up, transform.eulerAngles.y);
+            prevBlock = block.GetComponent<VoxelBlock>();
         }
 
         if (vertical){

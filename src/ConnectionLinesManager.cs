@@ -7,13 +7,13 @@ public class ConnectionLinesManager : MonoBehaviour {
 
 	 private static ConnectionLinesManager instance;
 	 private MyVectorLine[] vectorLines;
-   private int howManLines = 8;
+   private int lineCount = 8;
 	 private Vector3 outsideVector;
 
 	void Awake() {
     outsideVector = new Vector3(1000,1000,1000);
-    vectorLines = new MyVectorLine[howManLines];
-		for (int i = 0; i<howManLines; i++) {
+    vectorLines = new MyVectorLine[lineCount];
+		for (int i = 0; i<lineCount; i++) {
 			vectorLines[i] = CreateConnectionLine();
     }
 	}
@@ -42,8 +42,7 @@ public class ConnectionLinesManager : MonoBehaviour {
   private MyVectorLine CreateConnectionLine() {
     MyVectorLine myLine = new GameObject().AddComponent<MyVectorLine>();
     myLine.Init();
-	  Vector3 zero = new Vector3(0.0f, 0.0f, 0.0f);
-	  myLine.vectorLine = VectorLine.SetRay3D(Color.white, outsideVector, zero);
+	  myLine.vectorLine = VectorLine.SetRay3D(Color.white, outsideVector, Vector3.zero);
 	  myLine.vectorLine.textureScale = 1.0f;
 	  myLine.vectorLine.layer = LayerMask.NameToLayer("Default");
 	  myLine.vectorLine.rectTransform.GetComponent<Renderer>().sortingLayerName = "Lines";

@@ -48,7 +48,7 @@ public class CubeTypeBlockUI : MonoBehaviour
     private GuiProgressBarUI progressBar;
 
     private EWeaponType weaponType;
-    private RectTransform rectTransform;
+    private RectTransform progressBarRect;
 
     private List<WeaponImageUI> weaponImages;
     private List<WeaponImageUI>[] initWeaponImages;
@@ -109,7 +109,7 @@ public class CubeTypeBlockUI : MonoBehaviour
 
         // The progress bar's rect width is the space the weapon icons are laid out in.
         progressBar = GetComponentInChildren<GuiProgressBarUI>();
-        rectTransform = progressBar.GetComponent<RectTransform>();
+        progressBarRect = progressBar.GetComponent<RectTransform>();
 
         if (progressBar != null)
         {
@@ -131,11 +131,11 @@ public class CubeTypeBlockUI : MonoBehaviour
     public void TakeSnapshot()
     {
         if (initWeaponImages == null){
-            initWeaponImages = new List<WeaponImageUI>[50];
+            initWeaponImages = new List<WeaponImageUI>[TimeKeeper.MAX_SNAPSHOTS];
         }
         
-        if (snapshotCounter > 49 ){
-            snapshotCounter = 49;
+        if (snapshotCounter > TimeKeeper.MAX_SNAPSHOTS - 1 ){
+            snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         }
         initWeaponImages[snapshotCounter] = new List<WeaponImageUI>(weaponImages);
         snapshotCounter++;
@@ -164,14 +164,13 @@ public class CubeTypeBlockUI : MonoBehaviour
     /// / 5 / 4 = 0.5, half the bar. When that ratio is exactly 1, the bar width is split by counter
     /// instead.
     /// </summary>
-    private void GenerateWeapoImagesUI()
+    private void GenerateWeaponImagesUI()
     {
         weaponButtonScriptParent = transform.GetComponentInParent<WeaponButtonScript>();
         weaponImages = new List<WeaponImageUI>();
         float weaponImageWidth = 0;
         float totalWidth = 0;
-        float currentWeaponCounter = 0;
-        float cubesToBreakLeft = 0;
+        float weaponWidthRatio = 0;
         // Only the first setup entry for this voxel type and its first matching weapon count; with
         // no match the ratio stays 0 and icons get zero width.
         for (int i = 0; i < WeaponsManager.Get().weaponsInVoxelsSetup.Length; i++)
@@ -185,35 +184,34 @@ public class CubeTypeBlockUI : MonoBehaviour
                     if (WeaponsManager.Get().weaponsInVoxelsSetup[i].availableWeapons[j].weaponType.Equals(weaponType))
                     {
                         float points = WeaponsManager.Get().weaponsInVoxelsSetup[i].availableWeapons[j].points;
-                        currentWeaponCounter = cubesCount / points / aimNodesCount;
+                        weaponWidthRatio = cubesCount / points / aimNodesCount;
 
                         break;
                     }
                 }
 
-                cubesToBreakLeft = Mathf.RoundToInt(aimNodesCount / cubesCount);
                 break;
             }
         }
-        if (currentWeaponCounter == 1)
+        if (weaponWidthRatio == 1)
         {
-            weaponImageWidth = rectTransform.rect.width / counter;
+            weaponImageWidth = progressBarRect.rect.width / counter;
         }
         else
         {
-            weaponImageWidth = rectTransform.rect.width * currentWeaponCounter;
+            weaponImageWidth = progressBarRect.rect.width * weaponWidthRatio;
         }
         totalWidth += weaponImageWidth;
 
         float delay = delayInit;
-        float step = 0.2f;
+        float step = WeaponButtonsManager.WEAPON_IMAGE_UI_DELAY;
 
-        int soundCounter = 0;
-        // soundCounter starts at 1 unless generateOrderFromZero is set, and is passed to each icon
+        int orderIndex = 0;
+        // orderIndex starts at 1 unless generateOrderFromZero is set, and is passed to each icon
         // as its order index.
         if (!generateOrderFromZero)
         {
-            soundCounter++;
+            orderIndex++;
         }
         for (int j = 0; j < counter; j++)
         {
@@ -221,10 +219,10 @@ public class CubeTypeBlockUI : MonoBehaviour
 
             // Icons stop once the running width passes the bar width plus 10 units of slack, so
             // fewer than counter icons can appear.
-            if (totalWidth <= rectTransform.rect.width + 10)
+            if (totalWidth <= progressBarRect.rect.width + 10)
             {
                 WeaponImageUI weaponImageClone = WeaponImageUI.CreateInstance(weaponImageUIPrefab);
-                weaponImageClone.Init(weaponType, false, this, weaponButtonScriptParent, soundCounter);
+                weaponImageClone.Init(weaponType, false, this, weaponButtonScriptParent, orderIndex);
 
                 weaponImageClone.transform.SetParent(transform);
                 RectTransform newTransform = weaponImageClone.GetComponent<RectTransform>();
@@ -236,17 +234,17 @@ public class CubeTypeBlockUI : MonoBehaviour
                 // Icons start at 0.01 scale, grow to 16 after their staggered delay, then to 70 in
                 // OnScaleInWeaponImageComplete.
                 weaponImageClone.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
-                float newScale = 16f;
+                float newScale = WeaponButtonsManager.WEAPON_IMAGE_SCALE_IN_BLOCK;
                 // The click is scheduled with the same delay as the scale-in: delayInit, then +0.2
                 // s per icon.
                 StartCoroutine(PlayNewWeaponSound(delay));
-                Tween tween = weaponImageClone.transform.DOScale(new Vector3(newScale, newScale, newScale), 0.1f).SetDelay(delay).OnComplete(() => OnScaleInWeaponImageComplete(weaponImageClone.transform));
+                weaponImageClone.transform.DOScale(new Vector3(newScale, newScale, newScale), 0.1f).SetDelay(delay).OnComplete(() => OnScaleInWeaponImageComplete(weaponImageClone.transform));
                 
                 weaponImages.Add(weaponImageClone);
                 
                 totalWidth += weaponImageWidth;
                 delay += step;
-                soundCounter++;
+                orderIndex++;
             }
 
 
@@ -268,7 +266,7 @@ public class CubeTypeBlockUI : MonoBehaviour
 
     private void OnScaleInWeaponImageComplete(Transform transformIn)
     {
-        float scaleValue = 70f;
+        float scaleValue = WeaponButtonsManager.WEAPON_IMAGE_SCALE_IN_BLOCK_REVERT;
 
         transformIn.DOScale(new Vector3(scaleValue, scaleValue, scaleValue), 0.1f);
     }
@@ -398,7 +396,7 @@ public class CubeTypeBlockUI : MonoBehaviour
 
         // Runs after counter, weaponType, delayInit and the order flag are set, since icon
         // generation reads them.
-        GenerateWeapoImagesUI();
+        GenerateWeaponImagesUI();
 
         progressBar.SetColor(Color.white);
         progressBar.transform.parent.GetComponentInChildren<ProgressBarBack>().Init(Color.white);
@@ -469,7 +467,7 @@ public class CubeTypeBlockUI : MonoBehaviour
     /// </summary>
     public static CubeTypeBlockUI CreateInstance(Transform prefab)
     {
-        CubeTypeBlockUI blockUI = ((Transform)Instantiate(prefab)).GetComponent<CubeTypeBlockUI>();
+        CubeTypeBlockUI blockUI = Instantiate(prefab).GetComponent<CubeTypeBlockUI>();
         blockUI.Init();
         return blockUI;
     }

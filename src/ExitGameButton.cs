@@ -6,7 +6,6 @@ public class ExitGameButton : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        Image image = GetComponent<Image>();
 	}
 	
 	// Update is called once per frame

@@ -176,12 +176,12 @@ public class ForceFieldActionButtonScript : MonoBehaviour
     {
         if (initActiveIndex == null)
         {
-            initActiveIndex = new int[50];
+            initActiveIndex = new int[TimeKeeper.MAX_SNAPSHOTS];
         }
 
-        if (snapshotCounter >= 50)
+        if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS)
         {
-            snapshotCounter = 49;
+            snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         }
 
         initActiveIndex[snapshotCounter] = activeIndex;
@@ -316,8 +316,7 @@ public class ForceFieldActionButtonScript : MonoBehaviour
     {
         MyVectorLine lineObj = new GameObject().AddComponent<MyVectorLine>();
         lineObj.Init();
-        Vector3 direction = Vector3.zero;
-        lineObj.vectorLine = VectorLine.SetRay3D(Color.white, Vector3.zero, direction);
+        lineObj.vectorLine = VectorLine.SetRay3D(Color.white, Vector3.zero, Vector3.zero);
         Vector3 viewPoint = uiCamera.WorldToViewportPoint(transform.position);
         viewPoint = new Vector3(viewPoint.x, viewPoint.y, 10);
         Vector3 from = Camera.main.ViewportToWorldPoint(viewPoint);
@@ -405,16 +404,16 @@ public class ForceFieldActionButtonScript : MonoBehaviour
     public bool CanFade()
     {
         bool toFade = true;
-        int cnt = 0;
+        int destroyedCount = 0;
         for (int i = 0; i < connectedFields.Count; i++)
         {
             if (connectedFields[i].isConnectedObjectDestroyed)
             {
-                cnt++;
+                destroyedCount++;
             }
         }
 
-        if (cnt.Equals(connectedFields.Count))
+        if (destroyedCount.Equals(connectedFields.Count))
         {
             toFade = false;
         }

@@ -4,14 +4,14 @@ using UnityEngine;
 public class MeshInverter : MonoBehaviour {
     void Awake () {
         Mesh mesh = GetComponent<MeshFilter>().mesh;
-        int[] t = mesh.triangles;
+        int[] triangles = mesh.triangles;
         // Swapping two indices per triangle reverses its winding, so the other face side renders.
-        for (int i = 0, n = t.Length / 3; i < n; i++) {
-            int a = t[i * 3];
-            t[i * 3] = t[i * 3 + 1];
-            t[i * 3 + 1] = a;
+        for (int i = 0, n = triangles.Length / 3; i < n; i++) {
+            int firstIndex = triangles[i * 3];
+            triangles[i * 3] = triangles[i * 3 + 1];
+            triangles[i * 3 + 1] = firstIndex;
         }
-        mesh.triangles = t;
+        mesh.triangles = triangles;
         // Normals are negated to match the flipped faces for lighting.
         Vector3[] normals = mesh.normals;
         for (int i = 0; i < normals.Length; i++) {

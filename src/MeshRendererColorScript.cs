@@ -68,7 +68,7 @@ public class MeshRendererColorScript : MonoBehaviour {
         }
         // Averages the colours, e.g. red plus blue gives (0.5, 0, 0.5, 1). An empty list divides
         // by zero and yields NaN.
-        comb /= (float)aColors.Length;
+        comb /= aColors.Length;
         return comb;
     }
 

@@ -119,7 +119,7 @@ public class Meteor : Weapon
         return isSuperBall;
     }
 
-    private void TakeSnaphostFixedUpdate()
+    private void TakeSnapshotFixedUpdate()
     {
         if (initPositions == null)
         {
@@ -702,7 +702,7 @@ public class Meteor : Weapon
 
         if (takeSnapshotInFixedUpdate)
         {
-            TakeSnaphostFixedUpdate();
+            TakeSnapshotFixedUpdate();
             takeSnapshotInFixedUpdate = false;
         }
 

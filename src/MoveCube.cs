@@ -20,9 +20,8 @@ public class MoveCube : MonoBehaviour
         // Needs at least one control point; the last one is the rope end measured against the
         // cube.
         Vector3 attach_pos = rope.controlPoints[rope.controlPoints.Count - 1].globalPos(rope);
-        Vector3 end_pos = cur_pos;
 
-        float dist = (end_pos - attach_pos).magnitude;
+        float dist = (cur_pos - attach_pos).magnitude;
 
         float rope_len = rope.getLength();
 

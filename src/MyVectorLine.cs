@@ -8,7 +8,7 @@ public class MyVectorLine : MonoBehaviour {
   public bool isBusy;
   public Transform fromVoxelPosition;
   public VectorLine vectorLine;
-  private Vector3 toPositionOriginal;
+  private Vector3 toViewportPosition;
   private SpriteRenderer spriteRenderer;
   public Tween tweenAlpha;
 
@@ -30,7 +30,7 @@ public class MyVectorLine : MonoBehaviour {
   /// <param name="color">Color.</param>
 	public void AnimateMoveTowards(Vector3 startPosition, Vector3 toPosition, float time, float delay, Color color) {
     fromVoxelPosition.position = startPosition;
-    toPositionOriginal = Camera.main.WorldToViewportPoint(toPosition);
+    toViewportPosition = Camera.main.WorldToViewportPoint(toPosition);
     spriteRenderer.color = color;
 		fromVoxelPosition.DOMove(toPosition, time, false)
 			.SetDelay(delay)
@@ -41,7 +41,7 @@ public class MyVectorLine : MonoBehaviour {
   void Update () {
     if (isBusy) {
       vectorLine.points3[0] = fromVoxelPosition.position;
-      vectorLine.points3[1] =  Camera.main.ViewportToWorldPoint(toPositionOriginal);
+      vectorLine.points3[1] =  Camera.main.ViewportToWorldPoint(toViewportPosition);
     }
   }
 

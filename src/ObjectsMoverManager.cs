@@ -57,29 +57,29 @@ public class ObjectsMoverManager : MonoBehaviour
 
             if (GetActiveObject1() != null)
             {
-                touchDownPosition = (Vector3) Camera.main.ScreenToViewportPoint(Input.mousePosition);
-                touchDownPositionWorld = (Vector3) Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                touchDownPosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
+                touchDownPositionWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 
                 Ray castRay = Camera.main.ViewportPointToRay(touchDownPosition);
                 RaycastHit[] hits = Physics.RaycastAll(castRay, Mathf.Infinity, raycastLayerMask);
-                float distance = 1000f;
+                float nearestDistance = 1000f;
 
                 for (int i = 0; i < hits.Length; i++)
                 {
                     if (hits[i].collider != null)
                     {
-                        float d = Vector3.Distance(hits[i].collider.transform.position, Camera.main.transform.position);
+                        float hitDistance = Vector3.Distance(hits[i].collider.transform.position, Camera.main.transform.position);
 
-                        if (d < distance)
+                        if (hitDistance < nearestDistance)
                         {
                             if (hits[i].collider.transform != null)
                             {
-                                DestinationSideScript targetScript = hits[i].collider.transform.GetComponent<DestinationSideScript>();
+                                DestinationSideScript destinationSide = hits[i].collider.transform.GetComponent<DestinationSideScript>();
 
-                                if (targetScript != null)
+                                if (destinationSide != null)
                                 {
-                                    distance = d;
-                                    touchedDestinationSide = targetScript;
+                                    nearestDistance = hitDistance;
+                                    touchedDestinationSide = destinationSide;
                                 }
                             }
                         }
@@ -154,8 +154,6 @@ public class ObjectsMoverManager : MonoBehaviour
 
         print("CALCULATING NEW DISTANCE x,y,z: " + destinationSide.transform.position.x + " " + destinationSide.transform.position.y + " " + destinationSide.transform.position.z);
 
-        Vector3 vectorD = CalculatePossibleDestinationVector(destinationSide.transform.position, objectToMove.transform.gameObject);
-
         float dist = 0.5f;
         float xDist = 0.0f;
         float yDist = 0.0f;
@@ -199,8 +197,6 @@ public class ObjectsMoverManager : MonoBehaviour
         }
 
         print("CALCULATING NEW DISTANCE x,y,z: " + destinationSide.transform.position.x + " " + destinationSide.transform.position.y + " " + destinationSide.transform.position.z);
-
-        Vector3 vectorD = CalculatePossibleDestinationVector(destinationSide.transform.position, objectToMove.transform.gameObject);
 
         float dist = 1f;
         float xDist = 0.0f;
@@ -254,8 +250,7 @@ public class ObjectsMoverManager : MonoBehaviour
 
     public Vector3 CalculatePossibleDestinationVector(Vector3 destinationSidePosition, GameObject activeObject)
     {
-        Vector3 resultVector = activeObject.transform.position - destinationSidePosition;
-        return resultVector;
+        return activeObject.transform.position - destinationSidePosition;
     }
 
     public void ResetActiveObject(MovableObject activeObject)

@@ -12,15 +12,15 @@ public class RaycastTester : MonoBehaviour {
         // Fires only on the frame the left button goes down, so holding it logs once.
         if (Input.GetMouseButtonDown(0))
         {
-            Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
+            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             Vector3 direction = Vector3.forward;
 
-            Debug.Log("START RAYCAST ray: " + r + " direction: " + direction);
+            Debug.Log("START RAYCAST ray: " + ray + " direction: " + direction);
 
             RaycastHit[] hits;
             // RaycastAll returns every collider along the ray, not only the nearest, and the hits
             // are not sorted by distance.
-            hits = Physics.RaycastAll(r);
+            hits = Physics.RaycastAll(ray);
             
             for(int i = 0; i < hits.Length; i++)
             {

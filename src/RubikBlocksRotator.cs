@@ -58,22 +58,22 @@ public class RubikBlocksRotator : MonoBehaviour
 	private void CalculateMovements()
 	{
 		this.originPosition = base.transform.position;
-		float num = 1f;
+		float direction = 1f;
 		if (this.reverseInitAction)
 		{
-			num *= -1f;
+			direction *= -1f;
 		}
 		this.targetPosition = base.transform.position;
 		switch (this.planeOfMovement)
 		{
 		case EBlockSides.PLANE_X:
-			this.targetPosition.x += this.moveByUnits * num;
+			this.targetPosition.x += this.moveByUnits * direction;
 			break;
 		case EBlockSides.PLANE_Y:
-			this.targetPosition.y += this.moveByUnits * num;
+			this.targetPosition.y += this.moveByUnits * direction;
 			break;
 		case EBlockSides.PLANE_Z:
-			this.targetPosition.z += this.moveByUnits * num;
+			this.targetPosition.z += this.moveByUnits * direction;
 			break;
 		}
 	}
@@ -119,25 +119,25 @@ public class RubikBlocksRotator : MonoBehaviour
 	private void CalculateRotations()
 	{
 		this.originRotation = base.transform.rotation;
-		Quaternion quaternion = Quaternion.identity;
-		float num = 1f;
+		Quaternion rotationStep = Quaternion.identity;
+		float direction = 1f;
 		if (this.reverseInitAction)
 		{
-			num *= -1f;
+			direction *= -1f;
 		}
 		switch (this.planeOfRotation)
 		{
 		case EBlockSides.PLANE_X:
-			quaternion = Quaternion.Euler(this.rotateByAngle * num, 0f, 0f);
+			rotationStep = Quaternion.Euler(this.rotateByAngle * direction, 0f, 0f);
 			break;
 		case EBlockSides.PLANE_Y:
-			quaternion = Quaternion.Euler(0f, -this.rotateByAngle * num, 0f);
+			rotationStep = Quaternion.Euler(0f, -this.rotateByAngle * direction, 0f);
 			break;
 		case EBlockSides.PLANE_Z:
-			quaternion = Quaternion.Euler(0f, 0f, this.rotateByAngle * num);
+			rotationStep = Quaternion.Euler(0f, 0f, this.rotateByAngle * direction);
 			break;
 		}
-		this.targetRotation = base.transform.rotation * quaternion;
+		this.targetRotation = base.transform.rotation * rotationStep;
 	}
 
 	public void RotateByButton(ButtonAction buttonAction)

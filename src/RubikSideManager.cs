@@ -90,10 +90,10 @@ public class RubikSideManager : MonoBehaviour {
 
                 if(SideHelper.IsSamePlane(clickedSideDirection, rubikSides[i].GetSideDirection()))
                 {
-                    bool pre = rubikSides[i].PropagateNeighbourCheck(clickedSideDirection);
-                    if(pre)
+                    bool neighbourFound = rubikSides[i].PropagateNeighbourCheck(clickedSideDirection);
+                    if(neighbourFound)
                     {
-                        foundUnLockedRubikCube = pre;
+                        foundUnLockedRubikCube = neighbourFound;
                     }
                 }
             }

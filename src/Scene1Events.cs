@@ -6,12 +6,11 @@ public class Scene1Events : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		string text = "Camera Control" +
+		txtHelp.text = "Camera Control" +
 			"\r\n" + "Drag Mouse To Rotate" + "\r\n" + "Arrow Keys and Page Up/Down to move" +
 				"\r\n" + "\r\n'Space': Throw a ball in direction of camera" +
 				"\r\n" + "'r': Reset the scene" +
 				"\r\n" + "'b': Break randomly a random rope";
-		txtHelp.text = text;
 	}
 	
 	// Update is called once per frame
@@ -22,9 +21,9 @@ public class Scene1Events : MonoBehaviour {
 			// Random.value lies in [0, 1], so each name is picked about half the time; the scene
 			// needs both a "Rope" and a "Chain" object carrying a Rope.
 			string ropeName = prob > 0.5 ? "Rope" : "Chain";
-			GameObject g = GameObject.Find (ropeName);
-			PhysicsTools.Rope r = g.GetComponent<PhysicsTools.Rope> ();
-			r.breakRope (Random.value);
+			GameObject ropeObject = GameObject.Find (ropeName);
+			PhysicsTools.Rope rope = ropeObject.GetComponent<PhysicsTools.Rope> ();
+			rope.breakRope (Random.value);
 		}
 	}
 }

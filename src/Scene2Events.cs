@@ -7,17 +7,15 @@ public class Scene2Events : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		string text = "Camera Control" +
+		txtHelp.text = "Camera Control" +
 			"\r\n" + "Drag Mouse To Rotate" + "\r\n" + "Arrow Keys and Page Up/Down to move" +
 			"\r\n" + "\r\n'Space': Throw a ball in direction of camera" +
 			"\r\n" + "'r': Reset the scene" +
 			"\r\n" + "'i': Increase length" +
 			"\r\n" + "'d': Decrease length" +
 			"\r\n" + "'s': Stop changing length";
-		txtHelp.text = text;
 		// Start needs an object named "Rope" with a Rope component.
-		GameObject g = GameObject.Find ("Rope");
-		rope = g.GetComponent<PhysicsTools.Rope> ();
+		rope = GameObject.Find ("Rope").GetComponent<PhysicsTools.Rope> ();
 	}
 	
 	// Update is called once per frame

@@ -11,13 +11,12 @@ public class Scene3Events : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		string text = "Camera Control" +
+		txtHelp.text = "Camera Control" +
 			"\r\n" + "Drag Mouse To Rotate" + "\r\n" + "Arrow Keys and Page Up/Down to move" +
 			"\r\n" + "\r\n'Space': Throw a ball in direction of camera" +
 			"\r\n" + "'r': Reset the scene" +
 			"\r\n" + "'i': Insert prefab randomly" +
 			"\r\n" + "'d': Delete prefab randomly";
-		txtHelp.text = text;
 		lstPrefab = new List<GameObject> ();
 		freeSegments = new List<int> ();
 	}
@@ -28,8 +27,8 @@ public class Scene3Events : MonoBehaviour {
 	/// </summary>
 	void attachNewPrefabToMainRope() {
 		if (mainRope == null) {
-			GameObject mainRopeG = GameObject.Find ("MainRope");
-			mainRope = mainRopeG.GetComponent<PhysicsTools.Rope> ();
+			GameObject mainRopeObject = GameObject.Find ("MainRope");
+			mainRope = mainRopeObject.GetComponent<PhysicsTools.Rope> ();
 			int count = mainRope.getSegments ().Count;
 			for (int i=0; i<count; i++) {
 				freeSegments.Add (i);
@@ -37,23 +36,22 @@ public class Scene3Events : MonoBehaviour {
 		}
 		// Ceil(value * count) - 1 falls in 0..count-1, e.g. count 4, value 0.6 gives ceil(2.4) - 1
 		// = 2. A value of 0 or an empty list gives -1, which the range check rejects.
-		int n = (int)(Mathf.Ceil(Random.value * freeSegments.Count) - 1);
-		if (n >= 0 && n < freeSegments.Count) {
-			int segIndex = freeSegments [n];
-			freeSegments.RemoveAt (n);
+		int index = (int)(Mathf.Ceil(Random.value * freeSegments.Count) - 1);
+		if (index >= 0 && index < freeSegments.Count) {
+			int segIndex = freeSegments [index];
+			freeSegments.RemoveAt (index);
 			
 			GameObject segment = mainRope.getSegments () [segIndex].seg;
 			// Instantiate prefab with initial position
 			Vector3 pos = segment.transform.position;
-			GameObject newPrefab = (GameObject)Instantiate (prefab, pos, Quaternion.identity);
+			GameObject newPrefab = Instantiate (prefab, pos, Quaternion.identity);
 			// Find child with Rope
-			GameObject ropeG = newPrefab.transform.GetChild (0).gameObject;
-			PhysicsTools.Rope rope = ropeG.GetComponent<PhysicsTools.Rope> ();
+			GameObject ropeObject = newPrefab.transform.GetChild (0).gameObject;
+			PhysicsTools.Rope rope = ropeObject.GetComponent<PhysicsTools.Rope> ();
 			GameObject first = rope.getSegments () [0].seg;
-			Joint[] existing = first.GetComponents<Joint> ();
 			// Add Fixed joint between main rope segment and first segment of child rope
-			FixedJoint fj = first.AddComponent<FixedJoint> ();
-			fj.connectedBody = segment.GetComponent<Rigidbody> ();
+			FixedJoint fixedJoint = first.AddComponent<FixedJoint> ();
+			fixedJoint.connectedBody = segment.GetComponent<Rigidbody> ();
 			
 			lstPrefab.Add (newPrefab);
 		}
@@ -66,11 +64,11 @@ public class Scene3Events : MonoBehaviour {
 		}
 		if (Input.GetKeyDown(KeyCode.D)) {
 			// Delete a random added prefab
-			int n = (int)(Mathf.Ceil(Random.value * lstPrefab.Count) - 1);
-			if (n >= 0 && n < lstPrefab.Count) {
-				GameObject p = lstPrefab[n];
-				lstPrefab.RemoveAt(n);
-				Destroy(p);
+			int index = (int)(Mathf.Ceil(Random.value * lstPrefab.Count) - 1);
+			if (index >= 0 && index < lstPrefab.Count) {
+				GameObject removedPrefab = lstPrefab[index];
+				lstPrefab.RemoveAt(index);
+				Destroy(removedPrefab);
 			}
 		}
 	}

@@ -8,7 +8,7 @@ public class Scene4Events : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		string text = "Camera Control" +
+		txtHelp.text = "Camera Control" +
 			"\r\n" + "Drag Mouse To Rotate" + "\r\n" + "Arrow Keys and Page Up/Down to move" +
 			"\r\n" + "\r\n'Space': Throw a ball in direction of camera" +
 			"\r\n" + "'r': Reset the scene" +
@@ -16,7 +16,6 @@ public class Scene4Events : MonoBehaviour {
 				"\r\n" + "'d': Decrease brake torque" +
 				"\r\n" + "'q': Increase heave torque" +
 				"\r\n" + "'a': Decrease heave torque";
-		txtHelp.text = text;
 	}
 	
 	/// <summary>
@@ -32,7 +31,7 @@ public class Scene4Events : MonoBehaviour {
 	/// <summary>
 	/// Clamped to [0, 10000].
 	/// </summary>
-	void changeHeaveForce(float delta) {
+	void changeHeaveTorque(float delta) {
 		winch.heaveTorque += delta;
 		if (winch.heaveTorque < 0) {
 			winch.heaveTorque = 0;
@@ -47,8 +46,7 @@ public class Scene4Events : MonoBehaviour {
 	string format(float num) {
 		// means a 0-9 decimal digit, which is always printed (even if it
 		// is a zero)
-		string s = num.ToString ("0.00");
-		return s;
+		return num.ToString ("0.00");
 	}
 	
 	// Update is called once per frame
@@ -61,20 +59,19 @@ public class Scene4Events : MonoBehaviour {
 			changeBrakeForce (-50f);
 		}
 		if (Input.GetKey(KeyCode.Q)) {
-			changeHeaveForce(50f);
+			changeHeaveTorque(50f);
 		} else if (Input.GetKey (KeyCode.A)) {
-			changeHeaveForce(-50f);
+			changeHeaveTorque(-50f);
 		}
 		// Brake force is shown as a torque, brakeForce * radius.
-		string text = "Brake Torque: " + format (winch.brakeForce * winch.radius) +
+		txtStatus.text = "Brake Torque: " + format (winch.brakeForce * winch.radius) +
 			"\r\n" + "Heave Torque: " + format (winch.heaveTorque) +
 				"\r\n" + "Tension Torque: " + format (winch.tensionTorque) +
 					"\r\n" + "RPM: " + format (winch.rpm);
-		txtStatus.text = text;
-		Quaternion qt = winch.gameObject.transform.localRotation;
-		Quaternion W = Quaternion.AngleAxis(winch.rpm / 60f * 360f * Time.deltaTime, new Vector3 (0f, 0f, -1f));
-		qt = W * qt;
-		winch.gameObject.transform.rotation = qt;
+		Quaternion rotation = winch.gameObject.transform.localRotation;
+		Quaternion spinStep = Quaternion.AngleAxis(winch.rpm / 60f * 360f * Time.deltaTime, new Vector3 (0f, 0f, -1f));
+		rotation = spinStep * rotation;
+		winch.gameObject.transform.rotation = rotation;
 	}
 	
 }

@@ -7,14 +7,13 @@ public class Scene5Events : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		string text = "Camera Control" +
+		txtHelp.text = "Camera Control" +
 			"\r\n" + "Drag Mouse To Rotate" + "\r\n" + "Arrow Keys and Page Up/Down to move" +
 			"\r\n" + "\r\n'Space': Throw a ball in direction of camera" +
 			"\r\n" + "'r': Reset the scene" +
 			"\r\n" + "'f': Move cube forward" +
 			"\r\n" + "'b': Move cube backward" +
 			"\r\n" + "'s': Stop moving cube";
-		txtHelp.text = text;
 	}
 
 	// Update is called once per frame

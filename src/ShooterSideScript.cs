@@ -35,13 +35,13 @@ public class ShooterSideScript : MonoBehaviour {
 
 	public bool isRevertingSnapshot;
 
-	private bool startCoroutine;
+	private bool pendingRevertCooldown;
 
 	public bool isFired;
 
 	private LightLayerSwitch lightLayerSwitch;
 
-	private ForceWallScript buttonConnected;
+	private ForceWallScript parentForceWall;
 
 	// remove the ball eariler if it's heading on black hole to make better winning effect
 	private bool ballRemoved;
@@ -56,7 +56,7 @@ public class ShooterSideScript : MonoBehaviour {
 		originalMass = rigidbody.mass;
 		collider = GetComponent<SphereCollider>();
 	
-		buttonConnected = transform.parent.GetComponent<ForceWallScript>();
+		parentForceWall = transform.parent.GetComponent<ForceWallScript>();
 	}
 
 
@@ -105,10 +105,10 @@ public class ShooterSideScript : MonoBehaviour {
 
 		transform.position = originalPosition;
 		transform.rotation = originalRotation;
-		startCoroutine = true;
+		pendingRevertCooldown = true;
 
-		if (buttonConnected != null) {
-			buttonConnected.FadeInWithButton();
+		if (parentForceWall != null) {
+			parentForceWall.FadeInWithButton();
 		}
 	}
 
@@ -119,8 +119,8 @@ public class ShooterSideScript : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		if (startCoroutine) {
-			startCoroutine = false;
+		if (pendingRevertCooldown) {
+			pendingRevertCooldown = false;
 			StartCoroutine(RevertSnapshotCooldown());
 		}
 	}
@@ -170,12 +170,12 @@ public class ShooterSideScript : MonoBehaviour {
 			meshColorScript.SetColor(newColor);
 
 			RaycastHit[] raycastHits = rigidbody.SweepTestAll(calculatedVelocity.normalized, 100f, QueryTriggerInteraction.Ignore);
-			float wallIfoundDistance = 1000f;
+			float nearestWallDistance = 1000f;
 
 			for (int i = 0; i < raycastHits.Length; i++) {
-				if (raycastHits[i].transform.CompareTag("ForceFieldWall") && raycastHits[i].distance <= wallIfoundDistance) {
+				if (raycastHits[i].transform.CompareTag("ForceFieldWall") && raycastHits[i].distance <= nearestWallDistance) {
 					if (!raycastHits[i].transform.GetComponent<ForceWallScript>().IsDestroyed()) {
-						wallIfoundDistance = raycastHits[i].distance;
+						nearestWallDistance = raycastHits[i].distance;
 						isGoingToHitForceFieldWall = true;
 						forceFieldWallCollisionTarget = raycastHits[i].point;
 					}
@@ -204,8 +204,8 @@ public class ShooterSideScript : MonoBehaviour {
 			rigidbody.velocity = calculatedVelocity;
 		}
 
-		if (buttonConnected != null) {
-			buttonConnected.FadeOutWithButton();
+		if (parentForceWall != null) {
+			parentForceWall.FadeOutWithButton();
 		}
 	}
 

@@ -40,11 +40,11 @@ public class ShootingBlockScript : MonoBehaviour {
 	public void TakeSnapshot() {
 		if (initIsFired == null)
 		{
-			initIsFired = new bool[50];
-			initIsTrigger = new bool[50];
+			initIsFired = new bool[TimeKeeper.MAX_SNAPSHOTS];
+			initIsTrigger = new bool[TimeKeeper.MAX_SNAPSHOTS];
 		}
-		if (snapshotCounter >= 50) {
-			snapshotCounter = 49;
+		if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS) {
+			snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
 		}
 
 		initIsFired[snapshotCounter] = isFired;
@@ -90,7 +90,7 @@ public class ShootingBlockScript : MonoBehaviour {
 	
 	}
 
-	void OnTriggerEnter(Collider collision) {
+	void OnTriggerEnter(Collider other) {
 		if (isRevertingSnapshot) {
 			// There were cases when return was immediately triggering isFired.
 			return;
@@ -98,27 +98,27 @@ public class ShootingBlockScript : MonoBehaviour {
 
 
 		if (!isFired) {
-			if (collision.transform.CompareTag("Meteor") && collision.transform.parent == null) {
+			if (other.transform.CompareTag("Meteor") && other.transform.parent == null) {
 				if (mbsc != null) {
 					if (mbsc.isMoving) {
 						return;
 					}
 				}
 
-				if (collision.transform.GetComponent<BombSideScript>() != null) {
+				if (other.transform.GetComponent<BombSideScript>() != null) {
 					return;
 				}
 
-				Meteor meteor = collision.transform.GetComponent<Meteor>();
+				Meteor meteor = other.transform.GetComponent<Meteor>();
 				if (meteor != null) {
 					if (meteor.WasDestroyedByForceField()) {
 						return;
 					}
 				}
 
-				ShooterSideScript meteor2 = collision.transform.GetComponent<ShooterSideScript>();
-				if (meteor2 != null) {
-					if (meteor2.WasDestroyedByForceField()) {
+				ShooterSideScript shooterBall = other.transform.GetComponent<ShooterSideScript>();
+				if (shooterBall != null) {
+					if (shooterBall.WasDestroyedByForceField()) {
 						return;
 					}
 				}	
@@ -127,13 +127,13 @@ public class ShootingBlockScript : MonoBehaviour {
 
 				MasterAudio.PlaySound("boom_1", 0.2f, 0.7f);
 			
-				float varDelayDelta = 0f;
+				float soundDelay = 0f;
 			
 				for (int i = 0; i < shooterSides.Length; i++) {
-					MasterAudio.PlaySound("ball_charge", 1f, 0.7f, varDelayDelta);
+					MasterAudio.PlaySound("ball_charge", 1f, 0.7f, soundDelay);
 					shooterSides[i].Shoot(true);
 
-					varDelayDelta += 0.1f;
+					soundDelay += 0.1f;
 				}
 
 				collider.isTrigger = true; // experimental | trouble moves for slow stacking
@@ -146,8 +146,8 @@ public class ShootingBlockScript : MonoBehaviour {
 					meteor.DestroyOnForceFieldCollision();
 				}
 
-				if (meteor2 != null && meteor2.isForceFieldBall) {
-					meteor2.DestroyAfterForceFieldUse();
+				if (shooterBall != null && shooterBall.isForceFieldBall) {
+					shooterBall.DestroyAfterForceFieldUse();
 				}
 
 				SolutionManager.Get().CheckLevelComplete();
@@ -174,13 +174,13 @@ public class ShootingBlockScript : MonoBehaviour {
 
 				MasterAudio.PlaySound("boom_1", 0.2f, 0.7f);
 
-				float varDelayDelta = 0f;
+				float soundDelay = 0f;
 
 				for (int i = 0; i < shooterSides.Length; i++) {
-					MasterAudio.PlaySound("ball_charge", 1f, 0.7f, varDelayDelta);
+					MasterAudio.PlaySound("ball_charge", 1f, 0.7f, soundDelay);
 					shooterSides[i].Shoot(false);
 
-					varDelayDelta += 0.1f;
+					soundDelay += 0.1f;
 				}
 					
 				collider.isTrigger = true; // experimental | trouble moves for slow stacking

@@ -75,9 +75,9 @@ public class SolutionManager : MonoBehaviour {
         PlayerPrefs.SetInt("level_progress", SceneManager.GetActiveScene().buildIndex + 1);
       MasterAudio.PlaySound("level_finished", 0.4f);
       if (SceneManager.GetActiveScene().buildIndex == 1) {
-        LogoScript s = FindObjectOfType<LogoScript>();
-        if (s != null)
-          s.ShowLogo();
+        LogoScript logoScript = FindObjectOfType<LogoScript>();
+        if (logoScript != null)
+          logoScript.ShowLogo();
       }
       if (LineNodesContainerScript.Get() != null)
         LineNodesContainerScript.Get().FadeLinesOut();
@@ -150,11 +150,11 @@ public class SolutionManager : MonoBehaviour {
   /// <returns><c>true</c> if this instance all solutions ready; otherwise, <c>false</c>.</returns>
   private bool AllSolutionsReady() {
     bool isPercentAimNodesReady = Annihilator.Get().GetPercentAimNodes() == 100;
-    bool isBombs = true, isShooters = true;
+    bool allBombsDetonated = true, allShootersFired = true;
     if (bombs != null) {
       for (int i = 0; i < bombs.Length; i++) {
         if (!bombs[i].IsDetonated()) {
-          isBombs = false;
+          allBombsDetonated = false;
           break;
         }
       }
@@ -162,13 +162,13 @@ public class SolutionManager : MonoBehaviour {
     if (shooters != null) {
       for (int i = 0; i < shooters.Length; i++) {
         if (!shooters[i].IsFired()) {
-          isShooters = false;
+          allShootersFired = false;
           break;
         }
       }
     }
     bool isConnectors = ConnectorsSolutionManager.Get() == null || ConnectorsSolutionManager.Get().IsSolved();
-    return isPercentAimNodesReady && isShooters && isBombs && isConnectors;
+    return isPercentAimNodesReady && allShootersFired && allBombsDetonated && isConnectors;
   }
 
   /// <summary>

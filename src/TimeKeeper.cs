@@ -111,7 +111,7 @@ public class TimeKeeper : MonoBehaviour {
 		}
 		WeaponsManager.Get ().TakeSnapshot ();
 		WeaponButtonsManager.Get ().TakeSnapshot ();
-		Annihilator.Get ().OnSnaphost ();
+		Annihilator.Get ().OnSnapshot ();
 	}
 
 	ForceFieldActionButtonScript[] forceFieldButtons;

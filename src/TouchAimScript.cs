@@ -73,13 +73,13 @@ public class TouchAimScript : MonoBehaviour {
         }
         if (!touchLock && !WeaponsManager.Get().IsOutOfWeapons() && !TimeKeeper.Get().isRewinding && !UIScript.Get().isUILocked && !isMovingABlock) {
             if (!UIScript.Get().IsUIAnimationsRunning()) {
-                Vector3 handleRot = Vector3.zero;
+                Vector3 moveDirection = Vector3.zero;
                 if (Input.GetMouseButtonDown(0) && !IsPointerOverUIObject()) {
                     buttonDown = true;
                     touchDownPosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
-                    Vector3 worldPosTemp = Input.mousePosition;
-                    worldPosTemp.z = 5.0f;
-                    touchDownPositionWorld = Camera.main.ScreenToWorldPoint(worldPosTemp);
+                    Vector3 mouseScreenPoint = Input.mousePosition;
+                    mouseScreenPoint.z = 5.0f;
+                    touchDownPositionWorld = Camera.main.ScreenToWorldPoint(mouseScreenPoint);
                     Ray ray = Camera.main.ViewportPointToRay(touchDownPosition);
 
                     RaycastHit[] hits;
@@ -88,9 +88,8 @@ public class TouchAimScript : MonoBehaviour {
                     float nearDistance = 10000;
                     float aimColliderDistance = 10000;
                     float voxelNearDistance = 10000;
-                    VoxelBlock voxelBlock = null;
                     AimNode touchedAimNode = null;
-                    VoxelBlock voxelBlockToDisregard = null;
+                    VoxelBlock nearestVoxelBlock = null;
                     AimCollider touchedAimCollider = null;
                     AimNode otherAimNode = null;
 
@@ -100,19 +99,19 @@ public class TouchAimScript : MonoBehaviour {
                             if (dist < voxelNearDistance) {
                                 if (hits[i].collider.transform != null) {
                                     if (hits[i].collider.transform.GetComponent<VoxelBlock>() != null) {
-                                        voxelBlockToDisregard = hits[i].collider.transform.GetComponent<VoxelBlock>();
+                                        nearestVoxelBlock = hits[i].collider.transform.GetComponent<VoxelBlock>();
                                         IAimable voxelBlockToCheck = hits[i].collider.transform.GetComponent<IAimable>();
                                         if (voxelBlockToCheck != null && !voxelBlockToCheck.IsAnnihilated()) {
                                             voxelNearDistance = dist;
                                         }
                                         else {
-                                            voxelBlockToDisregard = null;
+                                            nearestVoxelBlock = null;
                                         }
                                     }
                                     if (hits[i].collider.transform.GetComponent<AimNode>() != null) {
                                         touchedAimNode = hits[i].collider.transform.GetComponent<AimNode>();
-                                        if (voxelBlockToDisregard != null) {
-                                            if (!voxelBlockToDisregard.transform.parent.parent.GetInstanceID().Equals(touchedAimNode.transform.parent.GetInstanceID())) {
+                                        if (nearestVoxelBlock != null) {
+                                            if (!nearestVoxelBlock.transform.parent.parent.GetInstanceID().Equals(touchedAimNode.transform.parent.GetInstanceID())) {
                                                 touchedAimNode = null;
                                             }
                                         }
@@ -139,22 +138,19 @@ public class TouchAimScript : MonoBehaviour {
                             }
                             if (dist <= nearDistance) {
                                 if (hits[i].collider.transform != null) {
-                                    if (hits[i].collider.transform.GetComponent<AimNode>() != null && voxelBlockToDisregard == null) {
+                                    if (hits[i].collider.transform.GetComponent<AimNode>() != null && nearestVoxelBlock == null) {
                                         otherAimNode = touchedAimNode;
                                     }
-                                    IAimable isAimable = hits[i].collider.transform.GetComponent<IAimable>();
-                                    if (isAimable != null) {
+                                    IAimable aimable = hits[i].collider.transform.GetComponent<IAimable>();
+                                    if (aimable != null) {
                                         nearDistance = dist;
-                                        if(otherAimNode != null) {
-                                            float vdist = Vector3.Distance(hits[i].point, otherAimNode.transform.position);
-                                        }
                                     }
                                 }
                             }
                         }
                     }
-                    if(voxelBlockToDisregard != null && voxelNearDistance < aimColliderDistance) {
-                        touchedVoxel = voxelBlockToDisregard.transform.parent.parent.GetComponentInChildren<AimNode>();
+                    if(nearestVoxelBlock != null && voxelNearDistance < aimColliderDistance) {
+                        touchedVoxel = nearestVoxelBlock.transform.parent.parent.GetComponentInChildren<AimNode>();
                     }
                     else if(touchedAimCollider != null) {
                         touchedVoxel = touchedAimCollider.transform.parent.GetComponentInChildren<AimNode>();
@@ -197,7 +193,6 @@ public class TouchAimScript : MonoBehaviour {
                     //calc angle
                     float touchAngle = Mathf.Atan2(newTouchPosition.y - touchDownPosition.y, newTouchPosition.x - touchDownPosition.x);
                     EBlockSides detectedSide = DetectRubikRotationDirection(touchAngle);
-                    Vector3 newTouchPositionWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     //calc distance to voxel
                     Vector3 touchedVoxelViewportPosition = Camera.main.WorldToViewportPoint(touchedVoxel.GetTransform().position);
                     float distToVoxel = Vector2.Distance(touchedVoxelViewportPosition, newTouchPosition);
@@ -206,7 +201,7 @@ public class TouchAimScript : MonoBehaviour {
                         distanceToCancel = distanceToCancelMove;
                     }
                     if (distToVoxel < distanceToCancel) {
-                        handleRot = Vector3.zero;
+                        moveDirection = Vector3.zero;
                         lastDetectedDirection = EBlockSides.PLANE_X;
                         DestroyTouchLine();
                         if (movableBlockSideContainer != null) {
@@ -219,7 +214,7 @@ public class TouchAimScript : MonoBehaviour {
                             movableBlockSideContainer.CancelAnimation();
                         }
                         if ((distToVoxel < distanceToCancel)) {
-                            handleRot = Vector3.zero;
+                            moveDirection = Vector3.zero;
                             lastDetectedDirection = EBlockSides.PLANE_X;
                             UnDimAimLines();
                         }
@@ -250,13 +245,12 @@ public class TouchAimScript : MonoBehaviour {
                     //calc angle
                     float touchAngle = Mathf.Atan2(newTouchPosition.y - touchDownPosition.y, newTouchPosition.x - touchDownPosition.x);
                     EBlockSides detectedSide = DetectRubikRotationDirection(touchAngle);
-                    Vector3 newTouchPositionWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     if (detectedSide != lastDetectedDirection || detectedSide == EBlockSides.PLANE_X || touchLine == null) {
                         DestroyTouchLine();
                         if (movableBlockSideContainer != null) {
                             movableBlockSideContainer.CancelAnimation();
                         }
-                        handleRot = GetDirectionVectorFromDetectedSide(detectedSide);
+                        moveDirection = GetDirectionVectorFromDetectedSide(detectedSide);
                         //calc distance to voxel
                         Vector3 touchedVoxelViewportPosition = Camera.main.WorldToViewportPoint(touchedVoxel.GetTransform().position);
                         float distToVoxel = Vector2.Distance(touchedVoxelViewportPosition, newTouchPosition);
@@ -265,12 +259,11 @@ public class TouchAimScript : MonoBehaviour {
                             distanceToCancel = distanceToCancelMove;
                         }
                         if ((distToVoxel < distanceToCancel)) {
-                            handleRot = Vector3.zero;
+                            moveDirection = Vector3.zero;
                             lastDetectedDirection = EBlockSides.PLANE_X;
                         }
                         else {
                             lastDetectedDirection = detectedSide;
-                            Vector3 newDir;
                             float nearDistance = 0;
                             float newDistance = 1000;
                             Vector3 direction = GetDirectionVectorFromDetectedSide(detectedSide);
@@ -291,7 +284,7 @@ public class TouchAimScript : MonoBehaviour {
                                 }
                             }
                             if (lineNodeFound) {
-                                touchLine = CreateMovingAimLine(handleRot, newDistance, touchLineMaterial, touchLineTexture, (Color32)Color.red, 12.0f);
+                                touchLine = CreateMovingAimLine(moveDirection, newDistance, touchLineMaterial, touchLineTexture, Color.red, 12.0f);
                                 movableBlockSideContainer.CreateMovingAimHelper(closestNodeTransform);
                             }
                         }
@@ -301,7 +294,6 @@ public class TouchAimScript : MonoBehaviour {
                 if (Input.GetMouseButtonUp(0) && !IsPointerOverUIObject()) {
                     buttonDown = false;
                     CameraTopDownRotator.Get().SetButtonDown(false);
-                    Ray upRay = Camera.main.ViewportPointToRay(Input.mousePosition);
                     if (touchedVoxel != null) {
                         touchUpPosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
                         // calc angle
@@ -372,14 +364,13 @@ public class TouchAimScript : MonoBehaviour {
                 if (Input.GetMouseButtonDown(0) && !IsPointerOverUIObject()) {
                     buttonDown = true;
                     touchDownPosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
-                    Vector3 worldPosTemp = Input.mousePosition;
-                    worldPosTemp.z = 5.0f;
-                    touchDownPositionWorld = Camera.main.ScreenToWorldPoint(worldPosTemp);
+                    Vector3 mouseScreenPoint = Input.mousePosition;
+                    mouseScreenPoint.z = 5.0f;
+                    touchDownPositionWorld = Camera.main.ScreenToWorldPoint(mouseScreenPoint);
                     Ray ray = Camera.main.ViewportPointToRay(touchDownPosition);
                     RaycastHit[] hits;
                     hits = Physics.RaycastAll(ray, Mathf.Infinity, aimNodesMask.value);
                     float nearDistance = 1000;
-                    VoxelBlock voxelBlock = null;
                     AimNode touchedAimNode = null;
                     for (int i = 0; i < hits.Length; i++) {
                         if (hits[i].collider != null) {
@@ -658,16 +649,16 @@ public class TouchAimScript : MonoBehaviour {
         if (isAimLine) {
             FadeLineIn(newVectorLine, 0.1f);
 
-            Vector3 sPos = Meteor.DetectSphereShootingPosition(directionIn, touchedVoxel.GetTransform().position);
-            Vector3 cPos = Meteor.DetectSphereShootingPosition(SideHelper.GetOppositeSide(directionIn), touchedVoxel.GetTransform().position);
-            Vector3 apPos = FindAimPointerPosition(sPos, GetDirectionVectorFromDetectedSide(directionIn));
-            Vector3 aponpcPos = FindAimPointerPosition(cPos, GetDirectionVectorFromDetectedSide(SideHelper.GetOppositeSide(directionIn)));
+            Vector3 weaponPosition = Meteor.DetectSphereShootingPosition(directionIn, touchedVoxel.GetTransform().position);
+            Vector3 oppositeWeaponPosition = Meteor.DetectSphereShootingPosition(SideHelper.GetOppositeSide(directionIn), touchedVoxel.GetTransform().position);
+            Vector3 pointerPosition = FindAimPointerPosition(weaponPosition, GetDirectionVectorFromDetectedSide(directionIn));
+            Vector3 oppositePointerPosition = FindAimPointerPosition(oppositeWeaponPosition, GetDirectionVectorFromDetectedSide(SideHelper.GetOppositeSide(directionIn)));
 
             AimPointerScript newAimPointer = AimPointerScript.CreateInstance(GameAssetsHolder.Get().aimPointerPrefab);
-            newAimPointer.Init(apPos, sPos, aponpcPos, cPos, directionIn, 0.01f, true, touchedVoxel.GetTransform().position);
+            newAimPointer.Init(pointerPosition, weaponPosition, oppositePointerPosition, oppositeWeaponPosition, directionIn, 0.01f, true, touchedVoxel.GetTransform().position);
             aimPointers.Add(newAimPointer);
             AimPointerScript outerAimPointer = AimPointerScript.CreateInstance(GameAssetsHolder.Get().aimPointerPrefab);
-            outerAimPointer.InitOuterAnimation(apPos, sPos, aponpcPos, cPos, directionIn, 0.01f, false, touchedVoxel.GetTransform().position);
+            outerAimPointer.InitOuterAnimation(pointerPosition, weaponPosition, oppositePointerPosition, oppositeWeaponPosition, directionIn, 0.01f, false, touchedVoxel.GetTransform().position);
             aimPointers.Add(outerAimPointer);
         }
         else {
@@ -681,13 +672,13 @@ public class TouchAimScript : MonoBehaviour {
                     aimPointer.FadeOut(fadeTouchLineOutDuration);
                     aimPointer = null;
                 }
-                Vector3 sPos = Meteor.DetectSphereShootingPosition(lastDetectedDirection, touchedVoxel.GetTransform().position);
-                Vector3 cPos = Meteor.DetectSphereShootingPosition(SideHelper.GetOppositeSide(lastDetectedDirection), touchedVoxel.GetTransform().position);
-                Vector3 apPos = FindAimPointerPosition(sPos, GetDirectionVectorFromDetectedSide(lastDetectedDirection));
-                Vector3 aponpcPos = FindAimPointerPosition(cPos, GetDirectionVectorFromDetectedSide(SideHelper.GetOppositeSide(lastDetectedDirection)));
+                Vector3 weaponPosition = Meteor.DetectSphereShootingPosition(lastDetectedDirection, touchedVoxel.GetTransform().position);
+                Vector3 oppositeWeaponPosition = Meteor.DetectSphereShootingPosition(SideHelper.GetOppositeSide(lastDetectedDirection), touchedVoxel.GetTransform().position);
+                Vector3 pointerPosition = FindAimPointerPosition(weaponPosition, GetDirectionVectorFromDetectedSide(lastDetectedDirection));
+                Vector3 oppositePointerPosition = FindAimPointerPosition(oppositeWeaponPosition, GetDirectionVectorFromDetectedSide(SideHelper.GetOppositeSide(lastDetectedDirection)));
 
                 aimPointer = AimPointerScript.CreateInstance(GameAssetsHolder.Get().aimPointerPrefab);
-                aimPointer.Init(apPos, sPos, aponpcPos, cPos, lastDetectedDirection, 0.01f, false, touchedVoxel.GetTransform().position);
+                aimPointer.Init(pointerPosition, weaponPosition, oppositePointerPosition, oppositeWeaponPosition, lastDetectedDirection, 0.01f, false, touchedVoxel.GetTransform().position);
             }
         }
         newVectorLine.layer = LayerMask.NameToLayer(LAYER_VECTOR_LINES);

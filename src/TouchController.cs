@@ -40,8 +40,7 @@ public class TouchController : MonoBehaviour {
       touchDownPosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
       touchDownPositionWorld = Camera.main.ScreenToWorldPoint(Input.mousePosition);
       Ray camRay = Camera.main.ViewportPointToRay(touchDownPosition);
-      RaycastHit[] hits;
-      hits = Physics.RaycastAll(camRay, Mathf.Infinity, rubikCubeLayerMask.value);
+      RaycastHit[] hits = Physics.RaycastAll(camRay, Mathf.Infinity, rubikCubeLayerMask.value);
       float minDistance = 1000;
       for (int i = 0; i < hits.Length; i++) {
         if (hits[i].collider != null) {
@@ -64,9 +63,6 @@ public class TouchController : MonoBehaviour {
       if (touchedRubikCube != null) {
         touchUpPosition = Camera.main.ScreenToViewportPoint(Input.mousePosition);
         Vector3 mousePosViewport = Camera.main.ScreenToViewportPoint(Input.mousePosition);
-        Vector3 cubeViewPort = Camera.main.WorldToViewportPoint(touchedRubikCube.transform.position);
-        Vector3 direction = (Camera.main.WorldToViewportPoint(touchedRubikCube.transform.position) - touchDownPosition);
-        Vector3 result = Camera.main.WorldToViewportPoint(touchedRubikCube.transform.position) + direction;
         float radAngle = Mathf.Atan2(mousePosViewport.y - touchDownPosition.y, mousePosViewport.x - touchDownPosition.x);
         Debug.Log("radAngle : " + radAngle + " normalAngle: " + (radAngle * Mathf.Rad2Deg));
         Vector3 mouseUp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -76,8 +72,7 @@ public class TouchController : MonoBehaviour {
           EBlockSides detectedDir = DetectRubikRotationDirection(radAngle);
           touchedRubikCube.CheckForNeighbourRubikCubes(detectedDir);
           StartCoroutine(RotateSelectedBlocks(detectedDir));
-          bool isSelectionValid = touchedRubikCube.CheckForNeighbourRubikCubes(detectedDir);
-          if (!isSelectionValid) {
+          if (!touchedRubikCube.CheckForNeighbourRubikCubes(detectedDir)) {
             Debug.Log("End");
           }
           buttonDown = false;

@@ -16,8 +16,7 @@ public class UICanvasScript : MonoBehaviour {
     {
     	canvas = GetComponent<Canvas>();
     	canvasGroupFader = GetComponent<CanvasGroupFader>();
-    	Camera uiCamera = GameObject.Find("UI Camera").GetComponent<Camera>();
-    	canvas.worldCamera = uiCamera;
+    	canvas.worldCamera = GameObject.Find("UI Camera").GetComponent<Camera>();
     }
 
     public void FadeInAndEnable(float time)

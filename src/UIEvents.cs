@@ -48,8 +48,7 @@ public class UIEvents : MonoBehaviour {
 		deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
         float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
-        string text = string.Format("{0:0.0} ms ({1:0000.} fps)", msec, fps);
-        txtFPS.text = text;
+        txtFPS.text = string.Format("{0:0.0} ms ({1:0000.} fps)", msec, fps);
 
         if (Input.GetKeyDown(KeyCode.Space))
         {

@@ -150,7 +150,7 @@ public class WeaponButtonScript : MonoBehaviour
         if (allWeaponsImageUI == null)
         {
             allWeaponsImageUI = GetComponentsInChildren<WeaponImageUI>();
-            initAvailableWeaponsList = new List<WeaponImageUI>[50];
+            initAvailableWeaponsList = new List<WeaponImageUI>[TimeKeeper.MAX_SNAPSHOTS];
         }
 
         for (int i = 0; i < cubeTypeBlocks.Count; i++)
@@ -165,9 +165,9 @@ public class WeaponButtonScript : MonoBehaviour
 
         initAvailableWeaponsList[Mathf.Min(snapshotCounter, initAvailableWeaponsList.Length - 1)] = new List<WeaponImageUI>(availableWeaponsList);
         snapshotCounter++;
-        if (snapshotCounter > 50)
+        if (snapshotCounter > TimeKeeper.MAX_SNAPSHOTS)
         {
-            snapshotCounter = 50;
+            snapshotCounter = TimeKeeper.MAX_SNAPSHOTS;
         }
     }
 
@@ -206,18 +206,18 @@ public class WeaponButtonScript : MonoBehaviour
         }
     }
 
-    private void SetWeaponImage(Transform weaonImage3DIn)
+    private void SetWeaponImage(Transform weaponImage3DIn)
     {
         switch (weaponType)
         {
             case EWeaponType.METEOR:
                 weaponImage.transform.gameObject.SetActive(false);
-                weaonImage3DIn.GetComponent<MeshRendererColorScript>().SetColor(ColorHelper.hexToColor(ColorConfig.Weapon.NORMAL));
+                weaponImage3DIn.GetComponent<MeshRendererColorScript>().SetColor(ColorHelper.hexToColor(ColorConfig.Weapon.NORMAL));
                 currentWeaponImage = weaponImage3D.transform;
                 break;
             case EWeaponType.SUPERBALL:
                 weaponImage.transform.gameObject.SetActive(false);
-                weaonImage3DIn.GetComponent<MeshRendererColorScript>().SetColor(ColorHelper.hexToColor(ColorConfig.Weapon.SUPERBALL));
+                weaponImage3DIn.GetComponent<MeshRendererColorScript>().SetColor(ColorHelper.hexToColor(ColorConfig.Weapon.SUPERBALL));
                 currentWeaponImage = weaponImage3D.transform;
                 break;
             case EWeaponType.BOMB:
@@ -263,7 +263,7 @@ public class WeaponButtonScript : MonoBehaviour
         SetWeaponImageColor(weaponTypeImage);
 
         // let's spawn as many weapon images as weapon count
-        float lastWeaponCounter = 0;
+        float lastWeaponIndex = 0;
         if (WeaponsManager.Get().GetAvailableWeaponOfType(weaponTypeIn) > 0)
         {
             float nextWeaponImageSpawnPos = 0;
@@ -274,7 +274,7 @@ public class WeaponButtonScript : MonoBehaviour
                 newWeaponImageObject.transform.SetParent(transform);
 
                 // Tween In
-                float scaleOriginal = 16;
+                float scaleOriginal = WeaponButtonsManager.WEAPON_IMAGE_SCALE_LOADED;
                 if (j == 0)
                 {
                     nextWeaponImageSpawnPos = 0;
@@ -292,22 +292,22 @@ public class WeaponButtonScript : MonoBehaviour
                         nextWeaponImageSpawnPos = availableWeaponsList[availableWeaponsList.Count - 1].finalPosition.x -
                             weaponImagePositionTransform.GetComponent<RectTransform>().anchoredPosition3D.x + 16.6f;
                     }
-                    scaleOriginal = 16;
+                    scaleOriginal = WeaponButtonsManager.WEAPON_IMAGE_SCALE_LOADED;
                     newWeaponImageObject.isReadyToFire = false;
                     newWeaponImageObject.isLoaded = true;
                 }
 
                 newWeaponImageObject.transform.localScale = Vector3.zero;
-                float delay = j * 0.2f;
+                float delay = j * WeaponButtonsManager.WEAPON_IMAGE_UI_DELAY;
                 StartCoroutine(PlayNewWeaponSound(delay));
-                lastWeaponCounter = j;
+                lastWeaponIndex = j;
                 newWeaponImageObject.transform.DOScale(new Vector3(scaleOriginal, scaleOriginal, scaleOriginal), 0.2f).SetDelay(delay);
                 newWeaponImageObject.finalPosition = new Vector3(weaponImagePositionTransform.GetComponent<RectTransform>().anchoredPosition3D.x +
                     nextWeaponImageSpawnPos, weaponImagePositionTransform.GetComponent<RectTransform>().anchoredPosition3D.y,
                     weaponImagePositionTransform.GetComponent<RectTransform>().anchoredPosition3D.z);
                 newWeaponImageObject.transform.GetComponent<RectTransform>().anchoredPosition3D = newWeaponImageObject.finalPosition;
                 newWeaponImageObject.GetComponent<RectTransform>().localEulerAngles = Vector3.zero;
-                Sequence s = DOTween.Sequence();
+                DOTween.Sequence();
                 if (weaponEmpty)
                 {
                     weaponEmpty = false;
@@ -327,9 +327,9 @@ public class WeaponButtonScript : MonoBehaviour
         CalculateHeightAndDelay(out cubesUIHeight, out nextWeaponButtonDelay, out totalUIBlocksIn);
         if(totalUIBlocksIn > 0)
         {
-            GenerateCubesInWeaponUI(lastWeaponCounter * 0.2f + 0.15f);
+            GenerateCubesInWeaponUI(lastWeaponIndex * 0.2f + 0.15f);
         }
-        nextWeaponButtonDelay += lastWeaponCounter;
+        nextWeaponButtonDelay += lastWeaponIndex;
     }
 
     private IEnumerator PlayNewWeaponSound(float delay)
@@ -387,12 +387,12 @@ public class WeaponButtonScript : MonoBehaviour
         weaponImage.SaveLastPosition();
 
         Sequence s = DOTween.Sequence();
-        bool shouldScaleUp = weaponEmpty;
+        bool wasWeaponEmpty = weaponEmpty;
 
         weaponImage.SaveLastPosition();
         s.Append(weaponImage.transform.DOPunchScale(new Vector3(scaleUp, scaleUp , scaleUp), 0.2f).OnComplete(() =>
             {
-                OnPunchScaleComplete(weaponImage, shouldScaleUp, true, false);
+                OnPunchScaleComplete(weaponImage, wasWeaponEmpty, true, false);
             }
         )).SetUpdate(UpdateType.Normal, true);
 
@@ -446,7 +446,7 @@ public class WeaponButtonScript : MonoBehaviour
         {
             weaponImage.isReadyToFire = true;
         }
-        float scaleUp =16;
+        float scaleUp =WeaponButtonsManager.WEAPON_IMAGE_SCALE_LOADED;
         weaponImage.transform.DOScale(new Vector3(scaleUp, scaleUp, scaleUp), 0.2f);
 
         if (weaponEmptyIn)
@@ -601,7 +601,7 @@ public class WeaponButtonScript : MonoBehaviour
                     CubeTypeBlockUI newCubeBlock = CubeTypeBlockUI.CreateInstance(GameAssetsHolder.Get().cubeTypeBlockPrefab);
                     if (totalUIBlocks == 1)
                     {
-                        yield return new WaitForSeconds(0.05f);
+                        yield return new WaitForSeconds(WeaponButtonsManager.CUBE_TYPE_BLOCK_DELAY);
                     }
                     newCubeBlock.transform.SetParent(this.transform);
 
@@ -619,7 +619,7 @@ public class WeaponButtonScript : MonoBehaviour
                     {
                         OnScaleInComplete(newCubeBlock);
                     });
-                    newCubeBlock.Init(weaponsInVoxels[i].voxelType, totalWeaponsInAimNodesCounter, weaponType, 0.05f, weaponEmpty);
+                    newCubeBlock.Init(weaponsInVoxels[i].voxelType, totalWeaponsInAimNodesCounter, weaponType, WeaponButtonsManager.CUBE_TYPE_BLOCK_DELAY, weaponEmpty);
 
                     newCubeBlock.transform.SetAsFirstSibling();
                     cubeTypeBlocks.Add(newCubeBlock);
@@ -629,7 +629,7 @@ public class WeaponButtonScript : MonoBehaviour
 
                     totalUIBlocks++;
 
-                    yield return new WaitForSeconds(0.05f + totalWeaponsInAimNodesCounter * 0.2f);
+                    yield return new WaitForSeconds(WeaponButtonsManager.CUBE_TYPE_BLOCK_DELAY + totalWeaponsInAimNodesCounter * WeaponButtonsManager.WEAPON_IMAGE_UI_DELAY);
                 }
             }
         }
@@ -816,17 +816,13 @@ public class WeaponButtonScript : MonoBehaviour
         if (buttonImage != null)
         {
             DOTween.Kill(buttonImage.color);
-            Color customAlpha = color;
-            customAlpha.a = 0.5f;
-            color = customAlpha;
+            color.a = 0.5f;
             DOTween.To(() => buttonImage.color, x => buttonImage.color = x, color, 0.2f).SetEase(Ease.OutCirc);
         }
     }
 
     public static WeaponButtonScript CreateInstance(Transform prefab)
     {
-        var weaponButton = Instantiate(prefab);
-        WeaponButtonScript weaponButtonScript = weaponButton.GetComponent<WeaponButtonScript>();
-        return weaponButtonScript;
+        return Instantiate(prefab).GetComponent<WeaponButtonScript>();
     }
 }

@@ -145,7 +145,7 @@ public class WeaponButtonsManager : MonoBehaviour
 	{
 		weaponButtons = new List<WeaponButtonScript>();
 
-		float delta = 0f;
+		float stackedHeight = 0f;
 		float deltaHeight = 80f;
 		initPosition = transform.localPosition;
 		transform.localScale = Vector3.one * 1.9f;
@@ -162,7 +162,7 @@ public class WeaponButtonsManager : MonoBehaviour
 
 			weaponButton.FadeIn(WEAPON_BUTTON_ANIMATION_TIME);
 			weaponButton.transform.localScale = Vector3.one * 2.4f;
-			firstButtonPosition = new Vector3(-90, -41 - delta, 0f);
+			firstButtonPosition = new Vector3(-90, -41 - stackedHeight, 0f);
 			weaponButton.GetComponent<RectTransform>().anchoredPosition3D = firstButtonPosition;
 			weaponButton.GetComponent<RectTransform>().localEulerAngles = Vector3.zero;            
 
@@ -187,7 +187,7 @@ public class WeaponButtonsManager : MonoBehaviour
 			}
 			
 			//update position on the screen
-            delta = delta + deltaHeight + cubesUIHeight;
+            stackedHeight = stackedHeight + deltaHeight + cubesUIHeight;
             
 			weaponButtons.Add(weaponButton);
 			counter++;
@@ -197,7 +197,7 @@ public class WeaponButtonsManager : MonoBehaviour
 
 		if(counter > 1 || isUIBlockPresent )
 		{
-            backgroundVertical.GetComponent<RectTransform>().DOSizeDelta( new Vector2(backgroundVertical.GetComponent<RectTransform>().sizeDelta.x, delta + 10f), WEAPON_IMAGE_UI_DELAY);
+            backgroundVertical.GetComponent<RectTransform>().DOSizeDelta( new Vector2(backgroundVertical.GetComponent<RectTransform>().sizeDelta.x, stackedHeight + 10f), WEAPON_IMAGE_UI_DELAY);
 		}
 
 		//after all buttons are build -> mov from corner

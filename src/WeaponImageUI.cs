@@ -79,12 +79,12 @@ public class WeaponImageUI : MonoBehaviour
 
 		if (initPosition == null)
 		{
-			initPosition = new Vector3[50];
-			initScale = new Vector3[50];
-			initIsLoaded = new bool[50];
-			initIsUsed = new bool[50];
-			initIsReadyToFire = new bool[50];
-			initParent = new Transform[50];
+			initPosition = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+			initScale = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+			initIsLoaded = new bool[TimeKeeper.MAX_SNAPSHOTS];
+			initIsUsed = new bool[TimeKeeper.MAX_SNAPSHOTS];
+			initIsReadyToFire = new bool[TimeKeeper.MAX_SNAPSHOTS];
+			initParent = new Transform[TimeKeeper.MAX_SNAPSHOTS];
 		}
 
 		if (snapshotCounter == 0)
@@ -92,7 +92,7 @@ public class WeaponImageUI : MonoBehaviour
 			finalPosition = rectTransform.anchoredPosition3D;
 		}
 
-		int index = Mathf.Min(snapshotCounter, 49);
+		int index = Mathf.Min(snapshotCounter, TimeKeeper.MAX_SNAPSHOTS - 1);
 		initPosition[index] = finalPosition;
 		initScale[index] = transform.localScale;
 		initIsLoaded[index] = isLoaded;
@@ -101,9 +101,9 @@ public class WeaponImageUI : MonoBehaviour
 		initParent[index] = transform.parent;
 
 		snapshotCounter++;
-		if (snapshotCounter > 50)
+		if (snapshotCounter > TimeKeeper.MAX_SNAPSHOTS)
 		{
-			snapshotCounter = 50;
+			snapshotCounter = TimeKeeper.MAX_SNAPSHOTS;
 		}
 	}
 
@@ -147,7 +147,6 @@ public class WeaponImageUI : MonoBehaviour
 			{
 				if (isReadyToFire)
 				{
-					float scaleTo = WeaponButtonsManager.WEAPON_IMAGE_SCALE_READY_TO_FIRE;
 					transform.DOScale(initScale[snapshotCounter - 1], animationTime);
 				}
 				else
@@ -163,12 +162,10 @@ public class WeaponImageUI : MonoBehaviour
 				{
 					if (isReadyToFire)
 					{
-						float scaleTo = WeaponButtonsManager.WEAPON_IMAGE_SCALE_READY_TO_FIRE;
 						transform.DOScale(initScale[snapshotCounter - 1], animationTime);
 					}
 					else
 					{
-						float scaleTo = WeaponButtonsManager.WEAPON_IMAGE_SCALE_LOADED;
 						transform.DOScale(initScale[snapshotCounter - 1], animationTime);
 					}
 				}
@@ -253,8 +250,6 @@ public class WeaponImageUI : MonoBehaviour
 
 	public static WeaponImageUI CreateInstance(Transform prefab)
 	{
-		WeaponImageUI button = Instantiate(prefab).GetComponent<WeaponImageUI>();
-
-		return button;
+		return Instantiate(prefab).GetComponent<WeaponImageUI>();
 	}
 }

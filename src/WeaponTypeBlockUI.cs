@@ -63,10 +63,10 @@ public class WeaponTypeBlockUI : MonoBehaviour
 
 	public static WeaponTypeBlockUI CreateInstance(Transform prefab)
 	{
-		WeaponTypeBlockUI button = Instantiate(prefab).GetComponent<WeaponTypeBlockUI>();
+		WeaponTypeBlockUI blockUI = Instantiate(prefab).GetComponent<WeaponTypeBlockUI>();
 
-		button.Init();
+		blockUI.Init();
 
-		return button;
+		return blockUI;
 	}
 }

@@ -104,14 +104,14 @@ public class WeaponsManager : MonoBehaviour {
 		weaponVoxelsCounterHolder = new Dictionary<EVoxelBlockType, WeaponPointsCost[]>();
 		weaponPointsInVoxels = new Dictionary<EVoxelBlockType, WeaponPointsCost[]>();
 		for (int i = 0; i < weaponsInVoxelsSetup.Length; i++) {
-			WeaponPointsCost[] weaponsInVoxels = (WeaponPointsCost[])weaponsInVoxelsSetup[i].availableWeapons.Clone();
-			for (int j = 0; j < weaponsInVoxels.Length; j++) {
-				weaponsInVoxels[j].points = weaponsInVoxels[j].points / weaponsInVoxelsSetup[i].cubesCount;
+			WeaponPointsCost[] pointsPerCube = (WeaponPointsCost[])weaponsInVoxelsSetup[i].availableWeapons.Clone();
+			for (int j = 0; j < pointsPerCube.Length; j++) {
+				pointsPerCube[j].points = pointsPerCube[j].points / weaponsInVoxelsSetup[i].cubesCount;
 			}
 
 			UnlockIsVoxelTypeOnLevel(weaponsInVoxelsSetup[i].voxelType);
 
-			weaponPointsInVoxels.Add(weaponsInVoxelsSetup[i].voxelType, weaponsInVoxels);
+			weaponPointsInVoxels.Add(weaponsInVoxelsSetup[i].voxelType, pointsPerCube);
 			WeaponPointsCost[] weaponsInVoxelsCounter = (WeaponPointsCost[])weaponsInVoxelsSetup[i].availableWeapons.Clone();
 			for (int j = 0; j < weaponsInVoxelsCounter.Length; j++) {
 				weaponsInVoxelsCounter[j].points = 0;
@@ -136,10 +136,10 @@ public class WeaponsManager : MonoBehaviour {
 
 	public void TakeSnapshot() {
 		if (initAvailableWeapons == null) {
-			initAvailableWeapons = new Dictionary<EWeaponType, int>[50];
-			initSelectedWeapon = new Dictionary<EWeaponType, bool>[50];
-			initWeaponPointsHolder = new Dictionary<EWeaponType, float>[50];
-			initWeaponVoxelsCounterHolder = new Dictionary<EVoxelBlockType, WeaponPointsCost[]>[50];
+			initAvailableWeapons = new Dictionary<EWeaponType, int>[TimeKeeper.MAX_SNAPSHOTS];
+			initSelectedWeapon = new Dictionary<EWeaponType, bool>[TimeKeeper.MAX_SNAPSHOTS];
+			initWeaponPointsHolder = new Dictionary<EWeaponType, float>[TimeKeeper.MAX_SNAPSHOTS];
+			initWeaponVoxelsCounterHolder = new Dictionary<EVoxelBlockType, WeaponPointsCost[]>[TimeKeeper.MAX_SNAPSHOTS];
 
 			initWeaponSpawned = new List<Weapon>();
 		}
@@ -155,8 +155,8 @@ public class WeaponsManager : MonoBehaviour {
 		initSelectedWeapon[snapshotCounter] = new Dictionary<EWeaponType, bool>(selectedWeapon);
 		initWeaponPointsHolder[snapshotCounter] = new Dictionary<EWeaponType, float>(weaponPointsHolder);
 		snapshotCounter++;
-		if (snapshotCounter > 50) {
-			snapshotCounter = 50;
+		if (snapshotCounter > TimeKeeper.MAX_SNAPSHOTS) {
+			snapshotCounter = TimeKeeper.MAX_SNAPSHOTS;
 		}
 
 		for (int i = 0; i < initWeaponSpawned.Count; i++) {
@@ -593,13 +593,13 @@ public class WeaponsManager : MonoBehaviour {
 				IncrementWeaponsOnScreenCounter();
 
 				if (isSequence) {
-					(spawnedWeapons).Add(meteor);
+					spawnedWeapons.Add(meteor);
 
 					if (isDoubleBall) {
 						Meteor meteorBall = Meteor.CreateInstance(meteorPrefab);
 						meteorBall.SetSuperBall(isSuperBall);
 						meteorBall.Init(touchedVoxel, SideHelper.GetOppositeSide(detectedDirection));
-						(spawnedWeapons).Add(meteorBall);
+						spawnedWeapons.Add(meteorBall);
 					}
 				} else {
 					meteor.Fire();
@@ -621,7 +621,7 @@ public class WeaponsManager : MonoBehaviour {
 				AddNewSpawnedWeapon(bomb);
 
 				if (isSequence) {
-					(spawnedWeapons).Add(bomb);
+					spawnedWeapons.Add(bomb);
 				} else {
 					bomb.Fire();
 
@@ -637,13 +637,13 @@ public class WeaponsManager : MonoBehaviour {
 				AddNewSpawnedWeapon(superBall);
 
 				if (isSequence) {
-					(spawnedWeapons).Add(superBall);
+					spawnedWeapons.Add(superBall);
 
 					if (isDoubleBall) {
 						Meteor meteorBall = Meteor.CreateInstance(meteorPrefab);
 						meteorBall.SetSuperBall(true);
 						meteorBall.Init(touchedVoxel, SideHelper.GetOppositeSide(detectedDirection));
-						(spawnedWeapons).Add(meteorBall);
+						spawnedWeapons.Add(meteorBall);
 					}
 				} else {
 					superBall.Fire();
@@ -667,7 +667,7 @@ public class WeaponsManager : MonoBehaviour {
 				AddNewSpawnedWeapon(forceFieldBall);
 
 				if (isSequence) {
-					(spawnedWeapons).Add(forceFieldBall);
+					spawnedWeapons.Add(forceFieldBall);
 				} else {
 					forceFieldBall.Fire();
 

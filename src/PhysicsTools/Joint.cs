@@ -46,15 +46,15 @@ namespace PhysicsTools
 
 				configJoint.autoConfigureConnectedAnchor = false;
 
-				SoftJointLimit twistSoftLimit1 = new SoftJointLimit();
-				twistSoftLimit1.limit = -prop.twistLimitDeg;
+				SoftJointLimit lowTwistLimit = new SoftJointLimit();
+				lowTwistLimit.limit = -prop.twistLimitDeg;
 
-				configJoint.lowAngularXLimit = twistSoftLimit1;
+				configJoint.lowAngularXLimit = lowTwistLimit;
 
-				SoftJointLimit twistSoftLimit = new SoftJointLimit();
-				twistSoftLimit.limit = prop.twistLimitDeg;
+				SoftJointLimit highTwistLimit = new SoftJointLimit();
+				highTwistLimit.limit = prop.twistLimitDeg;
 
-				configJoint.highAngularXLimit = twistSoftLimit;
+				configJoint.highAngularXLimit = highTwistLimit;
 				configJoint.projectionMode = JointProjectionMode.PositionAndRotation;
 
 				SoftJointLimit swingSoftLimit = new SoftJointLimit();
@@ -147,15 +147,15 @@ namespace PhysicsTools
 
 			configJoint.projectionMode = JointProjectionMode.PositionAndRotation;
 
-			SoftJointLimit twistSoftLimit1 = new SoftJointLimit();
-			twistSoftLimit1.limit = -prop.twistLimitDeg;
+			SoftJointLimit lowTwistLimit = new SoftJointLimit();
+			lowTwistLimit.limit = -prop.twistLimitDeg;
 			
-			configJoint.lowAngularXLimit = twistSoftLimit1;
+			configJoint.lowAngularXLimit = lowTwistLimit;
 			
-			SoftJointLimit twistSoftLimit = new SoftJointLimit();
-			twistSoftLimit.limit = prop.twistLimitDeg;
+			SoftJointLimit highTwistLimit = new SoftJointLimit();
+			highTwistLimit.limit = prop.twistLimitDeg;
 			
-			configJoint.highAngularXLimit = twistSoftLimit;
+			configJoint.highAngularXLimit = highTwistLimit;
 
 			if(prop.breakingForce != 0)
 			{

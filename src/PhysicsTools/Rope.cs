@@ -296,23 +296,23 @@ namespace PhysicsTools
 			float nominal = segmentProperties.properties.length * eff;
 			float minimum = nominal * 0.05f;
 			Vector3 start = segmentEnd (segments [0], false);
-			float e = segmentLength (segments [0]) * eff + delta;
+			float firstLength = segmentLength (segments [0]) * eff + delta;
 
-			if (e > nominal) {
-				float extra = e - nominal;
+			if (firstLength > nominal) {
+				float extra = firstLength - nominal;
 				resizeFirst (nominal, start);
 				while (extra > 0f) {
-					float x = Mathf.Min (extra, nominal);
-					insertAtStart (x, start);
-					extra -= x;
+					float insertLength = Mathf.Min (extra, nominal);
+					insertAtStart (insertLength, start);
+					extra -= insertLength;
 				}
 				return;
 			}
 
-			while (e < minimum && segments.Count > 1) {
+			while (firstLength < minimum && segments.Count > 1) {
 				Segment removed = segments [0];
 				Segment next = segments [1];
-				e += segmentLength (next) * eff;
+				firstLength += segmentLength (next) * eff;
 				segments.RemoveAt (0);
 				lstComponentsCreated.Remove (removed.seg);
 				Destroy (removed.seg);
@@ -324,7 +324,7 @@ namespace PhysicsTools
 				next.seg.transform.position += start - segmentEnd (next, false);
 				attachStart ();
 			}
-			resizeFirst (Mathf.Max (e, minimum), start);
+			resizeFirst (Mathf.Max (firstLength, minimum), start);
 		}
 
 		/// <summary>
@@ -337,9 +337,9 @@ namespace PhysicsTools
 			if (n < 2) {
 				return;
 			}
-			int k = Mathf.Clamp ((int)(fraction * (n - 1)), 0, n - 2);
-			Segment a = segments [k];
-			Segment b = segments [k + 1];
+			int breakIndex = Mathf.Clamp ((int)(fraction * (n - 1)), 0, n - 2);
+			Segment a = segments [breakIndex];
+			Segment b = segments [breakIndex + 1];
 			if (a.next != null && a.next.joint != null) {
 				Destroy (a.next.joint);
 			}
@@ -368,8 +368,8 @@ namespace PhysicsTools
 			part.Broken = Broken;
 			part.Deleted = Deleted;
 
-			part.segments = segments.GetRange (k + 1, n - k - 1);
-			segments.RemoveRange (k + 1, n - k - 1);
+			part.segments = segments.GetRange (breakIndex + 1, n - breakIndex - 1);
+			segments.RemoveRange (breakIndex + 1, n - breakIndex - 1);
 			foreach (Segment s in part.segments) {
 				lstComponentsCreated.Remove (s.seg);
 				part.lstComponentsCreated.Add (s.seg);
@@ -382,20 +382,20 @@ namespace PhysicsTools
 			List<int> keptBoundaries = new List<int> ();
 			for (int i = 0; i < controlPoints.Count; i++) {
 				int boundary = i < cpBoundaries.Count ? cpBoundaries [i] : n;
-				if (boundary <= k) {
+				if (boundary <= breakIndex) {
 					kept.Add (controlPoints [i]);
 					keptBoundaries.Add (boundary);
 				} else {
-					if (part.controlPoints.Count == 0 && boundary > k + 1) {
+					if (part.controlPoints.Count == 0 && boundary > breakIndex + 1) {
 						part.controlPoints.Add (looseEnd (part, breakPoint));
 						part.cpBoundaries.Add (0);
 					}
 					part.controlPoints.Add (controlPoints [i]);
-					part.cpBoundaries.Add (boundary - (k + 1));
+					part.cpBoundaries.Add (boundary - (breakIndex + 1));
 				}
 			}
 			kept.Add (looseEnd (this, breakPoint));
-			keptBoundaries.Add (k + 1);
+			keptBoundaries.Add (breakIndex + 1);
 			controlPoints = kept;
 			cpBoundaries = keptBoundaries;
 

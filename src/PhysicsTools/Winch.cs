@@ -58,9 +58,9 @@ namespace PhysicsTools {
 					omega_next += alpha_dot * dt;
 				}
 				omega = omega_next;
-				float a = getLinearSpeed ();
+				float linearSpeed = getLinearSpeed ();
 				// The rope length changes by omega * radius * dt.
-				rope.changeLength (a * dt);
+				rope.changeLength (linearSpeed * dt);
 			} else {
 				omega = 0;
 			}
