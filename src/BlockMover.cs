@@ -61,10 +61,10 @@ public class BlockMover : MonoBehaviour
         Debug.Log("MoveTo Y: " + moveToVec);
         // The tween moves the parent over 0.5 s, so this block and everything else under that
         // parent moves with it.
-        transform.parent.DOMove(moveToVec, 0.5f).OnComplete(OnRotationComplete);
+        transform.parent.DOMove(moveToVec, 0.5f).OnComplete(OnMoveComplete);
     }
 
-    private void OnRotationComplete()
+    private void OnMoveComplete()
     {
         isMoving = false;
         // With isInfiniteRotation set, the callback is never called, so the caller stays busy.

@@ -62,17 +62,17 @@ public class BombSideScript : MonoBehaviour
     }
     public void StartSpin()
     {
-        float forceValue = 700.0f;
+        float spinSpeed = 700.0f;
         rigidbody.maxAngularVelocity = 12;
         switch (side)
         {
-            case EBlockSides.X_BACKWARD: rigidbody.angularVelocity = transform.right * forceValue; break;
-            case EBlockSides.Y_BACKWARD: rigidbody.angularVelocity = transform.right * forceValue; break;
-            case EBlockSides.Z_BACKWARD: rigidbody.angularVelocity = transform.right * forceValue; break;
+            case EBlockSides.X_BACKWARD: rigidbody.angularVelocity = transform.right * spinSpeed; break;
+            case EBlockSides.Y_BACKWARD: rigidbody.angularVelocity = transform.right * spinSpeed; break;
+            case EBlockSides.Z_BACKWARD: rigidbody.angularVelocity = transform.right * spinSpeed; break;
 
-            case EBlockSides.X_FORWARD: rigidbody.angularVelocity = transform.right * forceValue * -1.0f; break;
-            case EBlockSides.Y_FORWARD: rigidbody.angularVelocity = transform.right * forceValue * 1.0f; break;
-            case EBlockSides.Z_FORWARD: rigidbody.angularVelocity = transform.right * forceValue * -1.0f; break;
+            case EBlockSides.X_FORWARD: rigidbody.angularVelocity = transform.right * spinSpeed * -1.0f; break;
+            case EBlockSides.Y_FORWARD: rigidbody.angularVelocity = transform.right * spinSpeed * 1.0f; break;
+            case EBlockSides.Z_FORWARD: rigidbody.angularVelocity = transform.right * spinSpeed * -1.0f; break;
         }
     }
 

@@ -101,10 +101,10 @@ public class DestinationSideScript : MonoBehaviour
     {
         // Stay rather than Enter, so the IcoTarget re-registers on every physics step while it
         // overlaps.
-        IcoTarget movable = collider.transform.GetComponentInParent<IcoTarget>();
-        if (movable != null)
+        IcoTarget icoTarget = collider.transform.GetComponentInParent<IcoTarget>();
+        if (icoTarget != null)
         {
-            movable.SetActiveDestinationSide(this);
+            icoTarget.SetActiveDestinationSide(this);
 
             SetIsOccupiedByIcoTarget(true);
         }

@@ -9,7 +9,7 @@ using DarkTonic.MasterAudio;
 public class ForceWallScript : MonoBehaviour
 {
 
-    ForceFieldActionButtonScript connectetButton;
+    ForceFieldActionButtonScript connectedButton;
 
     public Vector3 originalPosition;
     public Transform targetPoint;
@@ -36,14 +36,14 @@ public class ForceWallScript : MonoBehaviour
         {
             if (initIsDestroyed == null)
             {
-                initIsDestroyed = new bool[50];
-                initPosition = new Vector3[50];
-                initTargetIndex = new int[50];
+                initIsDestroyed = new bool[TimeKeeper.MAX_SNAPSHOTS];
+                initPosition = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+                initTargetIndex = new int[TimeKeeper.MAX_SNAPSHOTS];
             }
 
-            if (snapshotCounter >= 50)
+            if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS)
             {
-                snapshotCounter = 49;
+                snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
             }
 
             initPosition[snapshotCounter] = transform.position;
@@ -79,7 +79,7 @@ public class ForceWallScript : MonoBehaviour
 
     public void InitButton(ForceFieldActionButtonScript button, MyVectorLine line)
     {
-        connectetButton = button;
+        connectedButton = button;
         vectorLine = line;
     }
 
@@ -283,9 +283,9 @@ public class ForceWallScript : MonoBehaviour
     public void FadeOutWithButton()
     {
         isConnectedObjectDestroyed = true;
-        if (connectetButton != null)
+        if (connectedButton != null)
         {
-            connectetButton.TryToFadeOut();
+            connectedButton.TryToFadeOut();
             FadeLineOut(0.1f);
         }
     }
@@ -294,9 +294,9 @@ public class ForceWallScript : MonoBehaviour
     {
         isConnectedObjectDestroyed = false;
 
-        if (connectetButton != null)
+        if (connectedButton != null)
         {
-            connectetButton.TryToFadeIn();
+            connectedButton.TryToFadeIn();
             FadeLineIn(0.1f, 0);
         }
     }

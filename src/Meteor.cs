@@ -56,7 +56,7 @@ public class Meteor : Weapon
     private Vector3[] initAngularVelocity;
     private float[] initMass;
     private bool[] initUseGravity;
-    private bool[] forceFieldIsActive;
+    private bool[] initForceFieldIsActive;
     private bool[] initWasDestroyedByForceField;
     private bool[] initIsTrigger;
     private bool[] initSpawnedNewMeteorByStrongBlock;
@@ -123,24 +123,24 @@ public class Meteor : Weapon
     {
         if (initPositions == null)
         {
-            initPositions = new Vector3[50];
-            initRotation = new Quaternion[50];
-            initVelocity = new Vector3[50];
-            initAngularVelocity = new Vector3[50];
-            initUseGravity = new bool[50];
-            forceFieldIsActive = new bool[50];
-            initWasDestroyedByForceField = new bool[50];
-            initIsTrigger = new bool[50];
-            initSpawnedNewMeteorByStrongBlock = new bool[50];
-            initWasCollision = new bool[50];
-            initWasCollisionWithVoxels = new bool[50];
-            initIsFlying = new bool[50];
-            initCollisionPositionSet = new bool[50];
+            initPositions = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+            initRotation = new Quaternion[TimeKeeper.MAX_SNAPSHOTS];
+            initVelocity = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+            initAngularVelocity = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+            initUseGravity = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initForceFieldIsActive = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initWasDestroyedByForceField = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initIsTrigger = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initSpawnedNewMeteorByStrongBlock = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initWasCollision = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initWasCollisionWithVoxels = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initIsFlying = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initCollisionPositionSet = new bool[TimeKeeper.MAX_SNAPSHOTS];
         }
 
-        if (snapshotCounter >= 50)
+        if (snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS)
         {
-            snapshotCounter = 49;
+            snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         }
 
         initPositions[snapshotCounter] = transform.position;
@@ -157,7 +157,7 @@ public class Meteor : Weapon
 
         if (forceField != null)
         {
-            forceFieldIsActive[snapshotCounter] = forceField.gameObject.activeSelf;
+            initForceFieldIsActive[snapshotCounter] = forceField.gameObject.activeSelf;
         }
         initWasDestroyedByForceField[snapshotCounter] = wasDestroyedByForceField;
 
@@ -188,7 +188,7 @@ public class Meteor : Weapon
 
         if (isForceFieldBall && !initWasDestroyedByForceField[snapshotCounter - 1])
         {
-            forceField.gameObject.SetActive(forceFieldIsActive[snapshotCounter - 1]);
+            forceField.gameObject.SetActive(initForceFieldIsActive[snapshotCounter - 1]);
             wasDestroyedByForceField = initWasDestroyedByForceField[snapshotCounter - 1];
             Vector3 scale = Vector3.one*3;
             transform.DOScale(scale, .1f);
@@ -386,16 +386,16 @@ public class Meteor : Weapon
 
 
         RaycastHit[] hits = rigidbody.SweepTestAll(calculatedVelocity.normalized, 100, QueryTriggerInteraction.Ignore);
-        float maxHitDistance = 1000;
+        float nearestHitDistance = 1000;
         for (int i = 0; i < hits.Length; i++)
         {
             if (!hits[i].transform.CompareTag("Meteor"))
             {
-                if (hits[i].distance <= maxHitDistance)
+                if (hits[i].distance <= nearestHitDistance)
                 {
                     hit = true;
                     distanceToCollision = hits[i].distance;
-                    maxHitDistance = hits[i].distance;
+                    nearestHitDistance = hits[i].distance;
                 }
             }
 
@@ -582,20 +582,20 @@ public class Meteor : Weapon
         VectorLine.Destroy(ref vectorLine);
     }
 
-    public void InitByShooter(Vector3 initPositionIn, Vector3 initVelocity, Vector3 hitPosition)
+    public void InitByShooter(Vector3 initPositionIn, Vector3 shooterVelocity, Vector3 hitPosition)
     {
         isSpawnedByMeteor = true;
         
-        calculatedVelocity = initVelocity*-1;
+        calculatedVelocity = shooterVelocity*-1;
 
         Vector3 normalizedDir = (hitPosition - initPositionIn).normalized;
         Vector3 addOffset = normalizedDir * 30;
 
         transform.position = hitPosition + addOffset;
 
-        Vector3 firstSelectedVoxelBlock = TouchAimScript.Get()
+        Vector3 firstVoxelBlockPosition = TouchAimScript.Get()
             .GetFirstVoxelBlockPosition(rigidbody, transform.position, (normalizedDir * -1));
-        float distanceToBlock = Vector3.Distance(hitPosition, firstSelectedVoxelBlock);
+        float distanceToBlock = Vector3.Distance(hitPosition, firstVoxelBlockPosition);
 
         transform.position = transform.position + normalizedDir * distanceToBlock;
 
@@ -632,9 +632,9 @@ public class Meteor : Weapon
         Vector3 addOffset = normalizedDir*30;
 
         transform.position = hitPosition + addOffset;
-        Vector3 firstSelectedVoxelBlock = TouchAimScript.Get()
+        Vector3 firstVoxelBlockPosition = TouchAimScript.Get()
             .GetFirstVoxelBlockPosition(rigidbody, transform.position, (normalizedDir * -1));
-        float distanceToBlock = Vector3.Distance(hitPosition, firstSelectedVoxelBlock);
+        float distanceToBlock = Vector3.Distance(hitPosition, firstVoxelBlockPosition);
 
         transform.position = transform.position + normalizedDir * distanceToBlock;
 
@@ -663,23 +663,23 @@ public class Meteor : Weapon
         detectedDirection = detectedDirectionIn;
 
         Vector3 directionVectorFromDetectedSide = TouchAimScript.GetDirectionVectorFromDetectedSide(detectedDirectionIn);
-        Vector3 directionVector = DetectSphereShootingPosition(detectedDirectionIn, touchedVoxelIn.transform.position);
+        Vector3 shootingPosition = DetectSphereShootingPosition(detectedDirectionIn, touchedVoxelIn.transform.position);
         Vector3 positionFromWakeUp = TouchAimScript.Get()
-            .WakeUpObjectsAhead(directionVector, directionVectorFromDetectedSide);
+            .WakeUpObjectsAhead(shootingPosition, directionVectorFromDetectedSide);
         if (positionFromWakeUp != Vector3.zero)
         {
-            directionVector = DetectSphereShootingPosition(detectedDirectionIn, positionFromWakeUp);
+            shootingPosition = DetectSphereShootingPosition(detectedDirectionIn, positionFromWakeUp);
         }
 
-        Vector3 firstSelectedVoxelBlock = TouchAimScript.Get()
-            .GetFirstVoxelBlockPosition(rigidbody, directionVector, directionVectorFromDetectedSide);
+        Vector3 firstVoxelBlockPosition = TouchAimScript.Get()
+            .GetFirstVoxelBlockPosition(rigidbody, shootingPosition, directionVectorFromDetectedSide);
         float distanceToBlock =
-            Vector3.Distance(touchedVoxelIn.transform.position, firstSelectedVoxelBlock);
+            Vector3.Distance(touchedVoxelIn.transform.position, firstVoxelBlockPosition);
 
-        directionVector = directionVector + (directionVectorFromDetectedSide.normalized * -distanceToBlock);
+        shootingPosition = shootingPosition + (directionVectorFromDetectedSide.normalized * -distanceToBlock);
 
-        transform.position = directionVector;
-        initPosition = directionVector;
+        transform.position = shootingPosition;
+        initPosition = shootingPosition;
         rigidbody.useGravity = false;
 
     }
@@ -896,7 +896,7 @@ public class Meteor : Weapon
         return wasDestroyedByForceField;
     }
 
-    private IEnumerator ExplodeAterForceFieldUse()
+    private IEnumerator ExplodeAfterForceFieldUse()
     {
         yield return new WaitForSeconds(0.05f);
         StartCoroutine(ActivateObjectBack());
@@ -1122,17 +1122,17 @@ public class Meteor : Weapon
         }
     }
 
-    private void TryToSpawnByStrongVoxelBlock(Transform collision, Vector3 hitPosition)
+    private void TryToSpawnByStrongVoxelBlock(Transform hitTransform, Vector3 hitPosition)
     {
-        if (!spawnedNewMeteorByStrongBlock && collision.CompareTag(VoxelBlock.TAG) 
-        && collision.GetComponent<VoxelBlock>().GetVoxelBlockConfig().type.Equals(EVoxelBlockType.STRONG)
-        && !collision.GetComponent<VoxelBlock>().GetContainer().GetAimNode().IsAnnihilated()
-        && !collision.GetComponent<VoxelBlock>().GetComponent<MovingRigidbodySwitch>().isMoving)
+        if (!spawnedNewMeteorByStrongBlock && hitTransform.CompareTag(VoxelBlock.TAG) 
+        && hitTransform.GetComponent<VoxelBlock>().GetVoxelBlockConfig().type.Equals(EVoxelBlockType.STRONG)
+        && !hitTransform.GetComponent<VoxelBlock>().GetContainer().GetAimNode().IsAnnihilated()
+        && !hitTransform.GetComponent<VoxelBlock>().GetComponent<MovingRigidbodySwitch>().isMoving)
         {
             
             spawnedNewMeteorByStrongBlock = true;
             Meteor meteor = CreateInstance(WeaponsManager.Get().meteorPrefab);
-            hitPosition = collision.GetComponent<VoxelBlock>().GetContainer().GetAimNode().transform.position;
+            hitPosition = hitTransform.GetComponent<VoxelBlock>().GetContainer().GetAimNode().transform.position;
             meteor.Init(this, hitPosition);
             if (IsForceFieldBall())
             {
@@ -1147,17 +1147,17 @@ public class Meteor : Weapon
             meteor.Fire();
         }
     }
-    public static bool TryToSpawnByStrongVoxelBlockFromShooter(Transform collision, Vector3 hitPosition, Vector3 initPositionIn,
+    public static bool TryToSpawnByStrongVoxelBlockFromShooter(Transform hitTransform, Vector3 hitPosition, Vector3 initPositionIn,
         Vector3 initVelocityIn, bool isForceFieldBallIn)
     {
         bool spawned = false;
-        if (collision.CompareTag(VoxelBlock.TAG) && collision.GetComponent<VoxelBlock>().GetVoxelBlockConfig().type.Equals(EVoxelBlockType.STRONG)
-            && !collision.GetComponent<VoxelBlock>().GetContainer().GetAimNode().IsAnnihilated()
-            && !collision.GetComponent<VoxelBlock>().GetComponent<MovingRigidbodySwitch>().isMoving)
+        if (hitTransform.CompareTag(VoxelBlock.TAG) && hitTransform.GetComponent<VoxelBlock>().GetVoxelBlockConfig().type.Equals(EVoxelBlockType.STRONG)
+            && !hitTransform.GetComponent<VoxelBlock>().GetContainer().GetAimNode().IsAnnihilated()
+            && !hitTransform.GetComponent<VoxelBlock>().GetComponent<MovingRigidbodySwitch>().isMoving)
         {
             
             Meteor meteor = CreateInstance(WeaponsManager.Get().meteorPrefab);
-            hitPosition = collision.GetComponent<VoxelBlock>().GetContainer().GetAimNode().transform.position;
+            hitPosition = hitTransform.GetComponent<VoxelBlock>().GetContainer().GetAimNode().transform.position;
             meteor.InitByShooter(initPositionIn, initVelocityIn,  hitPosition);
             meteor.SetForceFieldBall(isForceFieldBallIn);
             WeaponsManager.Get().AddNewSpawnedWeapon(meteor);

@@ -251,19 +251,19 @@ public class TimeKeeper : MonoBehaviour {
 				fixedDeltaTimeTween.Kill ();
 			}
 
-			float time = 0.2f;
-			float diffTime = 0.05f;
+			float targetTimeScale = 0.2f;
+			float tweenDuration = 0.05f;
 
 			if (forever) {
-				time = 0.3f;
-				diffTime = 0.5f;
+				targetTimeScale = 0.3f;
+				tweenDuration = 0.5f;
 			}
 
 			if (instantSlowdown) {
-				diffTime = 0;
+				tweenDuration = 0;
 			}
 
-			timeScaleTween = DOTween.To (()=> Time.timeScale, x=> Time.timeScale = x, time, diffTime);
+			timeScaleTween = DOTween.To (()=> Time.timeScale, x=> Time.timeScale = x, targetTimeScale, tweenDuration);
 
 			if (!forever) {
 				timeScaleTween.OnComplete(new TweenCallback(OnSlowTimeScaleComplete));

@@ -38,7 +38,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
     bool[] initIsOnTheFloor;
     bool[] initWasTurnedOff;
     bool[] initIsDestroyedByForceField;
-    bool[] intiIsKinematic;
+    bool[] initIsKinematic;
     float[] initSleepThreshold;
     public int snapshotCounter = 0;
     VoxelBlocksContainer container;
@@ -294,8 +294,6 @@ public class VoxelBlock : MonoBehaviour, IAimable {
 
     void OnMouseUp()
     {
-        float diffTime = 0;
-        diffTime = Time.time - touchStartTime;
     }
     // Update is called once per frame
     void Update ()
@@ -307,7 +305,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
     {
         if(isDestroyedByForceField)
         {
-            AnimateDestoyByForceField();
+            AnimateDestroyByForceField();
         }
         else
         {
@@ -325,22 +323,22 @@ public class VoxelBlock : MonoBehaviour, IAimable {
 
     Sequence animateDestroyByForceFieldSequence;
 
-    void AnimateDestoyByForceField()
+    void AnimateDestroyByForceField()
     {
         DOTween.Kill(transform);
         animateDestroyByForceFieldSequence = DOTween.Sequence();
         animateDestroyByForceFieldSequence.Append(transform.DOPunchScale(Vector3.one * 0.3f, 0.1f, 0, 0f).OnComplete(StartRotateOut));
         animateDestroyByForceFieldSequence.Append(transform.DOScale(Vector3.zero, 0.1f));
-        animateDestroyByForceFieldSequence.OnComplete(OnAnimateDestoyByForceField);
+        animateDestroyByForceFieldSequence.OnComplete(OnAnimateDestroyByForceField);
         animateDestroyByForceFieldSequence.Play();
     }
 
     void StartRotateIn()
     {
-        Quaternion qRot = transform.rotation;
+        Quaternion originalRotation = transform.rotation;
         transform.rotation = Quaternion.Euler(new Vector3(transform.eulerAngles.x + 90, transform.eulerAngles.y + 90, transform.eulerAngles.z + 90));
         collider.isTrigger = true;
-        transform.DORotateQuaternion(qRot, 0.09f).OnComplete(OnRotateInComplete);
+        transform.DORotateQuaternion(originalRotation, 0.09f).OnComplete(OnRotateInComplete);
     }
 
     void OnRotateInComplete()
@@ -353,7 +351,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
         transform.DORotate(new Vector3(transform.eulerAngles.x + 90, transform.eulerAngles.y + 90, transform.eulerAngles.z + 90), 0.09f, RotateMode.Fast);
     }
 
-    void OnAnimateDestoyByForceField()
+    void OnAnimateDestroyByForceField()
     {
         gameObject.SetActive(false);
     }
@@ -443,22 +441,22 @@ public class VoxelBlock : MonoBehaviour, IAimable {
     {
         if(initPosition == null)
         {
-            initPosition = new Vector3[50];
-            initRotation = new Quaternion[50];
-            initVelocity = new Vector3[50];
-            initAngularVelocity = new Vector3[50];
-            initUseGravity = new bool[50];
-            initIsAnnihilated = new bool[50];
-            initSleepThreshold = new float[50];
-            initWasGravityChange = new bool[50];
-            initIsGravitable = new bool[50];
-            initIsOnTheFloor = new bool[50];
-            initWasTurnedOff = new bool[50];
-            initIsDestroyedByForceField = new bool[50];
-            intiIsKinematic = new bool[50];
-            initMass = new float[50];
+            initPosition = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+            initRotation = new Quaternion[TimeKeeper.MAX_SNAPSHOTS];
+            initVelocity = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+            initAngularVelocity = new Vector3[TimeKeeper.MAX_SNAPSHOTS];
+            initUseGravity = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initIsAnnihilated = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initSleepThreshold = new float[TimeKeeper.MAX_SNAPSHOTS];
+            initWasGravityChange = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initIsGravitable = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initIsOnTheFloor = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initWasTurnedOff = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initIsDestroyedByForceField = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initIsKinematic = new bool[TimeKeeper.MAX_SNAPSHOTS];
+            initMass = new float[TimeKeeper.MAX_SNAPSHOTS];
         }
-        if(snapshotCounter >= 50) snapshotCounter = 49;
+        if(snapshotCounter >= TimeKeeper.MAX_SNAPSHOTS) snapshotCounter = TimeKeeper.MAX_SNAPSHOTS - 1;
         initPosition[snapshotCounter] = transform.position;
         initRotation[snapshotCounter] = transform.rotation;
         initVelocity[snapshotCounter] = rigidbody.velocity;
@@ -471,7 +469,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
         initIsOnTheFloor[snapshotCounter] = isOnTheFloor;
         initWasTurnedOff[snapshotCounter] = wasTurnedOff;
         initIsDestroyedByForceField[snapshotCounter] = isDestroyedByForceField;
-        intiIsKinematic[snapshotCounter] = rigidbody.isKinematic;
+        initIsKinematic[snapshotCounter] = rigidbody.isKinematic;
         initMass[snapshotCounter] = rigidbody.mass;
         snapshotCounter++;
     }
@@ -490,7 +488,7 @@ public class VoxelBlock : MonoBehaviour, IAimable {
         }
         isAnnihilated = initIsAnnihilated[snapshotCounter-1];
         rigidbody.sleepThreshold = initSleepThreshold[snapshotCounter-1];
-        rigidbody.isKinematic = intiIsKinematic[snapshotCounter-1];
+        rigidbody.isKinematic = initIsKinematic[snapshotCounter-1];
         wasGravityChange = initWasGravityChange[snapshotCounter-1];
         isGravitable = initIsGravitable[snapshotCounter-1];
         isOnTheFloor = initIsOnTheFloor[snapshotCounter-1];

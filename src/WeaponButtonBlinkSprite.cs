@@ -30,11 +30,11 @@ public class WeaponButtonBlinkSprite : MonoBehaviour
             // over 0.1 s.
             color.a = 0;
             image.color = color;
-            DOTween.ToAlpha(() => image.color, x => image.color = x, 1, duration).SetTarget(image).OnComplete(FadeLineOut);
+            DOTween.ToAlpha(() => image.color, x => image.color = x, 1, duration).SetTarget(image).OnComplete(FadeBlinkOut);
         }
     }
 
-    private void FadeLineOut()
+    private void FadeBlinkOut()
     {
         if (image != null)
         {

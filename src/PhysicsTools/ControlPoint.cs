@@ -39,8 +39,7 @@ namespace PhysicsTools
 
 		public override string ToString()
 		{
-			string str = (obj != null ? ("Object:" + obj) : "Object: null") + ", Position: " + localPos + ", SlackFraction: " + slackFraction + ", Attached: " + attached;
-			return str;
+			return (obj != null ? ("Object:" + obj) : "Object: null") + ", Position: " + localPos + ", SlackFraction: " + slackFraction + ", Attached: " + attached;
 		}
 
 		public bool compare(ControlPoint rhs)
