@@ -327,7 +327,7 @@ public class WeaponButtonScript : MonoBehaviour
         CalculateHeightAndDelay(out cubesUIHeight, out nextWeaponButtonDelay, out totalUIBlocksIn);
         if(totalUIBlocksIn > 0)
         {
-            GenerateCubesInWeaponUI(lastWeaponIndex * 0.2f + 0.15f);
+            GenerateCubesInWeaponUI(lastWeaponIndex * WeaponButtonsManager.WEAPON_IMAGE_UI_DELAY + WeaponButtonsManager.WEAPON_BUTTON_SHORT_DELAY);
         }
         nextWeaponButtonDelay += lastWeaponIndex;
     }
