@@ -103,7 +103,7 @@ public class Meteor : Weapon
 
     public static Meteor CreateInstance(Transform prefab)
     {
-        Meteor meteor = (Instantiate(prefab) as Transform).GetComponent<Meteor>();
+        Meteor meteor = Instantiate(prefab).GetComponent<Meteor>();
         meteor.Init();
 
         return meteor;
@@ -359,7 +359,7 @@ public class Meteor : Weapon
 
         if (isForceFieldBall)
         {
-            forceField = Instantiate(WeaponsManager.Get().meteorForceFieldPrefab) as Transform;
+            forceField = Instantiate(WeaponsManager.Get().meteorForceFieldPrefab);
             forceField.position = transform.position;
             forceField.SetParent(transform);
             forceField.localPosition = Vector3.zero;
@@ -441,7 +441,7 @@ public class Meteor : Weapon
         transform.localScale = Vector3.zero;
 
         float meteorScale = 3;
-        Transform appearEffect = Instantiate(appearEffectPrefab) as Transform;
+        Transform appearEffect = Instantiate(appearEffectPrefab);
         appearEffect.localPosition = Vector3.zero;
         appearEffect.position = transform.position;
 
@@ -512,7 +512,7 @@ public class Meteor : Weapon
         {
             trailPrefab = trailPrefabForceFieldBall;
         }
-        particleGlow = Instantiate(trailPrefab) as Transform;
+        particleGlow = Instantiate(trailPrefab);
         particleGlow.SetParent(transform);
         particleGlow.localPosition = Vector3.zero;
 
